@@ -1,0 +1,552 @@
+using UnityEngine;
+using Boo.Lang.Runtime;
+using UnityScript.Lang;
+public partial class BeaverControl : MonoBehaviour
+{
+    /// <summary>
+    /// Runs every frame. In hotseat netPlayer just follows playerTurn; over the network the server
+    /// is always player 1 and the client player 2, and each side acts only on the pair
+    /// (phaseReady1, phaseReady2) read from h.
+    /// </summary>
+    public virtual  void Update()
+    {
+        if (BeaversMain.DropBeavers)
+        {
+            StartCoroutine(SpawnBeavers(BeaversMain.playerTurn));
+        }
+        bool b;
+        if (BeaversMain.hotseat)
+        {
+            if (netPlayer != BeaversMain.playerTurn)
+            {
+                netPlayer = BeaversMain.playerTurn;
+            }
+        }
+        else
+        {
+            bool _1;
+            // Both ready flags at -1 means both sides finished the round: the turn passes to the
+            // other player and every phase flag, the hold and the job stops go back to their start
+            // values.
+            if (RuntimeServices.EqualityOperator(h[(object) "phaseReady1"], 0 - 1))
+            {
+                _1 = RuntimeServices.EqualityOperator(h[(object) "phaseReady2"], 0 - 1);
+            }
+            else
+            {
+                _1 = false;
+            }
+            if (_1)
+            {
+                if (BeaversMain.playerTurn == 1)
+                {
+                    BeaversMain.playerTurn = 2;
+                }
+                else
+                {
+                    BeaversMain.playerTurn = 1;
+                }
+                // playerHold steps 0 to 1 to 2 within a round; it must return to 0 here or the
+                // server and client branches below would skip their one-time steps next round.
+                playerHold = 0;
+                h[(object) "phaseReady1"] = 0;
+                h[(object) "phaseReady2"] = 0;
+                reQueue = true;
+                jobStop1 = false;
+                jobStop2 = false;
+            }
+            // Server side, acting as player 1. Each block below fires once, guarded by playerHold
+            // or attackRound, because Update sees the same flag pair on many frames in a row.
+            if (Network.isServer)
+            {
+                if (netPlayer != 1)
+                {
+                    netPlayer = 1;
+                }
+                // The opponent has moved on while player 1 is still at -1, so the hold is raised
+                // to 1 without showing anything.
+                if (RuntimeServices.EqualityOperator(h[(object) "phaseReady1"], 0 - 1))
+                {
+                    b = RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_GreaterThan", h[(object) "phaseReady2"], 0 - 1));
+                }
+                else
+                {
+                    b = false;
+                }
+                if (b)
+                {
+                    if (playerHold == 0)
+                    {
+                        playerHold = 1;
+                    }
+                }
+                bool _2;
+                // Player 1 is ready (1) and player 2 has not started (0): player 2's three beavers
+                // are shown here, once, by taking playerHold from 0 to 1.
+                if (RuntimeServices.EqualityOperator(h[(object) "phaseReady1"], 1))
+                {
+                    _2 = RuntimeServices.EqualityOperator(h[(object) "phaseReady2"], 0);
+                }
+                else
+                {
+                    _2 = false;
+                }
+                if (_2)
+                {
+                    b = RuntimeServices.ToBool(playerHold == 0);
+                }
+                else
+                {
+                    b = false;
+                }
+                if (b)
+                {
+                    playerHold = 1;
+                    for (int e = 0; e < 3; e = e + 1)
+                    {
+                        ShowBeavers(2, e, true);
+                    }
+                }
+                bool _3;
+                // Both sides at 1 starts the attack. playerHold <= 1 lets this run whether or not
+                // the step above ran, and setting it to 2 stops it running again.
+                if (RuntimeServices.EqualityOperator(h[(object) "phaseReady1"], 1))
+                {
+                    _3 = RuntimeServices.EqualityOperator(h[(object) "phaseReady2"], 1);
+                }
+                else
+                {
+                    _3 = false;
+                }
+                if (RuntimeServices.ToBool(_3 && playerHold <= 1))
+                {
+                    playerHold = 2;
+                    BeaversMain.pressure = true;
+                    // On player 1's turn every player 1 beaver is hidden on all peers, and a
+                    // player 2 beaver stays visible with collision only when its job tag equals
+                    // beaverJobList[2] ("Defend"); every other player 2 beaver is hidden.
+                    if (BeaversMain.playerTurn == 1)
+                    {
+                        for (int e = 0; e < 3; e = e + 1)
+                        {
+                            networkView.RPC("BeavVis2Server", RPCMode.All, 1, e, false);
+                            if (RuntimeServices.EqualityOperator(UnityRuntimeServices.GetProperty(RuntimeServices.GetSlice(h[(object) "beaverJob2"], string.Empty, new object[]{e}), "tag"), beaverJobList[2]))
+                            {
+                                networkView.RPC("BeavVis2Server", RPCMode.All, 2, e, true);
+                                networkView.RPC("BeavColli2Server", RPCMode.All, 2, e, true);
+                            }
+                            if (!RuntimeServices.EqualityOperator(UnityRuntimeServices.GetProperty(RuntimeServices.GetSlice(h[(object) "beaverJob2"], string.Empty, new object[]{e}), "tag"), beaverJobList[2]))
+                            {
+                                networkView.RPC("BeavVis2Server", RPCMode.All, 2, e, false);
+                            }
+                        }
+                        attackRound = true;
+                    }
+                    for (int e = 0; e < 3; e = e + 1)
+                    {
+                        ShowBeavers(2, e, true);
+                    }
+                }
+                bool _4;
+                // Player 2 reaching 2 while player 1 is still at 1 also starts the attack. The
+                // attackRound check keeps the visibility RPCs from being sent every frame, and
+                // cannonA becomes the current cannon.
+                if (RuntimeServices.EqualityOperator(h[(object) "phaseReady1"], 1))
+                {
+                    _4 = RuntimeServices.EqualityOperator(h[(object) "phaseReady2"], 2);
+                }
+                else
+                {
+                    _4 = false;
+                }
+                if (_4)
+                {
+                    if (!attackRound)
+                    {
+                        attackRound = true;
+                        for (int e = 0; e < 3; e = e + 1)
+                        {
+                            networkView.RPC("BeavVis2Server", RPCMode.All, 1, e, false);
+                            if (RuntimeServices.EqualityOperator(UnityRuntimeServices.GetProperty(RuntimeServices.GetSlice(h[(object) "beaverJob2"], string.Empty, new object[]{e}), "tag"), beaverJobList[2]))
+                            {
+                                networkView.RPC("BeavVis2Server", RPCMode.All, 2, e, true);
+                                networkView.RPC("BeavColli2Server", RPCMode.All, 2, e, true);
+                            }
+                            if (!RuntimeServices.EqualityOperator(UnityRuntimeServices.GetProperty(RuntimeServices.GetSlice(h[(object) "beaverJob2"], string.Empty, new object[]{e}), "tag"), beaverJobList[2]))
+                            {
+                                networkView.RPC("BeavVis2Server", RPCMode.All, 2, e, false);
+                            }
+                        }
+                        BeaversMain.currentCannon = ((BeaversMain) gameObject.GetComponent(typeof(BeaversMain))).cannonA;
+                    }
+                }
+                // Player 1 has finished the attack (2) and player 2 is at neither 1 nor -1: the
+                // camera goes to player 1's side, the wood shop opens for player 1 and phaseReady1
+                // goes back to 0 on all peers, which stops this block from firing again.
+                if (RuntimeServices.EqualityOperator(h[(object) "phaseReady1"], 2))
+                {
+                    bool _6;
+                    if (!RuntimeServices.EqualityOperator(h[(object) "phaseReady2"], 1))
+                    {
+                        _6 = !RuntimeServices.EqualityOperator(h[(object) "phaseReady2"], 0 - 1);
+                    }
+                    else
+                    {
+                        _6 = false;
+                    }
+                    if (_6)
+                    {
+                        playerHold = 0;
+                        ((Component) Camera.main).transform.position = new Vector3(0, 0 - 2, 29);
+                        ((Component) Camera.main).transform.eulerAngles = new Vector3(25, 0, 0);
+                        ((Component) Camera.main).camera.fieldOfView = 45;
+                        BeaversMain.DropBeavers = false;
+                        BeaversMain.woodshop = true;
+                        attackRound = false;
+                        // defendTotal1 is cleared here on both the server and the client path.
+                        h[(object) "defendTotal1"] = 0;
+                        bk.cardTimer = Time.time;
+                        ((bk) GameObject.Find("LogCam").GetComponent(typeof(bk))).WoodShop(1);
+                        networkView.RPC("SetHashVarInt", RPCMode.All, "phaseReady1", 0);
+                        BeaversMain.DebugLog(RuntimeServices.InvokeBinaryOperator("op_Addition", "phase 1 = ", h[(object) "phaseReady1"]));
+                    }
+                }
+            }
+            else
+            {
+                // Client side, acting as player 2; it mirrors the server blocks with the players
+                // swapped, the camera at z = 44 turned 180 degrees, and cannonB.
+                if (netPlayer != 2)
+                {
+                    netPlayer = 2;
+                }
+                bool _7;
+                if (RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_GreaterThan", h[(object) "phaseReady1"], 0 - 1)))
+                {
+                    _7 = RuntimeServices.ToBool(RuntimeServices.EqualityOperator(h[(object) "phaseReady2"], 0 - 1));
+                }
+                else
+                {
+                    _7 = false;
+                }
+                if (_7)
+                {
+                    if (playerHold == 0)
+                    {
+                        playerHold = 1;
+                    }
+                }
+                bool _8;
+                // Mirror of the server step: player 2 ready (1) and player 1 at 0 shows player 1's
+                // beavers, once.
+                if (RuntimeServices.EqualityOperator(h[(object) "phaseReady1"], 0))
+                {
+                    _8 = RuntimeServices.EqualityOperator(h[(object) "phaseReady2"], 1);
+                }
+                else
+                {
+                    _8 = false;
+                }
+                if (_8)
+                {
+                    b = RuntimeServices.ToBool(playerHold == 0);
+                }
+                else
+                {
+                    b = false;
+                }
+                if (b)
+                {
+                    playerHold = 1;
+                    for (int e = 0; e < 3; e = e + 1)
+                    {
+                        ShowBeavers(1, e, true);
+                    }
+                }
+                bool _9;
+                if (RuntimeServices.EqualityOperator(h[(object) "phaseReady1"], 1))
+                {
+                    _9 = RuntimeServices.EqualityOperator(h[(object) "phaseReady2"], 1);
+                }
+                else
+                {
+                    _9 = false;
+                }
+                if (RuntimeServices.ToBool(_9 && playerHold <= 1))
+                {
+                    playerHold = 2;
+                    BeaversMain.pressure = true;
+                    if (BeaversMain.playerTurn == 2)
+                    {
+                        for (int e = 0; e < 3; e = e + 1)
+                        {
+                            networkView.RPC("BeavVis2Server", RPCMode.All, 2, e, false);
+                            if (RuntimeServices.EqualityOperator(UnityRuntimeServices.GetProperty(RuntimeServices.GetSlice(h[(object) "beaverJob1"], string.Empty, new object[]{e}), "tag"), beaverJobList[2]))
+                            {
+                                networkView.RPC("BeavVis2Server", RPCMode.All, 1, e, true);
+                                networkView.RPC("BeavColli2Server", RPCMode.All, 1, e, true);
+                            }
+                            if (!RuntimeServices.EqualityOperator(UnityRuntimeServices.GetProperty(RuntimeServices.GetSlice(h[(object) "beaverJob1"], string.Empty, new object[]{e}), "tag"), beaverJobList[2]))
+                            {
+                                networkView.RPC("BeavVis2Server", RPCMode.All, 1, e, false);
+                            }
+                        }
+                        attackRound = true;
+                    }
+                    for (int e = 0; e < 3; e = e + 1)
+                    {
+                        ShowBeavers(1, e, true);
+                    }
+                }
+                bool _10;
+                if (RuntimeServices.EqualityOperator(h[(object) "phaseReady1"], 2))
+                {
+                    _10 = RuntimeServices.EqualityOperator(h[(object) "phaseReady2"], 1);
+                }
+                else
+                {
+                    _10 = false;
+                }
+                if (_10)
+                {
+                    if (!attackRound)
+                    {
+                        attackRound = true;
+                        for (int e = 0; e < 3; e = e + 1)
+                        {
+                            networkView.RPC("BeavVis2Server", RPCMode.All, 2, e, false);
+                            // Logs each player 1 beaver's job tag with the time; the "novis" line
+                            // below marks a beaver that is being hidden.
+                            BeaversMain.DebugLog(RuntimeServices.InvokeBinaryOperator("op_Addition", RuntimeServices.InvokeBinaryOperator("op_Addition", RuntimeServices.InvokeBinaryOperator("op_Addition", "!!!!!!!!", UnityRuntimeServices.GetProperty(RuntimeServices.GetSlice(h[(object) "beaverJob1"], string.Empty, new object[]{e}), "tag")), "!!!!"), Time.time));
+                            if (RuntimeServices.EqualityOperator(UnityRuntimeServices.GetProperty(RuntimeServices.GetSlice(h[(object) "beaverJob1"], string.Empty, new object[]{e}), "tag"), beaverJobList[2]))
+                            {
+                                networkView.RPC("BeavVis2Server", RPCMode.All, 1, e, true);
+                                networkView.RPC("BeavColli2Server", RPCMode.All, 1, e, true);
+                            }
+                            else
+                            {
+                                BeaversMain.DebugLog(RuntimeServices.InvokeBinaryOperator("op_Addition", RuntimeServices.InvokeBinaryOperator("op_Addition", RuntimeServices.InvokeBinaryOperator("op_Addition", "!!!!!!!!", UnityRuntimeServices.GetProperty(RuntimeServices.GetSlice(h[(object) "beaverJob1"], string.Empty, new object[]{e}), "tag")), "!!!!novis"), Time.time));
+                                networkView.RPC("BeavVis2Server", RPCMode.All, 1, e, false);
+                            }
+                        }
+                        BeaversMain.currentCannon = ((BeaversMain) gameObject.GetComponent(typeof(BeaversMain))).cannonB;
+                    }
+                }
+                // phaseReady1 is neither 1 nor -1 and phaseReady2 is 2: player 2's shop opens.
+                // Unlike the server block, this checks player 2's own flag first.
+                bool _12;
+                if (!RuntimeServices.EqualityOperator(h[(object) "phaseReady1"], 1))
+                {
+                    _12 = !RuntimeServices.EqualityOperator(h[(object) "phaseReady1"], 0 - 1);
+                }
+                else
+                {
+                    _12 = false;
+                }
+                if (RuntimeServices.ToBool(_12 && RuntimeServices.EqualityOperator(h[(object) "phaseReady2"], 2)))
+                {
+                    playerHold = 0;
+                    ((Component) Camera.main).transform.position = new Vector3(0, 0 - 2, 44);
+                    ((Component) Camera.main).transform.eulerAngles = new Vector3(25, 180, 0);
+                    ((Component) Camera.main).camera.fieldOfView = 45;
+                    BeaversMain.DropBeavers = false;
+                    BeaversMain.woodshop = true;
+                    attackRound = false;
+                    h[(object) "defendTotal1"] = 0;
+                    bk.cardTimer = Time.time;
+                    ((bk) GameObject.Find("LogCam").GetComponent(typeof(bk))).WoodShop(2);
+                    networkView.RPC("SetHashVarInt", RPCMode.All, "phaseReady2", 0);
+                    BeaversMain.DebugLog(RuntimeServices.InvokeBinaryOperator("op_Addition", "phase 2 = ", h[(object) "phaseReady2"]));
+                }
+            }
+        }
+        // Job choice runs every frame until jobsDone is set, and only for the side whose turn it
+        // is, when no event is active and the control panel is open.
+        if (!jobsDone)
+        {
+            if (BeaversMain.hotseat)
+            {
+                bool _13;
+                // Hotseat: player 2 picks jobs when it is their turn. If that player is the
+                // computer, the panel is closed and jobsDone is set before AIJobs is called, so
+                // the AI is asked only once; its counts come from jobCount1's x, y and z.
+                if (BeaversMain.playerTurn == 2)
+                {
+                    _13 = !BeaversMain.event2;
+                }
+                else
+                {
+                    _13 = false;
+                }
+                bool _14;
+                if (_13)
+                {
+                    _14 = BeaversMain.controlPanel;
+                }
+                else
+                {
+                    _14 = false;
+                }
+                if (_14)
+                {
+                    if (BeaversMain.playerTurn == BeaversMain.beaverAI)
+                    {
+                        BeaversMain.controlPanel = false;
+                        jobsDone = true;
+                        BeaverAI.AIJobs(2, RuntimeServices.UnboxInt32(UnityRuntimeServices.GetProperty(h[(object) "jobCount1"], "x")), RuntimeServices.UnboxInt32(UnityRuntimeServices.GetProperty(h[(object) "jobCount1"], "y")), RuntimeServices.UnboxInt32(UnityRuntimeServices.GetProperty(h[(object) "jobCount1"], "z")));
+                        BeaversMain.DebugLog(global::Boo.Lang.Runtime.RuntimeServices.op_Addition("AIjobs jobsDone ", (object) Time.time));
+                    }
+                    else
+                    {
+                        BeaverJobs(2);
+                    }
+                }
+                bool _15;
+                // Same check for player 1. Here the AI counts come from jobCount2, the opponent's
+                // totals.
+                if (BeaversMain.playerTurn == 1)
+                {
+                    _15 = !BeaversMain.event1;
+                }
+                else
+                {
+                    _15 = false;
+                }
+                bool _16;
+                if (_15)
+                {
+                    _16 = BeaversMain.controlPanel;
+                }
+                else
+                {
+                    _16 = false;
+                }
+                if (_16)
+                {
+                    if (BeaversMain.playerTurn == BeaversMain.beaverAI)
+                    {
+                        BeaversMain.controlPanel = false;
+                        jobsDone = true;
+                        BeaverAI.AIJobs(1, RuntimeServices.UnboxInt32(UnityRuntimeServices.GetProperty(h[(object) "jobCount2"], "x")), RuntimeServices.UnboxInt32(UnityRuntimeServices.GetProperty(h[(object) "jobCount2"], "y")), RuntimeServices.UnboxInt32(UnityRuntimeServices.GetProperty(h[(object) "jobCount2"], "z")));
+                        BeaversMain.DebugLog(global::Boo.Lang.Runtime.RuntimeServices.op_Addition("AIjobs jobsDone ", (object) Time.time));
+                    }
+                    else
+                    {
+                        BeaverJobs(1);
+                    }
+                }
+            }
+            else
+            {
+                // Network: the client always picks for player 2 and the server for player 1, and
+                // only after gameStarted is set; playerTurn is not checked on this path.
+                bool _17;
+                if (!Network.isServer)
+                {
+                    _17 = !BeaversMain.event2;
+                }
+                else
+                {
+                    _17 = false;
+                }
+                bool _18;
+                if (_17)
+                {
+                    _18 = BeaversMain.controlPanel;
+                }
+                else
+                {
+                    _18 = false;
+                }
+                if (RuntimeServices.ToBool(_18 && BeaversMain.gameStarted))
+                {
+                    BeaverJobs(2);
+                }
+                bool _19;
+                if (Network.isServer)
+                {
+                    _19 = !BeaversMain.event1;
+                }
+                else
+                {
+                    _19 = false;
+                }
+                bool _20;
+                if (_19)
+                {
+                    _20 = BeaversMain.controlPanel;
+                }
+                else
+                {
+                    _20 = false;
+                }
+                if (_20)
+                {
+                    if (BeaversMain.gameStarted)
+                    {
+                        BeaverJobs(1);
+                    }
+                }
+            }
+        }
+        // During defence placement, hotseat places for whoever's turn it is; over the network each
+        // machine places only for its own fixed player.
+        if (defenceRound)
+        {
+            if (BeaversMain.hotseat)
+            {
+                DefencePlace(BeaversMain.playerTurn);
+            }
+            else
+            {
+                if (Network.isServer)
+                {
+                    DefencePlace(1);
+                }
+                else
+                {
+                    DefencePlace(2);
+                }
+            }
+        }
+    }
+
+    /// <summary>
+    /// Setup. The order of beaverJobList matters: index 2 ("Defend") is the tag Update compares
+    /// against to decide which beavers stay visible and solid in the attack. The fields are copied
+    /// into h so the rest of the code, including the SetHashVarInt RPC, reads and writes round
+    /// state by key.
+    /// </summary>
+    public virtual  void Main()
+    {
+        beaverJobList[0] = "Gather";
+        beaverJobList[1] = "Attack";
+        beaverJobList[2] = "Defend";
+        beaverJobList[3] = "Bees";
+        beaverJobList[4] = "Mud";
+        beaverJobList[5] = "Out";
+        h["familyName1"] = RoyalName;
+        h["familyName2"] = HickName;
+        h["jobCount1"] = jobCount1;
+        h["jobCount2"] = jobCount2;
+        h["phaseReady1"] = phaseReady1;
+        h["phaseReady2"] = phaseReady2;
+        h["outCount1"] = outCount1;
+        h["outCount2"] = outCount2;
+        h["shotTotal1"] = shotTotal1;
+        h["shotTotal2"] = shotTotal2;
+        h["forrageTotal1"] = forrageTotal1;
+        h["forrageTotal2"] = forrageTotal2;
+        h["autoPress1"] = autoPress1;
+        h["autoPress2"] = autoPress2;
+        h["defendTotal1"] = defendTotal1;
+        h["defendTotal2"] = defendTotal2;
+        // Sets entries 0 to 4 of each outCount to 0; this assumes both outCount1 and outCount2
+        // have at least five entries.
+        for (int i = 0; i < 5; i = i + 1)
+        {
+            RuntimeServices.SetSlice(h["outCount1"], string.Empty, new object[]{i, 0});
+            RuntimeServices.SetSlice(h["outCount2"], string.Empty, new object[]{i, 0});
+        }
+    }
+}

@@ -1,0 +1,34 @@
+using UnityEngine;
+using System;
+using Boo.Lang.Runtime;
+using Boo.Lang.Runtime;
+using UnityScript.Lang;
+
+[Serializable]
+public class Debugger : MonoBehaviour{
+	int num;
+	object meshes;
+	public int cols;
+	
+	public virtual void Update () {
+		// Rescans every MeshFilter in the scene each frame, so cost grows with the scene.
+		meshes = ((MeshFilter[])(UnityEngine.Object.FindObjectsOfType(typeof(MeshFilter))));
+		num = RuntimeServices.UnboxInt32(UnityRuntimeServices.GetProperty(meshes, "Length"));
+	}
+	
+	public virtual void OnGUI () {
+		GUI.BeginGroup (new Rect (0,0,300,400),RuntimeServices.op_Addition("mesh # ",num));
+		// Starts at 1, so the first mesh found is never listed.
+		for (int i = 1; RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_LessThan",i,UnityRuntimeServices.GetProperty(meshes, "Length"))); ++i) {
+			// Past 19 rows, labels move to a second column shifted 380 px up, so row 20 lands at y
+			// 20.
+			if (i>19) cols = 1;
+			else cols = 0;
+			UnityRuntimeServices.Invoke(typeof(GUI), "Label", new object[] {new Rect((5 + cols*100), i*20-(cols*380), 100, 20), UnityRuntimeServices.GetProperty(RuntimeServices.GetSlice(this, "meshes", new object[] {i}), "name")}, typeof(MonoBehaviour));
+		}
+		GUI.EndGroup();
+	}
+	
+    public virtual void Main () {
+    }
+}

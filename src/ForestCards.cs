@@ -1,0 +1,68 @@
+using UnityEngine;
+using System.Collections;
+using System;
+using Boo.Lang.Runtime;
+using System.Collections;
+using Boo.Lang.Runtime;
+using UnityScript.Lang;
+
+[Serializable]
+public class ForestCards : MonoBehaviour{
+	public int deckSize = 50;
+	public static int deckcut;
+	public static int uniquecut;
+	public static GameObject[] deckArray = new GameObject[100];
+	public GameObject[] uniqueArray;
+	public static GameObject[] stickArray = new GameObject[5];
+	private int scramble = 1;
+	private Hashtable h = new Hashtable();
+	public static int inHand;
+	
+	public static void RandomizeBuiltinArray (object[] arr) {
+		// Range(0,i) excludes i, so no element stays where it started. This is Sattolo's variant,
+		// not a uniform shuffle.
+		for (int i = arr.Length - 1; i > 0; i += -1) {
+			int r = UnityEngine.Random.Range(0, i);
+			object tmp = arr[i];
+			arr[i] = arr[r];
+			arr[r] = tmp;
+		}
+	}
+	
+	public virtual void Shuffle () {
+		int i = 0;
+		while (i < uniqueArray.Length) {
+			deckArray[i] = uniqueArray[i];
+			i++;
+		}
+		i = uniqueArray.Length;
+		// The remaining slots up to deckSize are filled with random picks from the five stick
+		// cards; deckSize must stay at or below 100.
+		while (i < deckSize) {
+			deckArray[i] = stickArray[UnityEngine.Random.Range(0,5)];
+			i++;
+		}		
+		// Shuffles all 100 slots, so null slots past deckSize mix into the dealt range.
+		RandomizeBuiltinArray (deckArray);
+	}
+	
+	public virtual void CardPick (int player) {
+			// This check is done once, so a large forage total can push deckcut past deckSize.
+			if (deckcut< deckSize){
+				for (int j = 0; RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_LessThan",j,UnityRuntimeServices.GetProperty(typeof(BeaverControl), "forrageTotal"))); ++j) {//gets users number of cards
+				++ForestCards.inHand;
+				++ForestCards.deckcut;
+				}
+			}
+			else Debug.Log("Forest Empty");
+		}
+	
+	public virtual void Start () {
+		Shuffle ();//shuffle
+	}
+	
+    public virtual void Main () {
+        h["hand1"] = (GameObject[]) new GameObject[5];
+        h["hand2"] = (GameObject[]) new GameObject[5];
+    }
+}
