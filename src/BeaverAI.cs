@@ -264,7 +264,7 @@ public class BeaverAI : MonoBehaviour {
 			}
 			// Fuse slider, bomb type and shot path are set per shot from the same attack row, so
 			// all three tables keep four rows of three entries each.
-			Shooter.h[("hSlider" + i)] = ((int[][])h[("timesAI_" + player)])[attack][i];
+			Shooter.h[("hSlider" + i)] = (float)((int[][])h[("timesAI_" + player)])[attack][i];
 			RuntimeServices.SetSlice(BeaverGUI.h[("bombs" + player)], string.Empty, new object[] {
 				i,
 				((int[][])h[("typesAI_" + player)])[attack][i]});
@@ -275,8 +275,8 @@ public class BeaverAI : MonoBehaviour {
 	}
 	public virtual IEnumerator AIGather (int  player) {
 		defenderTargetX = 0;
-		bk script;
-		script = (bk)GameObject.Find("LogCam").GetComponent(typeof(bk));
+		WoodCardDeck script;
+		script = (WoodCardDeck)GameObject.Find("LogCam").GetComponent(typeof(WoodCardDeck));
 		BeaverControl.h[("defendTotal" + player)] = 0;
 		RuntimeServices.SetProperty(script, ("playerShop"), player);
 		script.CardPick(player);
@@ -291,7 +291,7 @@ public class BeaverAI : MonoBehaviour {
 		}
 		// Keeps patching while wood remains, any of the five slots leaks and the game runs. Each
 		// drop is followed by a 2-second wait so the piece can land.
-		while (Convert.ToInt32(UnityRuntimeServices.GetProperty(RuntimeServices.GetSlice(script, "h", new object[] {
+		while (Convert.ToInt32(UnityRuntimeServices.GetProperty(RuntimeServices.GetSlice(script, "PlayerStateTable", new object[] {
 			("woodPile" + player)}), ("length"))) > 0 && (Convert.ToBoolean(RuntimeServices.GetSlice(Pressure.h[("_currentLeak" + player)], string.Empty, new object[] {
 		0})) || Convert.ToBoolean(RuntimeServices.GetSlice(Pressure.h[("_currentLeak" + player)], string.Empty, new object[] {
 		1})) || Convert.ToBoolean(RuntimeServices.GetSlice(Pressure.h[("_currentLeak" + player)], string.Empty, new object[] {
@@ -300,7 +300,7 @@ public class BeaverAI : MonoBehaviour {
 		4}))) && BeaversMain.gameStarted) {
 			for (int i = 0; i < 5; (i)++) {
 				if (Convert.ToBoolean(RuntimeServices.GetSlice(Pressure.h[("_currentLeak" + player)], string.Empty, new object[] {
-					i})) && Convert.ToInt32(UnityRuntimeServices.GetProperty(RuntimeServices.GetSlice(script, "h", new object[] {
+					i})) && Convert.ToInt32(UnityRuntimeServices.GetProperty(RuntimeServices.GetSlice(script, "PlayerStateTable", new object[] {
 					("woodPile" + player)}), ("length"))) > 0) {
 					UnityEngine.Debug.Log("AI wood drop");
 					// The wood is dropped 4 units above the slot's original position.

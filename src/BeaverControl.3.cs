@@ -133,7 +133,7 @@ public partial class BeaverControl : MonoBehaviour {
 		for (var a=0; a<3; a++) {
 			// When deckcut is above 48, forage icons are coloured badGather to warn that gathering
 			// is poor.
-			if (HashGameObject("beaverJob"+player, a).tag == beaverJobList[0] && bk.deckcut > 48) {
+			if (HashGameObject("beaverJob"+player, a).tag == beaverJobList[0] && WoodCardDeck.deckcut > 48) {
 				HashGameObject("beaverJob"+player, a).renderer.material.color = badGather;
 			} else {
 				HashGameObject("beaverJob"+player, a).renderer.material.color = jobDefault;
@@ -263,7 +263,7 @@ public partial class BeaverControl : MonoBehaviour {
 						HashGameObject("beaverArray"+player, a).animation["wipe"].speed = 1.5F;
 					}
 				}
-		       } else if (bk.deckcut > 48 && HashGameObject("beaverJob"+player, a).tag == beaverJobList[0]) {
+		       } else if (WoodCardDeck.deckcut > 48 && HashGameObject("beaverJob"+player, a).tag == beaverJobList[0]) {
 				HashGameObject("beaverJob"+player, a).renderer.material.color = badGather;
 		       } else {
 				HashGameObject("beaverJob"+player, a).renderer.material.color = jobDefault;
@@ -275,7 +275,7 @@ public partial class BeaverControl : MonoBehaviour {
 			if(beavRollover == rn) {
 				for(var a=0; a<3; a++) {
 					
-					if ( bk.deckcut > 48 && HashGameObject("beaverJob"+player, a).tag == beaverJobList[0]) {
+					if ( WoodCardDeck.deckcut > 48 && HashGameObject("beaverJob"+player, a).tag == beaverJobList[0]) {
 						HashGameObject("beaverJob"+player, a).renderer.material.color = badGather;
 					} else {
 						HashGameObject("beaverJob"+player, a).renderer.material.color = jobDefault;
@@ -314,7 +314,7 @@ public partial class BeaverControl : MonoBehaviour {
 				if(Network.isServer) {
 					AttackPositions(1);
 					// Only the server pushes deckcut, raised by the active player's forage total.
-					networkView.RPC("SetDeckcut", RPCMode.Others, HashInt("forrageTotal"+player) + bk.deckcut);
+					networkView.RPC("SetDeckcut", RPCMode.Others, HashInt("forrageTotal"+player) + WoodCardDeck.deckcut);
 				} else {
 					AttackPositions(2);
 				}

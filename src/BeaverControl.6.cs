@@ -322,8 +322,8 @@ public partial class BeaverControl : MonoBehaviour {
 					// Zeroing defendTotal means the next jobs Done skips the defence phase unless
 					// new defenders are added.
 					h[RuntimeServices.op_Addition("defendTotal", BeaversMain.playerTurn)] = 0;
-					bk.cardTimer = Time.time;
-					((bk)GameObject.Find("LogCam").GetComponent("bk")).WoodShop(BeaversMain.playerTurn);
+					WoodCardDeck.cardTimer = Time.time;
+					((WoodCardDeck)GameObject.Find("LogCam").GetComponent("WoodCardDeck")).WoodShop(BeaversMain.playerTurn);
 				}
 				else {
 					if (Network.isServer) {

@@ -12,7 +12,7 @@ public partial class BeaverControl : MonoBehaviour
     {
         if (BeaversMain.DropBeavers)
         {
-            StartCoroutine(SpawnBeavers(BeaversMain.playerTurn));
+            StartCoroutine(BeginTurn(BeaversMain.playerTurn));
         }
         bool b;
         if (BeaversMain.hotseat)
@@ -205,8 +205,8 @@ public partial class BeaverControl : MonoBehaviour
                         attackRound = false;
                         // defendTotal1 is cleared here on both the server and the client path.
                         h[(object) "defendTotal1"] = 0;
-                        bk.cardTimer = Time.time;
-                        ((bk) GameObject.Find("LogCam").GetComponent(typeof(bk))).WoodShop(1);
+                        WoodCardDeck.cardTimer = Time.time;
+                        ((WoodCardDeck) GameObject.Find("LogCam").GetComponent(typeof(WoodCardDeck))).WoodShop(1);
                         networkView.RPC("SetHashVarInt", RPCMode.All, "phaseReady1", 0);
                         BeaversMain.DebugLog(RuntimeServices.InvokeBinaryOperator("op_Addition", "phase 1 = ", h[(object) "phaseReady1"]));
                     }
@@ -353,8 +353,8 @@ public partial class BeaverControl : MonoBehaviour
                     BeaversMain.woodshop = true;
                     attackRound = false;
                     h[(object) "defendTotal1"] = 0;
-                    bk.cardTimer = Time.time;
-                    ((bk) GameObject.Find("LogCam").GetComponent(typeof(bk))).WoodShop(2);
+                    WoodCardDeck.cardTimer = Time.time;
+                    ((WoodCardDeck) GameObject.Find("LogCam").GetComponent(typeof(WoodCardDeck))).WoodShop(2);
                     networkView.RPC("SetHashVarInt", RPCMode.All, "phaseReady2", 0);
                     BeaversMain.DebugLog(RuntimeServices.InvokeBinaryOperator("op_Addition", "phase 2 = ", h[(object) "phaseReady2"]));
                 }

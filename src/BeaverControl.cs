@@ -164,7 +164,7 @@ public partial class BeaverControl : MonoBehaviour
     [RPC]
     public virtual void SetDeckcut(int i)
     {
-        bk.deckcut = i;
+        WoodCardDeck.deckcut = i;
     }
 
     [RPC]

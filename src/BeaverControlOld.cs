@@ -145,7 +145,7 @@ public class BeaverControlOld : MonoBehaviour
     [RPC]
     public virtual void SetDeckcut(int i)
     {
-        bk.deckcut = i;
+        WoodCardDeck.deckcut = i;
     }
     [RPC]
     public virtual void SetHashVarInt(string varName, int i)
@@ -832,7 +832,7 @@ public class BeaverControlOld : MonoBehaviour
                     AttackPositions(1);
                     // The server sends the gather total added to the current deckcut, so the
                     // client's deckcut moves by the number of gatherers.
-                    networkView.RPC("SetDeckcut", RPCMode.Others, (forrageTotal + bk.deckcut));
+                    networkView.RPC("SetDeckcut", RPCMode.Others, (forrageTotal + WoodCardDeck.deckcut));
                 }
                 else
                     AttackPositions(2);
@@ -1368,8 +1368,8 @@ public class BeaverControlOld : MonoBehaviour
                     BeaversMain.woodshop = true;
                     attackRound = false;
                     defendTotal = 0;
-                    bk.cardTimer = Time.time;
-                    GameObject.Find("LogCam").GetComponent<bk>().WoodShop(BeaversMain.playerTurn);
+                    WoodCardDeck.cardTimer = Time.time;
+                    GameObject.Find("LogCam").GetComponent<WoodCardDeck>().WoodShop(BeaversMain.playerTurn);
                 }
                 else
                 {
@@ -1496,8 +1496,8 @@ public class BeaverControlOld : MonoBehaviour
                     BeaversMain.woodshop = true;
                     attackRound = false;
                     defendTotal = 0;
-                    bk.cardTimer = Time.time;
-                    GameObject.Find("LogCam").GetComponent<bk>().WoodShop(1);
+                    WoodCardDeck.cardTimer = Time.time;
+                    GameObject.Find("LogCam").GetComponent<WoodCardDeck>().WoodShop(1);
                     networkView.RPC("SetHashVarInt", RPCMode.All, "phaseReady1", 0);
 
 
@@ -1572,8 +1572,8 @@ public class BeaverControlOld : MonoBehaviour
                     BeaversMain.woodshop = true;
                     attackRound = false;
                     defendTotal = 0;
-                    bk.cardTimer = Time.time;
-                    GameObject.Find("LogCam").GetComponent<bk>().WoodShop(2);
+                    WoodCardDeck.cardTimer = Time.time;
+                    GameObject.Find("LogCam").GetComponent<WoodCardDeck>().WoodShop(2);
                     networkView.RPC("SetHashVarInt", RPCMode.All, "phaseReady2", 0);
                     Debug.Log("phase 2 = " + h["phaseReady2"]);
 

@@ -130,8 +130,8 @@ public class ConnectionGUI : MonoBehaviour {
 		BeaversMain.pressure = false;
 		BeaversMain.woodshop = false;
 		BeaversMain.turnCounter = 1;
-		bk.reshuffle = true;
-		bk.deckcut = 0;
+		WoodCardDeck.reshuffle = true;
+		WoodCardDeck.deckcut = 0;
 		{
 			// Players are numbered 1 and 2, so keys such as "shotTotal1" and "shotTotal2" are
 			// cleared.

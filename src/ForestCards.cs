@@ -49,7 +49,7 @@ public class ForestCards : MonoBehaviour{
 	public virtual void CardPick (int player) {
 			// This check is done once, so a large forage total can push deckcut past deckSize.
 			if (deckcut< deckSize){
-				for (int j = 0; RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_LessThan",j,UnityRuntimeServices.GetProperty(typeof(BeaverControl), "forrageTotal"))); ++j) {//gets users number of cards
+				for (int j = 0; RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_LessThan",j,UnityRuntimeServices.GetProperty(typeof(BeaverControlOld), "forrageTotal"))); ++j) {//gets users number of cards
 				++ForestCards.inHand;
 				++ForestCards.deckcut;
 				}

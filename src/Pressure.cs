@@ -162,8 +162,8 @@ public class Pressure : MonoBehaviour
             ((BeaversMain)(this.gameObject.GetComponent(typeof(BeaversMain))))
               .ResetDam(2);
         }
-        bk.reshuffle = true;
-        bk.deckcut = 0;
+        WoodCardDeck.reshuffle = true;
+        WoodCardDeck.deckcut = 0;
         int playerIndex = 1;
         for (; (playerIndex < 3); playerIndex++) {
             BeaverControl.h[(object)("shotTotal" + playerIndex)] = (object)0;
@@ -173,15 +173,15 @@ public class Pressure : MonoBehaviour
         // The argument is the player whose dam broke, so the other player scores and celebrates.
         if ((player == 1)) {
             BeaversMain.score2++;
-            ((aa)(this.gameObject.GetComponent(typeof(aa))))
-              .StartCoroutine_Auto(((aa)(this.gameObject.GetComponent(typeof(aa))))
+            ((EndGameEvent)(this.gameObject.GetComponent(typeof(EndGameEvent))))
+              .StartCoroutine_Auto(((EndGameEvent)(this.gameObject.GetComponent(typeof(EndGameEvent))))
                 .Celebrate(2, BeaverControl.beaverArray2));
         }
         else
         {
             BeaversMain.score1++;
-            ((aa)(this.gameObject.GetComponent(typeof(aa))))
-              .StartCoroutine_Auto(((aa)(this.gameObject.GetComponent(typeof(aa))))
+            ((EndGameEvent)(this.gameObject.GetComponent(typeof(EndGameEvent))))
+              .StartCoroutine_Auto(((EndGameEvent)(this.gameObject.GetComponent(typeof(EndGameEvent))))
                 .Celebrate(1, BeaverControl.beaverArray1));
         }
     }
@@ -335,8 +335,8 @@ public class Pressure : MonoBehaviour
             // Hotseat does the reset locally in the same order NetCelebrate uses for network play.
             if (BeaversMain.hotseat) {
                 BeaversMain.turnCounter = 1;
-                bk.reshuffle = true;
-                bk.deckcut = 0;
+                WoodCardDeck.reshuffle = true;
+                WoodCardDeck.deckcut = 0;
                 this.CleanTrash();
                 ((ConnectionGUI)(this.gameObject.GetComponent(typeof(ConnectionGUI))))
                   .KillFlies();
@@ -352,15 +352,15 @@ public class Pressure : MonoBehaviour
                 }
                 if ((player == 1)) {
                     BeaversMain.score2++;
-                    ((aa)(this.gameObject.GetComponent(typeof(aa))))
-                      .StartCoroutine_Auto(((aa)(this.gameObject.GetComponent(typeof(aa))))
+                    ((EndGameEvent)(this.gameObject.GetComponent(typeof(EndGameEvent))))
+                      .StartCoroutine_Auto(((EndGameEvent)(this.gameObject.GetComponent(typeof(EndGameEvent))))
                         .Celebrate(2, BeaverControl.beaverArray2));
                 }
                 else
                 {
                     BeaversMain.score1++;
-                    ((aa)(this.gameObject.GetComponent(typeof(aa))))
-                      .StartCoroutine_Auto(((aa)(this.gameObject.GetComponent(typeof(aa))))
+                    ((EndGameEvent)(this.gameObject.GetComponent(typeof(EndGameEvent))))
+                      .StartCoroutine_Auto(((EndGameEvent)(this.gameObject.GetComponent(typeof(EndGameEvent))))
                         .Celebrate(1, BeaverControl.beaverArray1));
                 }
             }

@@ -305,7 +305,7 @@ public partial class Texter : MonoBehaviour {
 			
 		
 		if(move != null)
-			(((words.GetComponentInChildren(typeof(Animation))) as Animation).animation.Play(move));
+			((words.GetComponentInChildren(typeof(Animation))) as Animation).animation.Play(move);
 		
 		if(pause > 0){
 			yield return new WaitForSeconds(pause);
@@ -358,6 +358,32 @@ public partial class Texter : MonoBehaviour {
 	}
 	
 	private Regex caps = new Regex("[A-Z]");
+	
+	/// <summary>
+	/// Lays the text out as letter objects under parent, each letter's mesh taken from alphabet by
+	/// name. Capitals advance by capsOff and small letters by smallsOff; ^ starts a new line.
+	/// </summary>
+	public virtual void Spawn3DText (Vector3 pos, string text, Vector3 offset, GameObject parent, Color color){
+		Vector3 cursor = offset;
+		for(int i=0; i<text.Length; i++){
+			string c = text.Substring(i, 1);
+			if(c == "^"){
+				cursor = new Vector3(offset.x, cursor.y + capsOff.x, offset.z);
+				continue;
+			}
+			Vector3 step = caps.IsMatch(c) ? capsOff : smallsOff;
+			Mesh shape = System.Array.Find(alphabet, m => m.name == c);
+			if(shape != null){
+				letter3D = (GameObject)Instantiate(letter, pos, Quaternion.identity);
+				((MeshFilter)letter3D.GetComponent(typeof(MeshFilter))).mesh = shape;
+				letter3D.renderer.material.color = color;
+				letter3D.transform.parent = parent.transform;
+				letter3D.transform.localPosition = cursor;
+				zStart[i % zStart.Length] = cursor.z;
+			}
+			cursor += step;
+		}
+	}
 	
 	
 	/// <summary>

@@ -71,7 +71,7 @@ public partial class TexterOld : MonoBehaviour {
 	
 		if(move != null)
 			for(int i=0; i<exclamation.Length; i++){
-				(((exclamation[i].GetComponentInChildren(typeof(Animation))) as Animation).animation.Play(move));
+				((exclamation[i].GetComponentInChildren(typeof(Animation))) as Animation).animation.Play(move);
 				yield return new WaitForSeconds(pause);
 				Component[] children = exclamation[i].GetComponentsInChildren(typeof(Renderer));
 				alf[i] = 1; 
@@ -93,6 +93,31 @@ public partial class TexterOld : MonoBehaviour {
 				
 	}
 	
+	
+	/// <summary>
+	/// Lays the text out as letter objects under parent, each letter's mesh taken from alphabet by
+	/// name, one unit apart; ^ starts a new line.
+	/// </summary>
+	public virtual void Spawn3DText (Vector3 pos, string text, Vector3 offset, GameObject parent, Color color){
+		Vector3 cursor = offset;
+		for(int i=0; i<text.Length; i++){
+			string c = text.Substring(i, 1);
+			if(c == "^"){
+				cursor = new Vector3(offset.x, cursor.y - 1, offset.z);
+				continue;
+			}
+			Mesh shape = System.Array.Find(alphabet, m => m.name == c);
+			if(shape != null){
+				letter3D = (GameObject)Instantiate(letter, pos, Quaternion.identity);
+				((MeshFilter)letter3D.GetComponent(typeof(MeshFilter))).mesh = shape;
+				letter3D.renderer.material.color = color;
+				letter3D.transform.parent = parent.transform;
+				letter3D.transform.localPosition = cursor;
+				zStart[i % zStart.Length] = cursor.z;
+			}
+			cursor += new Vector3(-1, 0, 0);
+		}
+	}
 	
 	/// <summary>
 	/// Removes entry i from both arrays so they stay the same length and in step.

@@ -12,25 +12,25 @@ public class TreeTrigger : MonoBehaviour {
 	/// </summary>
 	public virtual void TreeFall (int tree){
 		if(tree == 0){
-			aa.TreeArray[tree].animation.Play("LeftTree");
-			aa.TreeArray[tree].animation["LeftTree"].speed = treeSpeed;
+			EndGameEvent.TreeArray[tree].animation.Play("LeftTree");
+			EndGameEvent.TreeArray[tree].animation["LeftTree"].speed = treeSpeed;
 		}
 		else{
-			aa.TreeArray[tree].animation.Play("RightTree");
-			aa.TreeArray[tree].animation["RightTree"].speed = treeSpeed;
+			EndGameEvent.TreeArray[tree].animation.Play("RightTree");
+			EndGameEvent.TreeArray[tree].animation["RightTree"].speed = treeSpeed;
 		}
 	}
 	
 	/// <summary>
-	/// chipper is an index into aa.ChipArray. Emission continues until ChipBlastOff is called with
+	/// chipper is an index into EndGameEvent.ChipArray. Emission continues until ChipBlastOff is called with
 	/// the same index.
 	/// </summary>
 	public virtual void ChipBlastOn (int chipper){
-		aa.ChipArray[chipper].particleEmitter.emit = true;		
+		EndGameEvent.ChipArray[chipper].particleEmitter.emit = true;		
 	}
 	
 	
 	public virtual void ChipBlastOff (int chipper){
-		aa.ChipArray[chipper].particleEmitter.emit = false;		
+		EndGameEvent.ChipArray[chipper].particleEmitter.emit = false;		
 	}
 }

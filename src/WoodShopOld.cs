@@ -372,7 +372,7 @@ public class WoodShopOld : MonoBehaviour
         // deckcut is static, so both players draw in turn from one shared deck.
         if (deckcut < deckSize)
             {
-            for (var i = 0; i < BeaverControl.forrageTotal; i++)
+            for (var i = 0; i < BeaverControlOld.forrageTotal; i++)
             {
                 var woodArray = new UnityScript.Lang.Array(PlayerState[("woodPile" + player)]);
                 woodArray.Push((GameObject)Instantiate(deckArray[deckcut], new Vector3(53.8F, -7.3F, 38.9F), Quaternion.identity));
@@ -390,8 +390,8 @@ public class WoodShopOld : MonoBehaviour
         } else Debug.Log("Forest Empty");
         // newCards drives the card display in OnGUI. Zeroing forrageTotal means a second CardPick
         // call deals nothing until it is set again.
-        newCards = BeaverControl.forrageTotal;
-        BeaverControl.forrageTotal = 0;
+        newCards = BeaverControlOld.forrageTotal;
+        BeaverControlOld.forrageTotal = 0;
     }
     public void Start()
     {

@@ -1,0 +1,606 @@
+// Plain stand-in for the game engine (UnityEngine), part 2: the transform tree, camera rays,
+// plain box physics, and the state-only components (animation, audio, renderers, meshes, text,
+// lines, particles, lights). Own code written from the calls in src/; no renderer.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public sealed class Transform : Component, IEnumerable
+    {
+        Transform _parent;
+        internal readonly List<Transform> children = new List<Transform>();
+        public Vector3 localPosition;
+        public Quaternion localRotation = Quaternion.identity;
+        public Vector3 localScale = new Vector3(1, 1, 1);
+
+        internal Transform[] Children() { return children.ToArray(); }
+        public IEnumerator GetEnumerator() { return Children().GetEnumerator(); }
+        public int childCount { get { return children.Count; } }
+        public Transform GetChild(int index) { return children[index]; }
+
+        public Transform parent
+        {
+            get { return _parent; }
+            set
+            {
+                Vector3 p = position, s = lossyScale;
+                Quaternion r = rotation;
+                SetParentLocal(value);
+                position = p;
+                rotation = r;
+                Vector3 ps = value ? value.lossyScale : new Vector3(1, 1, 1);
+                localScale = new Vector3(Div(s.x, ps.x), Div(s.y, ps.y), Div(s.z, ps.z));
+            }
+        }
+        static float Div(float a, float b) { return b == 0 ? a : a / b; }
+        internal void SetParentLocal(Transform value)
+        {
+            if (_parent) _parent.children.Remove(this);
+            _parent = value;
+            if (value) value.children.Add(this);
+        }
+        public Transform root { get { var t = this; while (t._parent) t = t._parent; return t; } }
+
+        public Vector3 position
+        {
+            get { return _parent ? _parent.TransformPoint(localPosition) : localPosition; }
+            set { localPosition = _parent ? _parent.InverseTransformPoint(value) : value; }
+        }
+        public Quaternion rotation
+        {
+            get { return _parent ? _parent.rotation * localRotation : localRotation; }
+            set { localRotation = _parent ? Inverse(_parent.rotation) * value : value; }
+        }
+        public Vector3 lossyScale
+        {
+            get { return _parent ? Vector3.Scale(_parent.lossyScale, localScale) : localScale; }
+        }
+        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
+        public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
+        public Vector3 forward { get { return rotation * Vector3.forward; } }
+        public Vector3 right { get { return rotation * Vector3.right; } }
+        public Vector3 up { get { return rotation * Vector3.up; } }
+
+        internal static Quaternion Inverse(Quaternion q) { return new Quaternion(-q.x, -q.y, -q.z, q.w); }
+        internal static Quaternion AngleAxis(float angle, Vector3 axis)
+        {
+            axis = axis.normalized;
+            float h = angle * Mathf.Deg2Rad / 2, s = Mathf.Sin(h);
+            return new Quaternion(axis.x * s, axis.y * s, axis.z * s, Mathf.Cos(h));
+        }
+
+        public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
+        public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
+        public Vector3 InverseTransformPoint(Vector3 p)
+        {
+            Vector3 local = Inverse(rotation) * (p - position), s = lossyScale;
+            return new Vector3(Div(local.x, s.x), Div(local.y, s.y), Div(local.z, s.z));
+        }
+        public Vector3 InverseTransformDirection(Vector3 d) { return Inverse(rotation) * d; }
+
+        public void Translate(Vector3 d) { position += rotation * d; }
+        public void Rotate(Vector3 euler) { Rotate(euler, Space.Self); }
+        public void Rotate(Vector3 euler, Space space)
+        {
+            var q = Quaternion.Euler(euler);
+            rotation = space == Space.Self ? rotation * q : q * rotation;
+        }
+        public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
+        public void Rotate(Vector3 axis, float angle) { rotation = rotation * AngleAxis(angle, axis); }
+        public void RotateAround(Vector3 point, Vector3 axis, float angle)
+        {
+            var q = AngleAxis(angle, axis);
+            position = point + q * (position - point);
+            rotation = q * rotation;
+        }
+        public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
+        public void LookAt(Vector3 point) { LookAt(point, Vector3.up); }
+        public void LookAt(Vector3 point, Vector3 worldUp)
+        {
+            var d = point - position;
+            if (d.sqrMagnitude > 0) rotation = Quaternion.LookRotation(d, worldUp);
+        }
+
+        // A child by name, or a path of names separated by '/'.
+        public Transform Find(string name)
+        {
+            var t = this;
+            foreach (var part in name.Split('/'))
+            {
+                t = t.children.FirstOrDefault(c => c.gameObject.name == part && !c.destroyed);
+                if (t == null) return null;
+            }
+            return t;
+        }
+        public Transform FindChild(string name) { return Find(name); }
+        public bool IsChildOf(Transform p) { for (var t = this; t; t = t._parent) if (t == p) return true; return false; }
+    }
+
+    public sealed class Camera : Behaviour
+    {
+        public float fieldOfView = 60, depth, nearClipPlane = 0.3f, farClipPlane = 1000;
+        public int cullingMask = -1;
+        public RenderTexture targetTexture;
+
+        public static Camera main
+        {
+            get
+            {
+                foreach (var go in Scene.objects)
+                    if (go.active && !go.destroyed && go.tag == "MainCamera")
+                    {
+                        var c = go.GetComponent<Camera>();
+                        if (c && c.enabled) return c;
+                    }
+                return null;
+            }
+        }
+
+        // A perspective ray through a screen point (y from the bottom).
+        public Ray ScreenPointToRay(Vector3 p)
+        {
+            float t = Mathf.Tan(fieldOfView * Mathf.Deg2Rad / 2), aspect = (float)Screen.width / Screen.height;
+            var local = new Vector3((2 * p.x / Screen.width - 1) * t * aspect, (2 * p.y / Screen.height - 1) * t, 1);
+            return new Ray(transform.position, transform.rotation * local);
+        }
+        public Vector3 WorldToScreenPoint(Vector3 w)
+        {
+            var l = Transform.Inverse(transform.rotation) * (w - transform.position);
+            float t = Mathf.Tan(fieldOfView * Mathf.Deg2Rad / 2), aspect = (float)Screen.width / Screen.height;
+            return new Vector3((l.x / (l.z * t * aspect) + 1) * Screen.width / 2, (l.y / (l.z * t) + 1) * Screen.height / 2, l.z);
+        }
+    }
+
+    public enum CollisionDetectionMode { Discrete, Continuous, ContinuousDynamic }
+    public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+
+    public sealed class Rigidbody : Component
+    {
+        Vector3 _velocity;
+        bool _isKinematic;
+        internal bool sleeping, settled;
+        public Vector3 angularVelocity;
+        public float drag, angularDrag = 0.05f, mass = 1;
+        public bool useGravity = true, freezeRotation;
+        public CollisionDetectionMode collisionDetectionMode;
+
+        public Vector3 velocity { get { return _velocity; } set { _velocity = value; if (value.sqrMagnitude > 0) sleeping = false; settled = true; } }
+        public bool isKinematic { get { return _isKinematic; } set { if (_isKinematic && !value) settled = false; _isKinematic = value; } }
+        public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
+        public void AddForce(Vector3 force, ForceMode mode)
+        {
+            float dt = mode == ForceMode.Force || mode == ForceMode.Acceleration ? Time.fixedDeltaTime : 1;
+            float m = mode == ForceMode.Force || mode == ForceMode.Impulse ? mass : 1;
+            velocity += force * (dt / m);
+        }
+        // Pushes the body away from the explosion, weaker with distance, nothing past the radius.
+        public void AddExplosionForce(float force, Vector3 at, float radius) { AddExplosionForce(force, at, radius, 0); }
+        // The upwards modifier moves the centre down for the direction only, so bodies are lifted more.
+        public void AddExplosionForce(float force, Vector3 at, float radius, float upwardsModifier)
+        {
+            var d = transform.position - at;
+            float dist = d.magnitude;
+            if (dist > radius) return;
+            d.y += upwardsModifier;
+            velocity += (d.sqrMagnitude > 0 ? d.normalized : Vector3.up) * (force * (1 - dist / radius) / mass);
+        }
+        public void Sleep() { sleeping = true; _velocity = Vector3.zero; }
+        public void WakeUp() { sleeping = false; }
+        public bool IsSleeping() { return sleeping; }
+    }
+
+    public class Collider : Component
+    {
+        public bool enabled = true, isTrigger;
+        public Rigidbody attachedRigidbody
+        {
+            get { for (var t = transform; t; t = t.parent) { var r = t.GetComponent<Rigidbody>(); if (r) return r; } return null; }
+        }
+        public virtual Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
+    }
+
+    public sealed class BoxCollider : Collider
+    {
+        public Vector3 center, size = new Vector3(1, 1, 1);
+        public override Bounds bounds
+        {
+            get
+            {
+                var s = transform.lossyScale;
+                return new Bounds(transform.TransformPoint(center), new Vector3(Mathf.Abs(s.x * size.x), Mathf.Abs(s.y * size.y), Mathf.Abs(s.z * size.z)));
+            }
+        }
+    }
+    public sealed class SphereCollider : Collider { }
+    public sealed class MeshCollider : Collider { }
+
+    public struct ContactPoint
+    {
+        public Vector3 point, normal;
+        public Collider thisCollider, otherCollider;
+    }
+
+    public sealed class Collision
+    {
+        public Collider collider;
+        public ContactPoint[] contacts;
+        public Vector3 relativeVelocity;
+        public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
+        public Transform transform { get { var r = rigidbody; return r ? r.transform : collider.transform; } }
+        public GameObject gameObject { get { return transform.gameObject; } }
+    }
+
+    public struct RaycastHit
+    {
+        public Vector3 point, normal;
+        public float distance;
+        public Collider collider;
+        public Transform transform { get { return collider ? collider.transform : null; } }
+        public Rigidbody rigidbody { get { return collider ? collider.attachedRigidbody : null; } }
+    }
+
+    public struct LayerMask
+    {
+        public int value;
+        public static implicit operator int(LayerMask m) { return m.value; }
+        public static implicit operator LayerMask(int v) { return new LayerMask { value = v }; }
+    }
+
+    // Plain physics: gravity and velocity for awake non-kinematic bodies, axis-aligned boxes,
+    // enter messages on new overlaps, no bouncing. A body that runs into something static, kinematic
+    // or resting stops there and rests; a resting body it hits takes a share of its momentum.
+    public static class Physics
+    {
+        public static Vector3 gravity = new Vector3(0, -9.81f, 0);
+        static HashSet<long> touching = new HashSet<long>();
+        const float Touch = 0.01f;
+
+        internal static void Reset() { touching = new HashSet<long>(); }
+
+        static IEnumerable<Collider> Live()
+        {
+            foreach (var go in Scene.objects)
+                if (go.active && !go.destroyed)
+                    foreach (var c in go.components)
+                        if (c is Collider && ((Collider)c).enabled && !c.destroyed) yield return (Collider)c;
+        }
+        static bool Overlap(Bounds a, Bounds b, float grow)
+        {
+            Vector3 d = a.center - b.center, e = a.extents + b.extents;
+            return Mathf.Abs(d.x) < e.x + grow && Mathf.Abs(d.y) < e.y + grow && Mathf.Abs(d.z) < e.z + grow;
+        }
+
+        internal static void Simulate(float dt)
+        {
+            var colliders = Live().ToList();
+            foreach (var body in colliders.Select(c => c.attachedRigidbody).Where(b => b).Distinct().ToList())
+            {
+                if (body.isKinematic || body.sleeping || !body.gameObject.active) continue;
+                if (!body.settled)
+                {
+                    // A new or released body that touches something at rest stays where it is.
+                    body.settled = true;
+                    var own = colliders.Where(c => c.attachedRigidbody == body && !c.isTrigger).ToList();
+                    if (body.velocity.sqrMagnitude == 0 && own.Any(o => colliders.Any(c => !c.isTrigger && c.attachedRigidbody != body && Overlap(o.bounds, c.bounds, Touch))))
+                    { body.sleeping = true; continue; }
+                }
+                var v = body.velocity;
+                if (body.useGravity) v += gravity * dt;
+                v *= Mathf.Max(0, 1 - body.drag * dt);
+                body.velocity = v;
+                body.transform.position += v * dt;
+                if (!body.freezeRotation && body.angularVelocity.sqrMagnitude > 0)
+                    body.transform.rotation = Transform.AngleAxis(body.angularVelocity.magnitude * dt * Mathf.Rad2Deg, body.angularVelocity) * body.transform.rotation;
+            }
+            var now = new HashSet<long>();
+            var events = new List<Collider[]>();
+            for (int i = 0; i < colliders.Count; i++)
+                for (int j = i + 1; j < colliders.Count; j++)
+                {
+                    Collider a = colliders[i], b = colliders[j];
+                    Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
+                    if ((!ra && !rb) || (ra && ra == rb)) continue;
+                    if (!Overlap(a.bounds, b.bounds, 0)) continue;
+                    long key = Key(a, b);
+                    now.Add(key);
+                    if (!touching.Contains(key)) events.Add(new[] { a, b });
+                }
+            touching = now;
+            foreach (var e in events) Enter(e[0], e[1]);
+        }
+        static long Key(Collider a, Collider b)
+        {
+            long x = a.GetInstanceID(), y = b.GetInstanceID();
+            return x < y ? (x << 32) ^ (uint)y : (y << 32) ^ (uint)x;
+        }
+        static bool Moving(Rigidbody r) { return r && !r.isKinematic && !r.sleeping; }
+
+        static void Enter(Collider a, Collider b)
+        {
+            if (a.destroyed || b.destroyed) return;
+            Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
+            if (a.isTrigger || b.isTrigger)
+            {
+                Send(a.gameObject, ra, "OnTriggerEnter", b);
+                Send(b.gameObject, rb, "OnTriggerEnter", a);
+                return;
+            }
+            if (!Moving(ra) && !Moving(rb)) return;
+            Vector3 va = ra ? ra.velocity : Vector3.zero, vb = rb ? rb.velocity : Vector3.zero;
+            if (Moving(ra) && !Moving(rb)) Stop(ra, rb);
+            else if (Moving(rb) && !Moving(ra)) Stop(rb, ra);
+            Send(a.gameObject, ra, "OnCollisionEnter", Hit(a, b, va - vb));
+            Send(b.gameObject, rb, "OnCollisionEnter", Hit(b, a, vb - va));
+        }
+        static void Stop(Rigidbody mover, Rigidbody other)
+        {
+            var v = mover.velocity;
+            mover.Sleep();
+            if (other && !other.isKinematic) other.velocity = v * (mover.mass / (mover.mass + other.mass));
+        }
+        static Collision Hit(Collider self, Collider other, Vector3 relative)
+        {
+            Bounds s = self.bounds, o = other.bounds;
+            var point = o.ClosestPoint(s.center);
+            var n = s.center - point;
+            return new Collision
+            {
+                collider = other,
+                relativeVelocity = relative,
+                contacts = new[] { new ContactPoint { point = point, normal = n.sqrMagnitude > 0 ? n.normalized : Vector3.up, thisCollider = self, otherCollider = other } }
+            };
+        }
+        static void Send(GameObject go, Rigidbody body, string message, object arg)
+        {
+            go.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);
+            if (body && body.gameObject != go) body.gameObject.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);
+        }
+
+        public static bool Raycast(Vector3 origin, Vector3 direction, float distance) { RaycastHit h; return Raycast(new Ray(origin, direction), out h, distance, -1); }
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float distance) { return Raycast(new Ray(origin, direction), out hit, distance, -1); }
+        public static bool Raycast(Ray ray, out RaycastHit hit) { return Raycast(ray, out hit, Mathf.Infinity, -1); }
+        public static bool Raycast(Ray ray, out RaycastHit hit, float distance) { return Raycast(ray, out hit, distance, -1); }
+        // The nearest box the ray enters within the distance, on the layers of the mask (never layer 2).
+        public static bool Raycast(Ray ray, out RaycastHit hit, float distance, int layerMask)
+        {
+            hit = new RaycastHit();
+            float best = distance;
+            bool found = false;
+            foreach (var c in Live())
+            {
+                if (c.gameObject.layer == 2 || (layerMask & (1 << c.gameObject.layer)) == 0) continue;
+                float t;
+                Vector3 n;
+                if (Slab(ray, c.bounds, out t, out n) && t <= best)
+                {
+                    best = t;
+                    found = true;
+                    hit = new RaycastHit { point = ray.origin + ray.direction * t, normal = n, distance = t, collider = c };
+                }
+            }
+            return found;
+        }
+        static bool Slab(Ray ray, Bounds b, out float hitT, out Vector3 normal)
+        {
+            float tmin = 0, tmax = float.MaxValue;
+            normal = Vector3.up;
+            hitT = 0;
+            for (int i = 0; i < 3; i++)
+            {
+                float o = ray.origin[i], d = ray.direction[i], lo = b.min[i], hi = b.max[i];
+                if (Mathf.Abs(d) < 1e-8f) { if (o < lo || o > hi) return false; continue; }
+                float t1 = (lo - o) / d, t2 = (hi - o) / d;
+                var n = Vector3.zero;
+                n[i] = d > 0 ? -1 : 1;
+                if (t1 > t2) { var x = t1; t1 = t2; t2 = x; }
+                if (t1 > tmin) { tmin = t1; normal = n; }
+                tmax = Mathf.Min(tmax, t2);
+                if (tmin > tmax) return false;
+            }
+            hitT = tmin;
+            return true;
+        }
+        public static Collider[] OverlapSphere(Vector3 position, float radius)
+        {
+            return Live().Where(c => (c.bounds.ClosestPoint(position) - position).sqrMagnitude <= radius * radius).ToArray();
+        }
+    }
+
+    // State only: what is playing, queued, and for how long.
+    public sealed class Animation : Behaviour, IEnumerable
+    {
+        public AnimationClip clip;
+        public bool playAutomatically = true;
+        public WrapMode wrapMode;
+        public string playing;
+        internal readonly List<string> queue = new List<string>();
+        Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
+
+        internal override Component CloneFor(GameObject owner)
+        {
+            var a = (Animation)base.CloneFor(owner);
+            a.states = states.ToDictionary(p => p.Key, p => new AnimationState { name = p.Key, clip = p.Value.clip, speed = p.Value.speed, wrapMode = p.Value.wrapMode });
+            return a;
+        }
+        public bool Play() { return Play(clip ? clip.name : ""); }
+        public bool Play(string animation) { playing = animation; this[animation].time = 0; queue.Clear(); return true; }
+        public bool Play(string animation, PlayMode mode) { return Play(animation); }
+        public void PlayQueued(string animation) { PlayQueued(animation, QueueMode.CompleteOthers); }
+        public void PlayQueued(string animation, QueueMode mode) { if (playing == null || mode == QueueMode.PlayNow) Play(animation); else queue.Add(animation); }
+        public void CrossFade(string animation) { Play(animation); }
+        public void Stop() { playing = null; queue.Clear(); }
+        public void Stop(string animation) { if (playing == animation) Stop(); }
+        public bool IsPlaying(string animation) { return playing == animation; }
+        public bool isPlaying { get { return playing != null; } }
+        public void AddClip(AnimationClip c, string newName) { this[newName].clip = c; }
+        public AnimationState this[string name]
+        {
+            get
+            {
+                AnimationState s;
+                if (!states.TryGetValue(name, out s)) states[name] = s = new AnimationState { name = name, clip = clip && clip.name == name ? clip : null };
+                return s;
+            }
+        }
+        public IEnumerator GetEnumerator() { return states.Values.ToList().GetEnumerator(); }
+        internal void Advance(float dt)
+        {
+            if (playing == null || !enabled) return;
+            var s = this[playing];
+            s.time += dt * s.speed;
+            var mode = s.wrapMode != WrapMode.Default ? s.wrapMode : s.clip ? s.clip.wrapMode : wrapMode;
+            if (s.time >= s.length && mode != WrapMode.Loop && mode != WrapMode.PingPong && mode != WrapMode.ClampForever)
+            {
+                playing = null;
+                if (queue.Count > 0) { var next = queue[0]; queue.RemoveAt(0); var rest = queue.ToList(); Play(next); queue.AddRange(rest); }
+            }
+        }
+    }
+    public sealed class AnimationState
+    {
+        public string name;
+        public AnimationClip clip;
+        public float speed = 1, time;
+        public WrapMode wrapMode;
+        public float length { get { return clip ? clip.length : 1; } }
+    }
+    public enum WrapMode { Default, Once, Loop, PingPong, ClampForever }
+    public enum PlayMode { StopSameLayer, StopAll }
+    public enum QueueMode { CompleteOthers, PlayNow }
+    public sealed class AnimationClip : Object
+    {
+        public float length = 1;
+        public WrapMode wrapMode;
+    }
+
+    public sealed class AudioClip : Object
+    {
+        public float length = 1;
+    }
+    public sealed class AudioSource : Behaviour
+    {
+        public AudioClip clip;
+        public float volume = 1, pitch = 1;
+        public bool loop, playOnAwake = true, isPlaying;
+        public void Play() { isPlaying = clip != null; }
+        public void Stop() { isPlaying = false; }
+        public void PlayOneShot(AudioClip c) { }
+    }
+    public sealed class AudioListener : Behaviour
+    {
+        public static float volume = 1;
+    }
+
+    public class Texture : Object
+    {
+        public int width, height;
+    }
+    public sealed class Texture2D : Texture
+    {
+        public Texture2D(int width, int height) { this.width = width; this.height = height; }
+    }
+    public sealed class RenderTexture : Texture { }
+    public sealed class Shader : Object
+    {
+        public static Shader Find(string name) { return new Shader { name = name }; }
+    }
+    public sealed class Material : Object
+    {
+        public Color color = new Color(1, 1, 1, 1);
+        public Texture mainTexture;
+        public Shader shader;
+        readonly Dictionary<string, object> props = new Dictionary<string, object>();
+        public Material() { }
+        public Material(Material source) { name = source.name; color = source.color; mainTexture = source.mainTexture; shader = source.shader; }
+        public void SetTexture(string propertyName, Texture texture) { props[propertyName] = texture; if (propertyName == "_MainTex") mainTexture = texture; }
+        public void SetColor(string propertyName, Color c) { props[propertyName] = c; if (propertyName == "_Color") color = c; }
+    }
+    public sealed class Mesh : Object
+    {
+        public Vector3[] vertices = new Vector3[0], normals = new Vector3[0];
+        public int[] triangles = new int[0];
+        public Bounds bounds;
+    }
+    public sealed class MeshFilter : Component
+    {
+        public Mesh sharedMesh;
+        public Mesh mesh { get { return sharedMesh; } set { sharedMesh = value; } }
+    }
+
+    public class Renderer : Component
+    {
+        public bool enabled = true;
+        Material _material;
+        public Material sharedMaterial;
+        // Each renderer gets its own copy of the shared material the first time it is asked for it.
+        public Material material
+        {
+            get { if (_material == null) _material = sharedMaterial != null ? new Material(sharedMaterial) : new Material(); return _material; }
+            set { _material = value; }
+        }
+        public Material[] materials { get { return new[] { material }; } set { material = value.Length > 0 ? value[0] : null; } }
+        public virtual Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
+        internal override Component CloneFor(GameObject owner)
+        {
+            var r = (Renderer)base.CloneFor(owner);
+            if (_material != null) r._material = new Material(_material);
+            return r;
+        }
+    }
+    public sealed class MeshRenderer : Renderer
+    {
+        // A text mesh's renderer grows with its longest line, so text measuring code works.
+        public override Bounds bounds
+        {
+            get
+            {
+                var tm = GetComponent<TextMesh>();
+                if (tm == null) return base.bounds;
+                var lines = (tm.text ?? "").Split('\n');
+                float w = lines.Max(l => l.Length) * tm.characterSize * 0.1f * tm.fontSize / 10f, h = lines.Length * tm.characterSize * 0.1f * tm.fontSize / 10f;
+                return new Bounds(transform.position, Vector3.Scale(transform.lossyScale, new Vector3(w, h, 0)));
+            }
+        }
+    }
+    public sealed class SkinnedMeshRenderer : Renderer
+    {
+        public Mesh sharedMesh;
+    }
+    public sealed class LineRenderer : Renderer
+    {
+        public bool useWorldSpace = true;
+        public Vector3[] points = new Vector3[0];
+        public float startWidth, endWidth;
+        public Color startColor, endColor;
+        public void SetVertexCount(int count) { Array.Resize(ref points, count); }
+        public void SetPosition(int index, Vector3 position) { points[index] = position; }
+        public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
+        public void SetColors(Color start, Color end) { startColor = start; endColor = end; }
+        internal override Component CloneFor(GameObject owner) { var l = (LineRenderer)base.CloneFor(owner); l.points = (Vector3[])points.Clone(); return l; }
+    }
+    public sealed class TextMesh : Component
+    {
+        public string text = "";
+        public float characterSize = 1;
+        public int fontSize = 10;
+        public Color color = new Color(1, 1, 1, 1);
+    }
+    public sealed class ParticleEmitter : Component
+    {
+        public bool emit = true, enabled = true;
+    }
+    public sealed class ParticleAnimator : Component
+    {
+        public Vector3 force;
+        public bool autodestruct;
+    }
+    public sealed class Light : Behaviour
+    {
+        public int cullingMask = -1;
+        public Color color = new Color(1, 1, 1, 1);
+        public float intensity = 1;
+    }
+}
