@@ -142,6 +142,15 @@ public class BeaversMain : MonoBehaviour
 	}
 
 	/// <summary>
+	/// The game opens on the reset state (signature, "dam beavers", music, butterflies), which only
+	/// ConnectionGUI.ResetGame makes.
+	/// </summary>
+	public virtual void Start()
+	{
+		((ConnectionGUI)GetComponent(typeof(ConnectionGUI))).ResetGame();
+	}
+
+	/// <summary>
 	/// Records the dam's pieces with their positions and rotations. The positions go into poss
 	/// itself when it has the right length, so a reference already handed out stays valid.
 	/// </summary>

@@ -47,7 +47,9 @@ namespace UnityEngine
                     if (type.IsAssignableFrom(typeof(GameObject))) found.Add(go);
                     foreach (var c in go.components) if (type.IsInstanceOfType(c) && !c.destroyed) found.Add(c);
                 }
-            return found.ToArray();
+            var typed = Array.CreateInstance(type, found.Count);
+            for (int i = 0; i < found.Count; i++) typed.SetValue(found[i], i);
+            return (Object[])typed;
         }
         public static Object FindObjectOfType(Type type) { return FindObjectsOfType(type).FirstOrDefault(); }
         public static void DontDestroyOnLoad(Object o) { }

@@ -1,0 +1,97 @@
+// The start: builds the scene by code, then does the engine's part for typed input lines and
+// prints the log lines and, when they change, the GUI controls drawn.
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+
+public static class Program
+{
+    const string Help = @"commands (one a line; screen points have y from the top, as the printed rects):
+  point X Y | point NAME     pointer to a screen point, or onto a named scene object
+  down | up | click          mouse button 0 (click = down, frame, up, frame)
+  key Escape|Return|...      a key press
+  type TEXT                  text for the field clicked last
+  axis NAME VALUE            a mouse axis for one frame (Mouse X, Mouse Y, Mouse ScrollWheel)
+  frames N | seconds S       run frames (0.02 s each)
+  join | leave               the other network peer joins or leaves
+  gui | sent | quit          show the screen, show what went to the other peer, stop";
+
+    public static void Main(string[] args)
+    {
+        NewScene();
+        EngineHost.onLog = line => Console.WriteLine("log: " + line);
+        Console.WriteLine(Help);
+        string shown = null, line;
+        EngineHost.Step();
+        while ((line = Console.ReadLine()) != null)
+        {
+            line = line.Trim();
+            if (line == "" || line.StartsWith("#")) continue;
+            Console.WriteLine("> " + line);
+            if (line == "quit") break;
+            try { Do(line); }
+            catch (Exception e) { Console.WriteLine("?? " + e.Message); }
+            var screen = Screen();
+            if (screen != shown || line == "gui") { Console.WriteLine(screen); shown = screen; }
+        }
+    }
+
+    // A fresh engine, the data folder from the BEAVERS_DATA setting (never the repository), the scene.
+    public static void NewScene()
+    {
+        EngineHost.Reset();
+        Application.dataPath = Environment.GetEnvironmentVariable("BEAVERS_DATA") ?? Path.Combine(Path.GetTempPath(), "beavers-data");
+        Directory.CreateDirectory(Application.dataPath);
+        BeaverScene.Build();
+    }
+
+    static string Screen()
+    {
+        return "screen:\n" + string.Join("\n", GUIHost.Controls.Select(c => "  " + GUIHost.Describe(c)));
+    }
+
+    static float F(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
+
+    static void Do(string line)
+    {
+        var words = line.Split(new[] { ' ' }, 2);
+        string arg = words.Length > 1 ? words[1] : "";
+        var parts = arg.Split(' ');
+        switch (words[0])
+        {
+            case "point":
+                float x, y;
+                if (parts.Length == 2 && float.TryParse(parts[0], NumberStyles.Float, CultureInfo.InvariantCulture, out x) && float.TryParse(parts[1], NumberStyles.Float, CultureInfo.InvariantCulture, out y))
+                    EngineHost.Pointer(x, UnityEngine.Screen.height - y);
+                else
+                {
+                    var go = GameObject.Find(arg);
+                    if (!go) throw new ArgumentException("no object " + arg);
+                    var p = Camera.main.WorldToScreenPoint(go.transform.position);
+                    EngineHost.Pointer(p.x, p.y);
+                    Console.WriteLine("pointer at " + p.x.ToString("0") + " " + (UnityEngine.Screen.height - p.y).ToString("0"));
+                }
+                EngineHost.Step();
+                break;
+            case "down": EngineHost.MouseDown(); EngineHost.Step(); break;
+            case "up": EngineHost.MouseUp(); EngineHost.Step(); break;
+            case "click": EngineHost.MouseDown(); EngineHost.Step(); EngineHost.MouseUp(); EngineHost.Step(); break;
+            case "key": EngineHost.Key((KeyCode)Enum.Parse(typeof(KeyCode), arg, true)); EngineHost.Step(); break;
+            case "type": GUIHost.Type(arg); EngineHost.Step(); break;
+            case "axis":
+                int cut = arg.LastIndexOf(' ');
+                EngineHost.Axis(arg.Substring(0, cut), F(arg.Substring(cut + 1)));
+                EngineHost.Step();
+                break;
+            case "frames": for (int i = int.Parse(arg); i > 0; i--) EngineHost.Step(); break;
+            case "seconds": EngineHost.Run(F(arg)); break;
+            case "join": Network.PeerJoins(); EngineHost.Step(); break;
+            case "leave": Network.PeerLeaves(); EngineHost.Step(); break;
+            case "sent": foreach (var s in Network.sent) Console.WriteLine("sent: " + s); break;
+            case "gui": break;
+            default: throw new ArgumentException("unknown command; " + Help);
+        }
+    }
+}
