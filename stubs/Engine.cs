@@ -379,12 +379,12 @@ namespace UnityEngine
         internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         internal static int cloning;
         internal static readonly List<KeyValuePair<float, Object>> destroyQueue = new List<KeyValuePair<float, Object>>();
-        static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
+        static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 
         internal static MethodInfo FindMethod(Type type, string name)
         {
             MethodInfo m;
-            string key = type.FullName + "::" + name;
+            var key = (type, name);
             if (!methods.TryGetValue(key, out m))
             {
                 for (var t = type; m == null && t != null && t != typeof(MonoBehaviour); t = t.BaseType)
