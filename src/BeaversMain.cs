@@ -303,12 +303,7 @@ public class BeaversMain : MonoBehaviour
 	private void Fire(int player, int i, int shots)
 	{
 		Vector3 target = ((Vector3[])Shooter.h["shotArray" + player])[i - 1];
-		// ShotPath turns the cannon toward the reticle and takes only the pitch from its target,
-		// so the reticle stands on the target while it aims.
-		Vector3 reticleWas = Reticle.reticle.transform.position;
-		Reticle.reticle.transform.position = target;
 		((Shooter)GetComponent(typeof(Shooter))).ShotPath(player, target);
-		Reticle.reticle.transform.position = reticleWas;
 
 		// Cup types are stored in reverse order (see BeaverXML.SavedType): shot i uses entry
 		// shots - i.

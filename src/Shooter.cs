@@ -53,7 +53,7 @@ public class Shooter : MonoBehaviour
 		float velocity = 15f;
 		float gravity = 9.8f;
 		float height = 6.990827f + reticlePos.y;
-		Vector3 lookToReticle = Reticle.reticle.transform.position;
+		Vector3 lookToReticle = reticlePos;
 		lookToReticle.y = cannonPos.y;
 		BeaversMain.currentCannon.transform.LookAt(lookToReticle);
 		// Higher-arc root of the fixed-speed ballistic equation. If the target is beyond reach the
