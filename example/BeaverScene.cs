@@ -177,6 +177,7 @@ public static class BeaverScene
         logCamera.fieldOfView = 40;
         logCamera.targetTexture = stripTexture;
         Sound(logCam, "ForestSong1", 0.8f);
+        logCam.AddComponent<NetworkView>();
         var deck = logCam.AddComponent<WoodCardDeck>();
         deck.wstexture = stripTexture;
         deck.customSkin = skin;
@@ -317,7 +318,7 @@ public static class BeaverScene
         connection.position2 = new[] { V(3.2f, 1.6f, 7), V(3.2f, 0.5f, 7), V(3.2f, -0.6f, 7) };
         var chat = Thing("ChatBubblePre");
         var chatText = Go("BubbleTextPre", V(0, 0.1f, 0), One, chat);
-        chatText.AddComponent<TextMesh>();
+        chatText.AddComponent<TextMesh>().characterSize = 2.5f;
         chatText.AddComponent<MeshRenderer>();
         connection.bubblePlane = Prefab(chat);
         connection.butterflies = new[] { Butterfly("BFlyBluePre"), Butterfly("BFlyYellowPre") };
