@@ -283,6 +283,10 @@ public class BeaversMain : MonoBehaviour
 		BeaverControl.reQueue = false;
 		currentCannon = TurnCannon();
 		DropBeavers = true;
+		// The network client runs its own BeginTurn alongside the server's (coin toss, the tables
+		// ClientBeaverArray fills, job titles); it learns of the start through UpdateClientVars.
+		if (Network.isServer)
+			networkView.RPC("UpdateClientVars", RPCMode.Others, playerTurn, turnCounter, DropBeavers, BeaverControl.getName, gameStarted, pressure, Time.time);
 		DebugLog("game on, player " + playerTurn + " first");
 	}
 
