@@ -535,7 +535,7 @@ public class ConnectionGUI : MonoBehaviour {
 				// after its twelfth character, only while there are fewer than three lines.
 				if ((((((result).Length) - ((a).Length)) == 0) && (numberOfLines < 3)))
 				{
-					a = (result).Substring(12, ((((result).Length) - 13)));
+					a = (result).Substring(12, ((((result).Length) - 12)));
 					result = (result).Substring(0, 12);
 					result = (result + ("\n" + a));
 					numberOfLines++;
