@@ -132,7 +132,9 @@ public static class BeaverScene
             return Prefab(nest);
         }
         var dagger = Card("DaggerPre");
-        Anim(dagger, "hold", "launch_copy", "launch2_copy");
+        // The launch clips call CinderTouch.FrameTrigger as the arm comes over.
+        foreach (var launch in Anim(dagger, "hold", "launch_copy", "launch2_copy").Skip(1))
+            launch.AddEvent(new AnimationEvent { functionName = "FrameTrigger", time = 0.7f });
         Go("DagCol3", V(-0.3f, 0.4f, 0), V(0.4f, 0.3f, 1), dagger).AddComponent<BoxCollider>();
         Go("DagCol4", V(0.3f, 0.4f, 0), V(0.4f, 0.3f, 1), dagger).AddComponent<BoxCollider>();
         dagger.AddComponent<CinderTouch>();
@@ -311,7 +313,7 @@ public static class BeaverScene
         connection.bark = gui.bark;
         connection.notes = Tex("Notes", 90, 90);
         connection.musicStyles = new[] { skin.customStyles[28] };
-        connection.band = new[] { "Iron Horse", "Iron Horse", "Iron Horse" };
+        connection.band = new[] { "Band 1", "Band 2", "Band 3" };
         connection.bubble = Enumerable.Range(1, 3).Select(i => (Texture)Tex("Bubble" + i, 256, 128)).ToArray();
         connection.position1 = new[] { V(-3.2f, 1.6f, 7), V(-3.2f, 0.5f, 7), V(-3.2f, -0.6f, 7) };
         connection.position2 = new[] { V(3.2f, 1.6f, 7), V(3.2f, 0.5f, 7), V(3.2f, -0.6f, 7) };
@@ -324,13 +326,24 @@ public static class BeaverScene
 
         // EndGameEvent: the winner's stage at stageLocation (the other family's 83.5 along z), whose
         // TreeTrigger fells its trees and runs its chippers.
-        var stage = Thing("DanceFloorPre");
+        // The stage's clip fells each tree into its chipper, which blows chips for two seconds.
+        var stage = Thing("DanceFloorPre", "TreeShow");
+        var show = stage.animation.clip;
+        show.length = 5;
+        for (int i = 0; i < 2; i++)
+        {
+            show.AddEvent(new AnimationEvent { functionName = "TreeFall", time = 1 + i * 0.5f, intParameter = i });
+            show.AddEvent(new AnimationEvent { functionName = "ChipBlastOn", time = 2 + i * 0.5f, intParameter = i });
+            show.AddEvent(new AnimationEvent { functionName = "ChipBlastOff", time = 4 + i * 0.5f, intParameter = i });
+        }
         stage.AddComponent<TreeTrigger>();
         var chipper = Thing("ChipperPre");
         chipper.AddComponent<ParticleEmitter>().emit = false;
         var endGame = cam.AddComponent<EndGameEvent>();
         endGame.DanceFloor = Prefab(stage);
-        endGame.Tree = Prefab(Thing("TreePre", "LeftTree", "RightTree"));
+        var tree = Thing("TreePre", "LeftTree", "RightTree");
+        tree.animation.playAutomatically = false;
+        endGame.Tree = Prefab(tree);
         endGame.woodChipper = Prefab(chipper);
         endGame.stageLocation = V(20, -7, -6.25f);
         endGame.victorySong = Clip("VictorySong");
@@ -349,10 +362,14 @@ public static class BeaverScene
         // CloudCarousel: a ring piece whose "CloudMainPre" (CloudMachine) holds a puff (CloudPiece) on joints 2..10.
         var cloud = new GameObject("CloudPre");
         var cloudMain = Go("CloudMainPre", V(-40, 8, 0), One, cloud);
-        Anim(cloudMain, "CloudTriggers");
+        // Its looping clip fades each puff in and out in turn (CloudMachine.FadeCloud, joints 2..10).
+        var triggers = Anim(cloudMain, "CloudTriggers")[0];
+        triggers.wrapMode = WrapMode.Loop;
+        triggers.length = 9;
+        for (int j = 2; j <= 10; j++) triggers.AddEvent(new AnimationEvent { functionName = "FadeCloud", time = j - 2, intParameter = j });
         var machine = cloudMain.AddComponent<CloudMachine>();
         machine.puffs = Enumerable.Range(1, 3).Select(i => new Mesh { name = "Puff" + i }).ToArray();
-        machine.cloudColor = new Color(1, 1, 1);
+        machine.cloudColor = new Color(1, 1, 1, 0);
         machine.emissColor = new Color(0.3f, 0.3f, 0.35f);
         for (int j = 2; j <= 10; j++)
             Shape(Go("CloudPuffPre", Vector3.zero, One, Go("joint" + j, V(3 * (j - 6), j % 3 - 1, 0), One, cloudMain))).AddComponent<CloudPiece>();
@@ -361,6 +378,15 @@ public static class BeaverScene
         carousel.cloudCount = 10;
 
         cam.AddComponent<BeaverAI>();
+
+        // Development leftovers, placed plainly: the old forest deck (ForestCards) shuffling its
+        // cards at start, the dam test cube whose position DamRebuild shows in a box, and the mesh
+        // list overlay (Debugger), switched off as in play.
+        new GameObject("ForestCards").AddComponent<ForestCards>().uniqueArray = deck.WoodPrefabs;
+        var damTest = Go("Damtest", V(0, -40, -60), One);
+        Shape(Go("Cube1", Vector3.zero, One, damTest));
+        damTest.AddComponent<DamRebuild>();
+        new GameObject("Debugger").AddComponent<Debugger>().enabled = false;
 
         // Reticle: the aiming marker, with no collider for its own ray to stop on.
         var reticle = cam.AddComponent<Reticle>();

@@ -16,7 +16,8 @@ public static class Program
   axis NAME VALUE            a mouse axis for one frame (Mouse X, Mouse Y, Mouse ScrollWheel)
   frames N | seconds S       run frames (0.02 s each)
   join | leave               the other network peer joins or leaves
-  gui | sent | quit          show the screen, show what went to the other peer, stop";
+  gui | sent | quit          show the screen, show what went to the other peer, stop
+  show NAME | show           the live objects of that name and their parts' state; sound and quality settings";
 
     public static void Main(string[] args)
     {
@@ -50,6 +51,30 @@ public static class Program
     static string Screen()
     {
         return "screen:\n" + string.Join("\n", GUIHost.Controls.Select(c => "  " + GUIHost.Describe(c)));
+    }
+
+    // What a player would see or hear of an object: where it is, and the state of its parts.
+    static void Show(string name)
+    {
+        if (name == "") { Console.WriteLine("listener volume " + AudioListener.volume + ", quality " + QualitySettings.currentLevel); return; }
+        var found = UnityEngine.Object.FindObjectsOfType(typeof(GameObject)).Cast<GameObject>().Where(g => g.name == name).ToArray();
+        if (found.Length == 0) Console.WriteLine("no live object " + name);
+        foreach (var go in found)
+        {
+            var t = go.transform;
+            Console.WriteLine(go.name + (t.parent ? " under " + t.parent.name : "") + " layer " + go.layer + " at " + t.position + " turned " + t.eulerAngles + " scale " + t.localScale);
+            foreach (var c in go.GetComponents(typeof(Component)))
+            {
+                string s = null;
+                if (c is AudioSource a) s = "audio " + (a.clip ? a.clip.name : "-") + " volume " + a.volume.ToString("0.###", CultureInfo.InvariantCulture) + (a.isPlaying ? " playing" : " stopped");
+                else if (c is Animation an) s = "animation " + (an.playing ?? "stopped");
+                else if (c is Renderer r) s = "renderer " + (r.enabled ? "shown" : "hidden") + " colour " + r.material.color;
+                else if (c is Rigidbody b) s = "body " + (b.isKinematic ? "kinematic" : "moving " + b.velocity);
+                else if (c is ParticleEmitter e) s = "emitter " + (e.emit ? "emitting" : "off");
+                else if (c is Behaviour be && !be.enabled) s = c.GetType().Name + " disabled";
+                if (s != null) Console.WriteLine("  " + s);
+            }
+        }
     }
 
     static float F(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
@@ -91,6 +116,7 @@ public static class Program
             case "leave": Network.PeerLeaves(); EngineHost.Step(); break;
             case "sent": foreach (var s in Network.sent) Console.WriteLine("sent: " + s); break;
             case "gui": break;
+            case "show": Show(arg); break;
             default: throw new ArgumentException("unknown command; " + Help);
         }
     }

@@ -148,6 +148,8 @@ public class BeaversMain : MonoBehaviour
 	public virtual void Start()
 	{
 		((ConnectionGUI)GetComponent(typeof(ConnectionGUI))).ResetGame();
+		// Opening on the reset state is no change of song: the first song plays first.
+		SoundMachine.songstart = false;
 	}
 
 	/// <summary>

@@ -145,6 +145,7 @@ namespace UnityEngine
 
         public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
         public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
+        public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
             bool got = false;
@@ -416,6 +417,9 @@ namespace UnityEngine
         internal static void Wake(GameObject go)
         {
             if (!go.active || go.isPrefab || go.destroyed || cloning > 0) return;
+            // An animation set to play automatically starts its default clip when its object wakes.
+            foreach (var a in go.components.OfType<Animation>())
+                if (!a.woken) { a.woken = true; if (a.playAutomatically && a.clip && a.playing == null) a.Play(); }
             foreach (var c in go.components.ToArray())
             {
                 var mb = c as MonoBehaviour;

@@ -416,12 +416,14 @@ namespace UnityEngine
         public bool playAutomatically = true;
         public WrapMode wrapMode;
         public string playing;
+        internal bool woken;
         internal readonly List<string> queue = new List<string>();
         Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
 
         internal override Component CloneFor(GameObject owner)
         {
             var a = (Animation)base.CloneFor(owner);
+            a.woken = false;
             a.states = states.ToDictionary(p => p.Key, p => new AnimationState { name = p.Key, clip = p.Value.clip, speed = p.Value.speed, wrapMode = p.Value.wrapMode });
             return a;
         }
@@ -450,8 +452,18 @@ namespace UnityEngine
         {
             if (playing == null || !enabled) return;
             var s = this[playing];
+            float from = s.time;
             s.time += dt * s.speed;
             var mode = s.wrapMode != WrapMode.Default ? s.wrapMode : s.clip ? s.clip.wrapMode : wrapMode;
+            // The clip's events passed in [from, time) are sent to the scripts of this object, looping clips each round.
+            if (s.clip)
+                foreach (var e in s.clip.events.ToArray())
+                {
+                    bool loops = mode == WrapMode.Loop && s.length > 0;
+                    int times = loops ? (int)Math.Ceiling((s.time - e.time) / s.length) - (int)Math.Ceiling((from - e.time) / s.length)
+                        : (from <= e.time && e.time < s.time ? 1 : 0);
+                    for (; times > 0; times--) e.SendTo(gameObject);
+                }
             if (s.time >= s.length && mode != WrapMode.Loop && mode != WrapMode.PingPong && mode != WrapMode.ClampForever)
             {
                 playing = null;
@@ -474,6 +486,27 @@ namespace UnityEngine
     {
         public float length = 1;
         public WrapMode wrapMode;
+        internal List<AnimationEvent> events = new List<AnimationEvent>();
+        public void AddEvent(AnimationEvent evt) { events.Add(evt); }
+    }
+    /// <summary>A call the clip makes when its time passes: the function on the object's scripts, with the parameter its argument asks for.</summary>
+    public sealed class AnimationEvent
+    {
+        public string functionName, stringParameter;
+        public float time, floatParameter;
+        public int intParameter;
+        internal void SendTo(GameObject go)
+        {
+            foreach (var mb in go.GetComponents(typeof(MonoBehaviour)).Cast<MonoBehaviour>())
+            {
+                var m = mb.Live ? Scene.FindMethod(mb.GetType(), functionName) : null;
+                if (m == null) continue;
+                var ps = m.GetParameters();
+                if (ps.Length == 0) { mb.Message(functionName, null); continue; }
+                var type = ps[0].ParameterType;
+                mb.Message(functionName, new[] { type == typeof(int) ? intParameter : type == typeof(float) ? floatParameter : type == typeof(string) ? stringParameter : (object)this });
+            }
+        }
     }
 
     public sealed class AudioClip : Object
