@@ -135,8 +135,10 @@ public static class BeaverScene
         // The launch clips call CinderTouch.FrameTrigger as the arm comes over.
         foreach (var launch in Anim(dagger, "hold", "launch_copy", "launch2_copy").Skip(1))
             launch.AddEvent(new AnimationEvent { functionName = "FrameTrigger", time = 0.7f });
-        Go("DagCol3", V(-0.3f, 0.4f, 0), V(0.4f, 0.3f, 1), dagger).AddComponent<BoxCollider>();
-        Go("DagCol4", V(0.3f, 0.4f, 0), V(0.4f, 0.3f, 1), dagger).AddComponent<BoxCollider>();
+        // The arm's cup (DagCol3) and the anchor pad (DagCol4) stand above the card's box, so what
+        // lands on them touches them first.
+        Go("DagCol3", V(-0.3f, 0.8f, 0), V(0.4f, 0.3f, 1), dagger).AddComponent<BoxCollider>();
+        Go("DagCol4", V(0.3f, 0.8f, 0), V(0.4f, 0.3f, 1), dagger).AddComponent<BoxCollider>();
         dagger.AddComponent<CinderTouch>();
         var cat = Card("CatPre");
         Anim(cat, "idle", "flip", "plug", "clawed");
@@ -517,7 +519,9 @@ public static class BeaverScene
     {
         var fly = Mark(Thing(name, "BFFly", "BFLand"), "NonTarget", 17);
         fly.transform.localScale = One * 0.3f;
-        Body(fly, false).mass = 0.05f;
+        // 0.01: even at its fastest flutter (about 17) it gives what it lands on less than the 0.2
+        // that makes it take off again.
+        Body(fly, false).mass = 0.01f;
         fly.AddComponent<BoxCollider>();
         fly.AddComponent<BugFlyer>();
         return Prefab(fly);
