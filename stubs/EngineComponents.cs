@@ -26,6 +26,8 @@ namespace UnityEngine
             get { return _parent; }
             set
             {
+                // As in the engine, a transform never becomes a child of itself or of its own children.
+                for (var t = value; t; t = t._parent) if (t == this) return;
                 Vector3 p = position, s = lossyScale;
                 Quaternion r = rotation;
                 SetParentLocal(value);
