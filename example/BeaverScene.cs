@@ -12,6 +12,8 @@ public static class BeaverScene
 
     public static void Build()
     {
+        // Project settings: butterflies (layer 17) fly through each other.
+        Physics.IgnoreLayerCollision(17, 17);
         var skin = new GUISkin { name = "BeaverSkin" };
         // ConnectionGUI takes customStyles[29] to be "ChatBubble".
         skin.customStyles = ("BarkPiece BombCupLarge CardBG CardBGShot CardHilight CardLI CardSI DeleteBtn DoneButton EndTurn " +

@@ -260,7 +260,10 @@ namespace UnityEngine
         static HashSet<long> touching = new HashSet<long>();
         const float Touch = 0.01f;
 
-        internal static void Reset() { touching = new HashSet<long>(); }
+        static HashSet<int> ignored = new HashSet<int>();
+        internal static void Reset() { touching = new HashSet<long>(); ignored = new HashSet<int>(); }
+        // The project's layer collision matrix: these two layers pass through each other.
+        public static void IgnoreLayerCollision(int layer1, int layer2) { ignored.Add(layer1 * 32 + layer2); ignored.Add(layer2 * 32 + layer1); }
 
         static IEnumerable<Collider> Live()
         {
@@ -306,7 +309,7 @@ namespace UnityEngine
                 {
                     Rigidbody ra = bodies[i], rb = bodies[j];
                     if ((!ra && !rb) || (ra && ra == rb)) continue;
-                    if (!Overlap(boxes[i], boxes[j], 0)) continue;
+                    if (!Overlap(boxes[i], boxes[j], 0) || ignored.Contains(colliders[i].gameObject.layer * 32 + colliders[j].gameObject.layer)) continue;
                     long key = Key(colliders[i], colliders[j]);
                     now.Add(key);
                     if (!touching.Contains(key)) events.Add(new[] { colliders[i], colliders[j] });
