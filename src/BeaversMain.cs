@@ -110,6 +110,7 @@ public class BeaversMain : MonoBehaviour
 				{
 					pieces[i].rigidbody.velocity = Vector3.zero;
 					pieces[i].rigidbody.angularVelocity = Vector3.zero;
+					pieces[i].rigidbody.Sleep();
 				}
 			}
 		}

@@ -142,8 +142,8 @@ public class EndGameEvent : MonoBehaviour {
 		
 		for (var i = 1; i < 3; i++)
 		{
-			string surname = BeaverControl.h["surname" + i] as string;
-			if (!string.IsNullOrEmpty(surname))
+			char[] surname = BeaverControl.h["surname" + i] as char[];
+			if (surname != null && surname.Length > 0)
 			{
 				// Half the surname length plus one, e.g. a 6-letter surname gives (6+2)/2 = 4; the
 				// caption's z is pulled back by this to roughly center it.

@@ -176,7 +176,8 @@ namespace UnityEngine
             float m = mode == ForceMode.Force || mode == ForceMode.Impulse ? mass : 1;
             velocity += force * (dt / m);
         }
-        // Pushes the body away from the explosion, weaker with distance, nothing past the radius.
+        // Pushes the body away from the explosion, weaker with distance, nothing past the radius; a
+        // force over one fixed step, as AddForce's default mode.
         public void AddExplosionForce(float force, Vector3 at, float radius) { AddExplosionForce(force, at, radius, 0); }
         // The upwards modifier moves the centre down for the direction only, so bodies are lifted more.
         public void AddExplosionForce(float force, Vector3 at, float radius, float upwardsModifier)
@@ -185,7 +186,7 @@ namespace UnityEngine
             float dist = d.magnitude;
             if (dist > radius) return;
             d.y += upwardsModifier;
-            velocity += (d.sqrMagnitude > 0 ? d.normalized : Vector3.up) * (force * (1 - dist / radius) / mass);
+            velocity += (d.sqrMagnitude > 0 ? d.normalized : Vector3.up) * (force * (1 - dist / radius) * Time.fixedDeltaTime / mass);
         }
         public void Sleep() { sleeping = true; _velocity = Vector3.zero; }
         public void WakeUp() { sleeping = false; }
@@ -297,13 +298,15 @@ namespace UnityEngine
             }
             var now = new HashSet<long>();
             var events = new List<Collider[]>();
+            var bodies = colliders.Select(c => c.attachedRigidbody).ToArray();
+            var boxes = colliders.Select(c => c.bounds).ToArray();
             for (int i = 0; i < colliders.Count; i++)
                 for (int j = i + 1; j < colliders.Count; j++)
                 {
                     Collider a = colliders[i], b = colliders[j];
-                    Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
+                    Rigidbody ra = bodies[i], rb = bodies[j];
                     if ((!ra && !rb) || (ra && ra == rb)) continue;
-                    if (!Overlap(a.bounds, b.bounds, 0)) continue;
+                    if (!Overlap(boxes[i], boxes[j], 0)) continue;
                     long key = Key(a, b);
                     now.Add(key);
                     if (!touching.Contains(key)) events.Add(new[] { a, b });
