@@ -260,12 +260,13 @@ public class BeaversMain : MonoBehaviour
 
 		// BROKEN DAM: Pressure plays the break in slow motion and waits, 4 seconds at a time, for
 		// gameStarted to drop before it resets the dams and starts the celebration. The round is
-		// ended after one such wait (4 seconds of game time).
+		// ended within the first wait (3.5 seconds of game time: this sees youlose a frame after
+		// Pressure sets it, so a full 4 would miss that check and cost a second wait).
 		if (!Pressure.youlose || !gameStarted)
 			loseTime = -1;
 		else if (loseTime < 0)
 			loseTime = Time.time;
-		else if (Time.time - loseTime >= 4)
+		else if (Time.time - loseTime >= 3.5f)
 		{
 			gameStarted = false;
 			// Shots still waiting belong to the round that ended.
