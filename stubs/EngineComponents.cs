@@ -178,7 +178,8 @@ namespace UnityEngine
             float m = mode == ForceMode.Force || mode == ForceMode.Impulse ? mass : 1;
             velocity += force * (dt / m);
         }
-        // Pushes the body away from the explosion, weaker with distance, nothing past the radius.
+        // Pushes the body away from the explosion, weaker with distance, nothing past the radius; a
+        // force over one fixed step, as AddForce's default mode.
         public void AddExplosionForce(float force, Vector3 at, float radius) { AddExplosionForce(force, at, radius, 0); }
         // The upwards modifier moves the centre down for the direction only, so bodies are lifted more.
         public void AddExplosionForce(float force, Vector3 at, float radius, float upwardsModifier)
@@ -187,7 +188,7 @@ namespace UnityEngine
             float dist = d.magnitude;
             if (dist > radius) return;
             d.y += upwardsModifier;
-            velocity += (d.sqrMagnitude > 0 ? d.normalized : Vector3.up) * (force * (1 - dist / radius) / mass);
+            velocity += (d.sqrMagnitude > 0 ? d.normalized : Vector3.up) * (force * (1 - dist / radius) * Time.fixedDeltaTime / mass);
         }
         public void Sleep() { sleeping = true; _velocity = Vector3.zero; }
         public void WakeUp() { sleeping = false; }
