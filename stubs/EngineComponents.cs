@@ -253,8 +253,9 @@ namespace UnityEngine
     }
 
     // Plain physics: gravity and velocity for awake non-kinematic bodies, axis-aligned boxes,
-    // enter messages on new overlaps, no bouncing. A body that runs into something static, kinematic
-    // or resting stops there and rests; a resting body it hits takes a share of its momentum.
+    // enter messages on new overlaps, no bouncing or friction. A body that runs into something static
+    // or kinematic stops there and rests; bodies that hit each other move on together (momentum
+    // kept); a body resting on another slides along it until it comes to rest.
     public static class Physics
     {
         public static Vector3 gravity = new Vector3(0, -9.81f, 0);
@@ -302,7 +303,8 @@ namespace UnityEngine
                     body.transform.rotation = Transform.AngleAxis(body.angularVelocity.magnitude * dt * Mathf.Rad2Deg, body.angularVelocity) * body.transform.rotation;
             }
             var now = new HashSet<long>();
-            var events = new List<Collider[]>();
+            var events = new List<object[]>();
+            var contacts = new List<int[]>();
             var boxes = colliders.Select(c => c.bounds).ToArray();
             var bodies = colliders.Select(c => c.attachedRigidbody).ToArray();
             for (int i = 0; i < colliders.Count; i++)
@@ -310,13 +312,33 @@ namespace UnityEngine
                 {
                     Rigidbody ra = bodies[i], rb = bodies[j];
                     if ((!ra && !rb) || (ra && ra == rb)) continue;
-                    if (!Overlap(boxes[i], boxes[j], 0) || ignored.Contains(colliders[i].gameObject.layer * 32 + colliders[j].gameObject.layer)) continue;
-                    long key = Key(colliders[i], colliders[j]);
+                    Collider a = colliders[i], b = colliders[j];
+                    // What hangs under a body moves with it; layers the matrix keeps apart pass through.
+                    if (!Overlap(boxes[i], boxes[j], Touch) || ignored.Contains(a.gameObject.layer * 32 + b.gameObject.layer)
+                        || a.transform.IsChildOf(b.transform) || b.transform.IsChildOf(a.transform)) continue;
+                    // A contact lasts while the two stay within a touch of each other.
+                    long key = Key(a, b);
+                    bool isNew = !touching.Contains(key);
+                    if (!Overlap(boxes[i], boxes[j], 0)) { if (!isNew) now.Add(key); continue; }
                     now.Add(key);
-                    if (!touching.Contains(key)) events.Add(new[] { colliders[i], colliders[j] });
+                    if (a.isTrigger || b.isTrigger) { if (isNew) events.Add(new object[] { "OnTriggerEnter", a, b, b, a }); continue; }
+                    if (!Moving(ra) && !Moving(rb)) continue;
+                    if (isNew)
+                    {
+                        Vector3 va = ra ? ra.velocity : Vector3.zero, vb = rb ? rb.velocity : Vector3.zero;
+                        events.Add(new object[] { "OnCollisionEnter", a, b, Hit(a, b, va - vb), Hit(b, a, vb - va) });
+                    }
+                    contacts.Add(new[] { i, j, isNew ? 1 : 0 });
                 }
             touching = now;
-            foreach (var e in events) Enter(e[0], e[1]);
+            foreach (var c in contacts) Resolve(bodies[c[0]], bodies[c[1]], boxes[c[0]], boxes[c[1]], c[2] == 1);
+            foreach (var e in events)
+            {
+                Collider a = (Collider)e[1], b = (Collider)e[2];
+                if (a.destroyed || b.destroyed) continue;
+                Send(a.gameObject, a.attachedRigidbody, (string)e[0], e[3]);
+                Send(b.gameObject, b.attachedRigidbody, (string)e[0], e[4]);
+            }
         }
         static long Key(Collider a, Collider b)
         {
@@ -324,29 +346,40 @@ namespace UnityEngine
             return x < y ? (x << 32) ^ (uint)y : (y << 32) ^ (uint)x;
         }
         static bool Moving(Rigidbody r) { return r && !r.isKinematic && !r.sleeping; }
+        static bool Movable(Rigidbody r) { return r && !r.isKinematic; }
 
-        static void Enter(Collider a, Collider b)
+        // One overlapping pair with at least one awake body: a is made the awake one.
+        static void Resolve(Rigidbody ra, Rigidbody rb, Bounds ba, Bounds bb, bool isNew)
         {
-            if (a.destroyed || b.destroyed) return;
-            Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
-            if (a.isTrigger || b.isTrigger)
+            if (!Moving(ra)) { var r = ra; ra = rb; rb = r; var t = ba; ba = bb; bb = t; }
+            if (!Moving(ra) || ra.destroyed) return;
+            // The contact normal is the axis of least overlap, pointing from b to a.
+            Vector3 d = ba.center - bb.center, e = ba.extents + bb.extents;
+            int k = 0;
+            float depth = float.MaxValue;
+            for (int i = 0; i < 3; i++) if (e[i] - Mathf.Abs(d[i]) < depth) { depth = e[i] - Mathf.Abs(d[i]); k = i; }
+            var n = Vector3.zero;
+            n[k] = d[k] >= 0 ? 1 : -1;
+            if (!Movable(rb))
             {
-                Send(a.gameObject, ra, "OnTriggerEnter", b);
-                Send(b.gameObject, rb, "OnTriggerEnter", a);
+                ra.transform.position += n * depth;
+                ra.Sleep();
                 return;
             }
-            if (!Moving(ra) && !Moving(rb)) return;
-            Vector3 va = ra ? ra.velocity : Vector3.zero, vb = rb ? rb.velocity : Vector3.zero;
-            if (Moving(ra) && !Moving(rb)) Stop(ra, rb);
-            else if (Moving(rb) && !Moving(ra)) Stop(rb, ra);
-            Send(a.gameObject, ra, "OnCollisionEnter", Hit(a, b, va - vb));
-            Send(b.gameObject, rb, "OnCollisionEnter", Hit(b, a, vb - va));
-        }
-        static void Stop(Rigidbody mover, Rigidbody other)
-        {
-            var v = mover.velocity;
-            mover.Sleep();
-            if (other && !other.isKinematic) other.velocity = v * (mover.mass / (mover.mass + other.mass));
+            Vector3 va = ra.velocity, vb = rb.velocity;
+            if (isNew && (va - vb).magnitude > 1)
+            {
+                // A hit: the two move on together, keeping their momentum.
+                var common = (va * ra.mass + vb * rb.mass) / (ra.mass + rb.mass);
+                ra.velocity = common;
+                rb.velocity = common;
+                return;
+            }
+            // Resting contact: no more motion into a resting body, which slides a along it.
+            float vn = Vector3.Dot(va - vb, n);
+            if (vn < 0) ra.velocity = va - n * vn;
+            ra.transform.position += n * depth;
+            if (rb.sleeping && n.y > 0.5f && ra.velocity.magnitude < 0.25f) ra.Sleep();
         }
         static Collision Hit(Collider self, Collider other, Vector3 relative)
         {

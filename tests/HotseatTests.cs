@@ -246,7 +246,7 @@ public class HotseatTests
         Assert.Equal(1.75f, first.transform.localScale.x, 3);
         Assert.Equal(1, BeaverControl.liveBombs);
         Bomb(new Vector3(0, 10, 35.8f), -2);
-        Game.Frames(5);
+        Game.Frames(15);
         Assert.True(first.transform.localScale.x > 1.75f);
         Assert.Equal(1, BeaverControl.liveBombs);
         Assert.True(Game.Logged("bomb size x 3.0625"));
