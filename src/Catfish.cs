@@ -55,7 +55,7 @@ public class Catfish : MonoBehaviour {
             {
                 // Pressure.h holds five leak flags per pond; slot i maps to saved position 35+i in
                 // that pond's list.
-                if ((bool)((IList)Pressure.h["_currentLeak" + playerPond])[i])
+                if ((GameObject)((IList)Pressure.h["_currentLeak" + playerPond])[i])
                 {
                    
                     // Pond 2 faces the other way, so the plug rotation flips from -90 to +90
