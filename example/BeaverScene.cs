@@ -156,13 +156,14 @@ public static class BeaverScene
         var knapsack = Card("KnapsackPre");
         knapsack.AddComponent<CooperBag>().emitter = Prefab(cash);
 
-        // RiverScript's ponds beyond the dams, triggers on layer 2 so no ray stops on the water.
+        // RiverScript's ponds beyond the dams, triggers on the Water layer (4): a click on the water
+        // seen over a dam drops a fish 4 above it, into the pond.
         var plunk = Thing("KerplunkPre", "lakedrop");
         Sound(plunk, "Kerplunk");
         Prefab(plunk);
         foreach (var z in new[] { 52.15f, 18.85f })
         {
-            var pond = Mark(Go(z > 35 ? "Pond1" : "Pond2", V(0.8f, -15.7f, z), V(30, 7.4f, 15.7f)), "Untagged", 2);
+            var pond = Mark(Go(z > 35 ? "Pond1" : "Pond2", V(0.8f, -15.7f, z), V(30, 7.4f, 15.7f)), "Untagged", 4);
             pond.AddComponent<BoxCollider>().isTrigger = true;
             pond.AddComponent<RiverScript>().kerplunker = plunk;
         }
