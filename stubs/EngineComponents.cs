@@ -367,16 +367,18 @@ namespace UnityEngine
                 return;
             }
             Vector3 va = ra.velocity, vb = rb.velocity;
-            if (isNew && (va - vb).magnitude > 1)
+            float vn = Vector3.Dot(va - vb, n);
+            if (isNew && vn < -1)
             {
-                // A hit: the two move on together, keeping their momentum.
+                // A hit: the two move on together, keeping their momentum, except that a resting
+                // body takes no push down from what lands on it.
+                if (rb.sleeping && n.y > 0.5f) va -= n * vn;
                 var common = (va * ra.mass + vb * rb.mass) / (ra.mass + rb.mass);
                 ra.velocity = common;
                 rb.velocity = common;
                 return;
             }
-            // Resting contact: no more motion into a resting body, which slides a along it.
-            float vn = Vector3.Dot(va - vb, n);
+            // Resting contact: no more motion into the other body; a slides along it.
             if (vn < 0) ra.velocity = va - n * vn;
             ra.transform.position += n * depth;
             if (rb.sleeping && n.y > 0.5f && ra.velocity.magnitude < 0.25f) ra.Sleep();
