@@ -53,7 +53,7 @@ public class Catfish : MonoBehaviour {
         if (stocked && !plugged && !dead) {
             for (int i = 0; i < 5; i++)
             {
-                // Pressure.h holds five leak flags per pond; slot i maps to saved position 35+i in
+                // Pressure.h holds five leak slots per pond (a leak or null); slot i maps to saved position 35+i in
                 // that pond's list.
                 if ((GameObject)((IList)Pressure.h["_currentLeak" + playerPond])[i])
                 {
