@@ -168,7 +168,8 @@ namespace UnityEngine
         public CollisionDetectionMode collisionDetectionMode;
 
         public Vector3 velocity { get { return _velocity; } set { _velocity = value; if (value.sqrMagnitude > 0) sleeping = false; settled = true; } }
-        public bool isKinematic { get { return _isKinematic; } set { if (_isKinematic && !value) settled = false; _isKinematic = value; } }
+        // A body made non-kinematic again is awake, as in the engine, even if it slept before.
+        public bool isKinematic { get { return _isKinematic; } set { if (_isKinematic && !value) { settled = false; sleeping = false; } _isKinematic = value; } }
         public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
         public void AddForce(Vector3 force, ForceMode mode)
         {
