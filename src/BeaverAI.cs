@@ -70,7 +70,7 @@ public class BeaverAI : MonoBehaviour {
 		// Counts this player's open leaks across the five dam slots. The row-0 choice of lineup
 		// depends on this count.
 		for (int i = 0; i < 5; (i)++) {
-			if (Convert.ToBoolean(RuntimeServices.GetSlice(Pressure.h[("_currentLeak" + player)], string.Empty, new object[] {
+			if (RuntimeServices.ToBool(RuntimeServices.GetSlice(Pressure.h[("_currentLeak" + player)], string.Empty, new object[] {
 				i}))) {
 				(leakTotal)++;
 			}
@@ -251,7 +251,7 @@ public class BeaverAI : MonoBehaviour {
 			// shotArray slots j from 0 to 4, not only the slot i being fired.
 			if (attack == 1 && opponentJobs.z == 0) {
 				for (int j = 0; j < 5; (j)++) {
-					if (!Convert.ToBoolean(RuntimeServices.GetSlice(Pressure.h[("_currentLeak" + Mathf.Abs(player - 3))], string.Empty, new object[] {
+					if (!RuntimeServices.ToBool(RuntimeServices.GetSlice(Pressure.h[("_currentLeak" + Mathf.Abs(player - 3))], string.Empty, new object[] {
 						j}))) {
 						RuntimeServices.SetSlice(Shooter.h[("shotArray" + player)], string.Empty, new object[] {
 							j,
@@ -292,14 +292,14 @@ public class BeaverAI : MonoBehaviour {
 		// Keeps patching while wood remains, any of the five slots leaks and the game runs. Each
 		// drop is followed by a 2-second wait so the piece can land.
 		while (Convert.ToInt32(UnityRuntimeServices.GetProperty(RuntimeServices.GetSlice(script, "PlayerStateTable", new object[] {
-			("woodPile" + player)}), ("length"))) > 0 && (Convert.ToBoolean(RuntimeServices.GetSlice(Pressure.h[("_currentLeak" + player)], string.Empty, new object[] {
-		0})) || Convert.ToBoolean(RuntimeServices.GetSlice(Pressure.h[("_currentLeak" + player)], string.Empty, new object[] {
-		1})) || Convert.ToBoolean(RuntimeServices.GetSlice(Pressure.h[("_currentLeak" + player)], string.Empty, new object[] {
-		2})) || Convert.ToBoolean(RuntimeServices.GetSlice(Pressure.h[("_currentLeak" + player)], string.Empty, new object[] {
-		3})) || Convert.ToBoolean(RuntimeServices.GetSlice(Pressure.h[("_currentLeak" + player)], string.Empty, new object[] {
+			("woodPile" + player)}), ("length"))) > 0 && (RuntimeServices.ToBool(RuntimeServices.GetSlice(Pressure.h[("_currentLeak" + player)], string.Empty, new object[] {
+		0})) || RuntimeServices.ToBool(RuntimeServices.GetSlice(Pressure.h[("_currentLeak" + player)], string.Empty, new object[] {
+		1})) || RuntimeServices.ToBool(RuntimeServices.GetSlice(Pressure.h[("_currentLeak" + player)], string.Empty, new object[] {
+		2})) || RuntimeServices.ToBool(RuntimeServices.GetSlice(Pressure.h[("_currentLeak" + player)], string.Empty, new object[] {
+		3})) || RuntimeServices.ToBool(RuntimeServices.GetSlice(Pressure.h[("_currentLeak" + player)], string.Empty, new object[] {
 		4}))) && BeaversMain.gameStarted) {
 			for (int i = 0; i < 5; (i)++) {
-				if (Convert.ToBoolean(RuntimeServices.GetSlice(Pressure.h[("_currentLeak" + player)], string.Empty, new object[] {
+				if (RuntimeServices.ToBool(RuntimeServices.GetSlice(Pressure.h[("_currentLeak" + player)], string.Empty, new object[] {
 					i})) && Convert.ToInt32(UnityRuntimeServices.GetProperty(RuntimeServices.GetSlice(script, "PlayerStateTable", new object[] {
 					("woodPile" + player)}), ("length"))) > 0) {
 					UnityEngine.Debug.Log("AI wood drop");
