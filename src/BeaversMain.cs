@@ -311,8 +311,8 @@ public class BeaversMain : MonoBehaviour
 		Reticle.reticle.transform.position = reticleWas;
 
 		// Cup types are stored in reverse order (see BeaverXML.SavedType): shot i uses entry
-		// shots - i.
-		int type = ((int[])BeaverGUI.h["bombs" + player])[shots - i];
+		// shots - i. BeaverAI.AIShoot writes the computer's types in shot order, entry i - 1.
+		int type = ((int[])BeaverGUI.h["bombs" + player])[player == BeaverAI.playerAI ? i - 1 : shots - i];
 		GameObject bomb;
 		if (hotseat)
 			bomb = (GameObject)Instantiate(bombs[type], currentCannon.transform.position, Quaternion.identity);
