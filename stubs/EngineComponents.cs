@@ -298,13 +298,15 @@ namespace UnityEngine
             }
             var now = new HashSet<long>();
             var events = new List<Collider[]>();
+            var boxes = colliders.Select(c => c.bounds).ToArray();
+            var bodies = colliders.Select(c => c.attachedRigidbody).ToArray();
             for (int i = 0; i < colliders.Count; i++)
                 for (int j = i + 1; j < colliders.Count; j++)
                 {
                     Collider a = colliders[i], b = colliders[j];
-                    Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
+                    Rigidbody ra = bodies[i], rb = bodies[j];
                     if ((!ra && !rb) || (ra && ra == rb)) continue;
-                    if (!Overlap(a.bounds, b.bounds, 0)) continue;
+                    if (!Overlap(boxes[i], boxes[j], 0)) continue;
                     long key = Key(a, b);
                     now.Add(key);
                     if (!touching.Contains(key)) events.Add(new[] { a, b });
