@@ -354,11 +354,19 @@ namespace UnityEngine
         {
             if (!Moving(ra)) { var r = ra; ra = rb; rb = r; var t = ba; ba = bb; bb = t; }
             if (!Moving(ra) || ra.destroyed) return;
-            // The contact normal is the axis of least overlap, pointing from b to a.
-            Vector3 d = ba.center - bb.center, e = ba.extents + bb.extents;
-            int k = 0;
-            float depth = float.MaxValue;
-            for (int i = 0; i < 3; i++) if (e[i] - Mathf.Abs(d[i]) < depth) { depth = e[i] - Mathf.Abs(d[i]); k = i; }
+            // The contact normal is the axis a crossed last on its way in (the least overlap when
+            // it is hardly moving), pointing from b to a.
+            Vector3 d = ba.center - bb.center, e = ba.extents + bb.extents, v = ra.velocity - (rb ? rb.velocity : Vector3.zero);
+            int k = 0, least = 0;
+            float since = float.MaxValue;
+            for (int i = 0; i < 3; i++)
+            {
+                float overlap = e[i] - Mathf.Abs(d[i]), closing = d[i] >= 0 ? -v[i] : v[i];
+                if (overlap < e[least] - Mathf.Abs(d[least])) least = i;
+                if (closing > 0.01f && overlap / closing < since) { since = overlap / closing; k = i; }
+            }
+            if (since == float.MaxValue) k = least;
+            float depth = e[k] - Mathf.Abs(d[k]);
             var n = Vector3.zero;
             n[k] = d[k] >= 0 ? 1 : -1;
             if (!Movable(rb))

@@ -11,16 +11,21 @@ public class AITests
     static BeaverAI AI() { return (BeaverAI)Camera.main.GetComponent(typeof(BeaverAI)); }
     static Vector3 Shot(int player, int i) { return ((Vector3[])Shooter.h["shotArray" + player])[i]; }
 
-    // 1Player, the person takes family 1; seed 1 gives the computer (family 2) the first turn.
+    // 1Player, the person takes family 1; the first seed whose coin gives the computer (family 2)
+    // the first turn.
     static void AgainstComputerFirst()
     {
-        Game.Start(1);
-        Game.Click("Button", "1Player ");
-        Game.Frames(2);
-        var family1 = GUIHost.Find("Button", "Family1");
-        Game.ClickAt(family1.rect.x + 10, family1.rect.y + 10);
-        Assert.Equal(2, BeaversMain.beaverAI);
-        Assert.Equal(2, BeaversMain.playerTurn);
+        for (int seed = 1; seed < 20; seed++)
+        {
+            Game.Start(seed);
+            Game.Click("Button", "1Player ");
+            Game.Frames(2);
+            var family1 = GUIHost.Find("Button", "Family1");
+            Game.ClickAt(family1.rect.x + 10, family1.rect.y + 10);
+            Assert.Equal(2, BeaversMain.beaverAI);
+            if (BeaversMain.playerTurn == 2) return;
+        }
+        Assert.Fail("no seed gave the computer the first turn");
     }
 
     static void RunUntil(Func<bool> done, int maxFrames)
