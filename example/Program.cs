@@ -71,6 +71,7 @@ public static class Program
                 else if (c is Renderer r) s = "renderer " + (r.enabled ? "shown" : "hidden") + " colour " + r.material.color;
                 else if (c is Rigidbody b) s = "body " + (b.isKinematic ? "kinematic" : "moving " + b.velocity);
                 else if (c is ParticleEmitter e) s = "emitter " + (e.emit ? "emitting" : "off");
+                else if (c is TextMesh tm) s = "text " + tm.text;
                 else if (c is Behaviour be && !be.enabled) s = c.GetType().Name + " disabled";
                 if (s != null) Console.WriteLine("  " + s);
             }
