@@ -160,7 +160,7 @@ namespace UnityEngine
             if (name.StartsWith("/")) name = name.Substring(1);
             var parts = name.Split('/');
             foreach (var go in Scene.objects)
-                if (go.active && !go.destroyed && !go.isPrefab && go.name == parts[0] && (parts.Length > 1 || true))
+                if (go.active && !go.destroyed && !go.isPrefab && go.name == parts[0])
                 {
                     if (parts.Length == 1) return go;
                     if (go.transform.parent != null) continue;
