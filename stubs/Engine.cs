@@ -37,7 +37,6 @@ namespace UnityEngine
             if (!obj) return;
             Scene.destroyQueue.Add(new KeyValuePair<float, Object>(t <= 0 ? -1 : Time.time + t, obj));
         }
-        public static void DestroyImmediate(Object obj) { Scene.DestroyNow(obj); }
         public static Object[] FindObjectsOfType(Type type)
         {
             var found = new List<Object>();
@@ -52,7 +51,6 @@ namespace UnityEngine
             return (Object[])typed;
         }
         public static Object FindObjectOfType(Type type) { return FindObjectsOfType(type).FirstOrDefault(); }
-        public static void DontDestroyOnLoad(Object o) { }
     }
 
     public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
@@ -93,7 +91,6 @@ namespace UnityEngine
             active = state;
             foreach (Transform child in transform) child.gameObject.SetActiveRecursively(state);
         }
-        public bool CompareTag(string t) { return tag == t; }
 
         internal Component Add(Component c)
         {
@@ -169,11 +166,6 @@ namespace UnityEngine
                 }
             return null;
         }
-        public static GameObject FindWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            return Scene.objects.Where(g => g.active && !g.destroyed && !g.isPrefab && g.tag == tag).ToArray();
-        }
 
         public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
         public Animation animation { get { return GetComponent<Animation>(); } }
@@ -213,7 +205,6 @@ namespace UnityEngine
         public void SendMessage(string methodName) { gameObject.SendMessage(methodName); }
         public void SendMessage(string methodName, object value) { gameObject.SendMessage(methodName, value); }
         public void SendMessage(string methodName, object value, SendMessageOptions options) { gameObject.SendMessage(methodName, value, options); }
-        public bool CompareTag(string t) { return gameObject.tag == t; }
         // Engine components copy all their state on Instantiate; scripts copy their public fields.
         internal virtual Component CloneFor(GameObject owner) { var c = (Component)MemberwiseClone(); c.destroyed = false; return c; }
     }
@@ -229,7 +220,6 @@ namespace UnityEngine
         internal float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
     public sealed class Coroutine : YieldInstruction
     {
         internal IEnumerator routine;
@@ -288,7 +278,6 @@ namespace UnityEngine
         }
         public void StopAllCoroutines() { foreach (var c in routines) c.done = true; routines.Clear(); }
         public void Invoke(string methodName, float time) { invokes.Add(new KeyValuePair<float, string>(Time.time + time, methodName)); }
-        public void CancelInvoke() { invokes.Clear(); }
         public static void print(object message) { Debug.Log(message); }
 
         internal bool Live { get { return enabled && !destroyed && gameObject.active && !gameObject.destroyed && !gameObject.isPrefab; } }
@@ -324,8 +313,7 @@ namespace UnityEngine
 
     public static class Time
     {
-        public static float time, deltaTime = 0.02f, timeScale = 1, fixedDeltaTime = 0.02f, realtimeSinceStartup, fixedTime;
-        public static int frameCount;
+        public static float time, deltaTime = 0.02f, timeScale = 1, fixedDeltaTime = 0.02f, fixedTime;
     }
 
     public static class Screen
@@ -339,8 +327,6 @@ namespace UnityEngine
     public static class Application
     {
         public static string dataPath = ".";
-        public static bool isEditor = false;
-        public static void Quit() { Debug.Log("Application.Quit"); }
     }
 
     public static class Debug
@@ -560,9 +546,8 @@ namespace UnityEngine
             log.Clear();
             errors.Clear();
             running = false;
-            Time.time = Time.fixedTime = Time.realtimeSinceStartup = 0;
+            Time.time = Time.fixedTime = 0;
             Time.timeScale = 1;
-            Time.frameCount = 0;
             Input.EndFrame();
             for (int i = 0; i < 3; i++) Input.held[i] = false;
             Input.mousePosition = Vector3.zero;
@@ -597,10 +582,8 @@ namespace UnityEngine
             if (pendingDown) { Input.down[0] = Input.held[0] = true; pendingDown = false; }
             if (pendingUp) { Input.up[0] = true; Input.held[0] = false; pendingUp = false; }
             running = true;
-            Time.frameCount++;
             Time.deltaTime = dt * Time.timeScale;
             Time.time += Time.deltaTime;
-            Time.realtimeSinceStartup += dt;
             foreach (var go in Scene.objects.ToArray()) Scene.Wake(go);
             foreach (var mb in Scene.behaviours.ToArray())
                 if (!mb.started && mb.awoken && mb.Live) { mb.started = true; mb.Message("Start", null); }

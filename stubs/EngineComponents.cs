@@ -18,8 +18,6 @@ namespace UnityEngine
 
         internal Transform[] Children() { return children.ToArray(); }
         public IEnumerator GetEnumerator() { return Children().GetEnumerator(); }
-        public int childCount { get { return children.Count; } }
-        public Transform GetChild(int index) { return children[index]; }
 
         public Transform parent
         {
@@ -61,7 +59,6 @@ namespace UnityEngine
             get { return _parent ? Vector3.Scale(_parent.lossyScale, localScale) : localScale; }
         }
         public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-        public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
         public Vector3 forward { get { return rotation * Vector3.forward; } }
         public Vector3 right { get { return rotation * Vector3.right; } }
         public Vector3 up { get { return rotation * Vector3.up; } }
@@ -75,15 +72,12 @@ namespace UnityEngine
         }
 
         public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
-        public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
         public Vector3 InverseTransformPoint(Vector3 p)
         {
             Vector3 local = Inverse(rotation) * (p - position), s = lossyScale;
             return new Vector3(Div(local.x, s.x), Div(local.y, s.y), Div(local.z, s.z));
         }
-        public Vector3 InverseTransformDirection(Vector3 d) { return Inverse(rotation) * d; }
 
-        public void Translate(Vector3 d) { position += rotation * d; }
         public void Rotate(Vector3 euler) { Rotate(euler, Space.Self); }
         public void Rotate(Vector3 euler, Space space)
         {
@@ -157,7 +151,6 @@ namespace UnityEngine
     }
 
     public enum CollisionDetectionMode { Discrete, Continuous, ContinuousDynamic }
-    public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
 
     public sealed class Rigidbody : Component
     {
@@ -172,17 +165,9 @@ namespace UnityEngine
         public Vector3 velocity { get { return _velocity; } set { _velocity = value; if (value.sqrMagnitude > 0) sleeping = false; settled = true; } }
         // A body made non-kinematic again is awake, as in the engine, even if it slept before.
         public bool isKinematic { get { return _isKinematic; } set { if (_isKinematic && !value) { settled = false; sleeping = false; } _isKinematic = value; } }
-        public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
-        public void AddForce(Vector3 force, ForceMode mode)
-        {
-            float dt = mode == ForceMode.Force || mode == ForceMode.Acceleration ? Time.fixedDeltaTime : 1;
-            float m = mode == ForceMode.Force || mode == ForceMode.Impulse ? mass : 1;
-            velocity += force * (dt / m);
-        }
         // Pushes the body away from the explosion, weaker with distance, nothing past the radius; a
-        // force over one fixed step, as AddForce's default mode.
-        public void AddExplosionForce(float force, Vector3 at, float radius) { AddExplosionForce(force, at, radius, 0); }
-        // The upwards modifier moves the centre down for the direction only, so bodies are lifted more.
+        // force over one fixed step. The upwards modifier moves the centre down for the direction
+        // only, so bodies are lifted more.
         public void AddExplosionForce(float force, Vector3 at, float radius, float upwardsModifier)
         {
             var d = transform.position - at;
@@ -192,8 +177,6 @@ namespace UnityEngine
             velocity += (d.sqrMagnitude > 0 ? d.normalized : Vector3.up) * (force * (1 - dist / radius) * Time.fixedDeltaTime / mass);
         }
         public void Sleep() { sleeping = true; _velocity = Vector3.zero; }
-        public void WakeUp() { sleeping = false; }
-        public bool IsSleeping() { return sleeping; }
     }
 
     public class Collider : Component
@@ -218,8 +201,6 @@ namespace UnityEngine
             }
         }
     }
-    public sealed class SphereCollider : Collider { }
-    public sealed class MeshCollider : Collider { }
 
     public struct ContactPoint
     {
@@ -483,7 +464,6 @@ namespace UnityEngine
         public bool Play(string animation, PlayMode mode) { return Play(animation); }
         public void PlayQueued(string animation) { PlayQueued(animation, QueueMode.CompleteOthers); }
         public void PlayQueued(string animation, QueueMode mode) { if (playing == null || mode == QueueMode.PlayNow) Play(animation); else queue.Add(animation); }
-        public void CrossFade(string animation) { Play(animation); }
         public void Stop() { playing = null; queue.Clear(); }
         public void Stop(string animation) { if (playing == animation) Stop(); }
         public bool IsPlaying(string animation) { return playing == animation; }
@@ -571,7 +551,6 @@ namespace UnityEngine
         public bool loop, playOnAwake = true, isPlaying;
         public void Play() { isPlaying = clip != null; }
         public void Stop() { isPlaying = false; }
-        public void PlayOneShot(AudioClip c) { }
     }
     public sealed class AudioListener : Behaviour
     {
@@ -587,18 +566,13 @@ namespace UnityEngine
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
     }
     public sealed class RenderTexture : Texture { }
-    public sealed class Shader : Object
-    {
-        public static Shader Find(string name) { return new Shader { name = name }; }
-    }
     public sealed class Material : Object
     {
         public Color color = new Color(1, 1, 1, 1);
         public Texture mainTexture;
-        public Shader shader;
         readonly Dictionary<string, object> props = new Dictionary<string, object>();
         public Material() { }
-        public Material(Material source) { name = source.name; color = source.color; mainTexture = source.mainTexture; shader = source.shader; }
+        public Material(Material source) { name = source.name; color = source.color; mainTexture = source.mainTexture; }
         public void SetTexture(string propertyName, Texture texture) { props[propertyName] = texture; if (propertyName == "_MainTex") mainTexture = texture; }
         public void SetColor(string propertyName, Color c) { props[propertyName] = c; if (propertyName == "_Color") color = c; }
     }
@@ -625,7 +599,6 @@ namespace UnityEngine
             get { if (_material == null) _material = sharedMaterial != null ? new Material(sharedMaterial) : new Material(); return _material; }
             set { _material = value; }
         }
-        public Material[] materials { get { return new[] { material }; } set { material = value.Length > 0 ? value[0] : null; } }
         public virtual Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
         internal override Component CloneFor(GameObject owner)
         {
