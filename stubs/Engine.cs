@@ -581,10 +581,11 @@ namespace UnityEngine
         {
             if (pendingDown) { Input.down[0] = Input.held[0] = true; pendingDown = false; }
             if (pendingUp) { Input.up[0] = true; Input.held[0] = false; pendingUp = false; }
-            running = true;
+            // The scene built before the first frame wakes then; later objects wake as they are made
+            // or activated.
+            if (!running) { running = true; foreach (var go in Scene.objects.ToArray()) Scene.Wake(go); }
             Time.deltaTime = dt * Time.timeScale;
             Time.time += Time.deltaTime;
-            foreach (var go in Scene.objects.ToArray()) Scene.Wake(go);
             foreach (var mb in Scene.behaviours.ToArray())
                 if (!mb.started && mb.awoken && mb.Live) { mb.started = true; mb.Message("Start", null); }
             while (Time.fixedTime + Time.fixedDeltaTime <= Time.time)
