@@ -44,7 +44,7 @@ public static class BeaverScene
         var splat = new GameObject("SplatPre");
         splat.AddComponent<ParticleEmitter>();
         splat.AddComponent<ParticleAnimator>().autodestruct = true;
-        Sound(splat, "Splat1", 0.4f);
+        Sound(splat, "Splat1", 0.4f).playOnAwake = true;
         splat.AddComponent<SplatSounds>().splats = Clips("Splat", 3);
         Prefab(splat);
         var shouts = Clips("Shout", 2);
@@ -171,6 +171,7 @@ public static class BeaverScene
         var water = Thing("River", "flow");
         water.transform.position = V(0.8f, -15, 35.5f);
         water.transform.localScale = V(30, 0.1f, 16);
+        water.animation.clip.wrapMode = WrapMode.Loop;
         var flow = water.AddComponent<AnimationSpeed>();
         flow.statename = flow.clipname = "flow";
         Shape(Go("SkyDome", V(0, 0, 35), One * 300)).AddComponent<ReverseNormals>().reverseNormals = true;

@@ -49,7 +49,7 @@ public partial class BeaverControl : MonoBehaviour
 				if(BeaversMain.gameStarted == true && BeaversMain.score2 == 0 && BeaversMain.score1 == 0)
 				{
 					//goes first
-						GetComponent<Texter>().StartCoroutine( GetComponent<Texter>().DanceText("game on !!!", 5, Texter.exclamation[0]) );									
+						GetComponent<Texter>().StartCoroutine( GetComponent<Texter>().DanceText(null, 5, Texter.exclamation[0]) );									
 						GetComponent<Texter>().StartCoroutine( GetComponent<Texter>().DanceText(null, 5, Texter.signature) );						
 										
 					//coin flip

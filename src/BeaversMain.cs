@@ -210,6 +210,8 @@ public class BeaversMain : MonoBehaviour
 		// network through both sides' phase -1); it has already tossed for playerTurn.
 		else if (mayStart && BeaverControl.reQueue)
 		{
+			// The celebration faded the forest song out; the new round moves on to the next song.
+			SoundForest.songstart = true;
 			StartRound();
 		}
 
@@ -273,6 +275,8 @@ public class BeaversMain : MonoBehaviour
 			gameStarted = false;
 			// Shots still waiting belong to the round that ended.
 			Shooter.timeLaunch = false;
+			shootTurn = 0;
+			shotCount = 0;
 			loseTime = -1;
 		}
 	}
@@ -315,7 +319,11 @@ public class BeaversMain : MonoBehaviour
 
 		// Cup types are stored in reverse order (see BeaverXML.SavedType): shot i uses entry
 		// shots - i. BeaverAI.AIShoot writes the computer's types in shot order, entry i - 1.
-		int type = ((int[])BeaverGUI.h["bombs" + player])[player == BeaverAI.playerAI ? i - 1 : shots - i];
+		int cup = (player == BeaverAI.playerAI) ? i - 1 : shots - i;
+		int type = ((int[])BeaverGUI.h["bombs" + player])[cup];
+		// A hive card was taken from stock when its cup was switched to the hive: the cup goes back.
+		if (type == 2)
+			((int[])BeaverGUI.h["bombs" + player])[cup] = 0;
 		GameObject bomb;
 		if (hotseat)
 			bomb = (GameObject)Instantiate(bombs[type], currentCannon.transform.position, Quaternion.identity);

@@ -73,11 +73,7 @@ public class Pressure : MonoBehaviour
         float volume = leak.audio.volume;
         float t = (volume / 0.5f);
         if (inOut == -1) {
-            while ((leak.audio.volume > 0)) {
-                if (!((UnityEngine.Object)(((UnityEngine.Object)leak))))
-                {
-                    break;
-                }
+            while (((UnityEngine.Object)leak && leak.audio.volume > 0)) {
                 leak.audio.volume = (leak.audio.volume - (t * Time.deltaTime));
                 yield return (object)null;
             }
@@ -88,11 +84,7 @@ public class Pressure : MonoBehaviour
             // coroutine began.
             leak.audio.volume = ((float)0);
             leak.audio.Play();
-            while ((leak.audio.volume < volume)) {
-                if (!((UnityEngine.Object)(((UnityEngine.Object)leak))))
-                {
-                    break;
-                }
+            while (((UnityEngine.Object)leak && leak.audio.volume < volume)) {
                 leak.audio.volume = (leak.audio.volume + (t * Time.deltaTime));
                 yield return (object)null;
             }

@@ -281,6 +281,8 @@ public partial class Texter : MonoBehaviour {
 		if(guiCaption)
 		{
 			exclamation[num].transform.parent = logCam.transform;
+			logCam.camera.targetTexture = (RenderTexture)wstexture;
+			logCam.camera.enabled = true;
 			exclamation[num].transform.LookAt(logCam.transform.position + origin);	
 		}
 		else{			

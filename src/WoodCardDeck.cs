@@ -179,16 +179,22 @@ public class WoodCardDeck : MonoBehaviour
 				}
 			}
 			
-			// The piece and its small offset are removed at the same index, so the pile and the
-			// small offsets stay aligned.
+			// The piece, its name and its offsets are removed at the same index, so the pile and
+			// the arrays OnGUI reads by that index stay aligned.
 			woodArray = new UnityScript.Lang.Array(PlayerStateTable[("woodPile"+player)]);
 			woodArray.RemoveAt((int)PlayerStateTable[("sort"+player)]);//subtracts placed piece from hand in client array
 			UnityScript.Lang.Array smallOffsetArray= new UnityScript.Lang.Array(PlayerStateTable[("smallOffset"+player)]);
 			smallOffsetArray.RemoveAt((int)PlayerStateTable[("sort"+player)]);//and gui placement array
+			UnityScript.Lang.Array largeOffsetArray= new UnityScript.Lang.Array(PlayerStateTable[("largeOffset"+player)]);
+			largeOffsetArray.RemoveAt((int)PlayerStateTable[("sort"+player)]);
+			UnityScript.Lang.Array nameArray= new UnityScript.Lang.Array(PlayerStateTable[("nameArray"+player)]);
+			nameArray.RemoveAt((int)PlayerStateTable[("sort"+player)]);
 			PlayerStateTable[("inHand"+player)]=(int)PlayerStateTable[("inHand"+player)]-1;//subtracting the count of pieces from hand on clienyt rrecord
 			
 			PlayerStateTable[("woodPile"+player)]=woodArray.ToBuiltin(typeof(GameObject));
 			PlayerStateTable[("smallOffset"+player)]=smallOffsetArray.ToBuiltin(typeof(Vector2));
+			PlayerStateTable[("largeOffset"+player)]=largeOffsetArray.ToBuiltin(typeof(Vector2));
+			PlayerStateTable[("nameArray"+player)]=nameArray.ToBuiltin(typeof(string));
 			if(((GameObject[])PlayerStateTable[("woodPile"+player)]).Length>0&&player!=BeaversMain.beaverAI)//unless theres pieces left ell turn the pile aref back true
 			{
 				// The selection moves back to the first piece when the removed piece was the last

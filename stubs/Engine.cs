@@ -414,6 +414,9 @@ namespace UnityEngine
                 mb.Message("Awake", null);
                 mb.Message("Main", null);
             }
+            // A source set to play on awake starts once its object's scripts have woken (and chosen its clip).
+            foreach (var s in go.components.OfType<AudioSource>())
+                if (!s.woken) { s.woken = true; if (s.playOnAwake && s.enabled) s.Play(); }
         }
 
         internal static object CopyValue(object v)

@@ -549,6 +549,8 @@ namespace UnityEngine
         public AudioClip clip;
         public float volume = 1, pitch = 1;
         public bool loop, playOnAwake = true, isPlaying;
+        internal bool woken;
+        internal override Component CloneFor(GameObject owner) { var s = (AudioSource)base.CloneFor(owner); s.woken = false; return s; }
         public void Play() { isPlaying = clip != null; }
         public void Stop() { isPlaying = false; }
     }
