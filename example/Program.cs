@@ -15,7 +15,7 @@ public static class Program
   type TEXT                  text for the field clicked last
   axis NAME VALUE            a mouse axis for one frame (Mouse X, Mouse Y, Mouse ScrollWheel)
   frames N | seconds S       run frames (0.02 s each)
-  join | leave               the other network peer joins or leaves
+  wait S [TEXT]              run frames until something (naming TEXT) arrives from the other copy, at most S seconds
   gui | sent | quit          show the screen, show what went to the other peer, stop
   show NAME | show           the live objects of that name and their parts' state; sound and quality settings";
 
@@ -25,6 +25,7 @@ public static class Program
         EngineHost.onLog = line => Console.WriteLine("log: " + line);
         Console.WriteLine(Help);
         string shown = null, line;
+        got = 0;
         EngineHost.Step();
         while ((line = Console.ReadLine()) != null)
         {
@@ -34,6 +35,7 @@ public static class Program
             if (line == "quit") break;
             try { Do(line); }
             catch (Exception e) { Console.WriteLine("?? " + e.Message); }
+            for (; got < Network.received.Count; got++) Console.WriteLine("got: " + Network.received[got]);
             var screen = Screen();
             if (screen != shown || line == "gui") { Console.WriteLine(screen); shown = screen; }
         }
@@ -78,6 +80,22 @@ public static class Program
         }
     }
 
+    static int got;
+
+    // Steps frames, about as fast as the clock, until a message (naming text) has arrived from
+    // the other copy since the wait began, or the seconds have passed.
+    static void Wait(float seconds, string text)
+    {
+        int from = Network.received.Count;
+        var clock = System.Diagnostics.Stopwatch.StartNew();
+        while (clock.Elapsed.TotalSeconds < seconds && !Network.received.Skip(from).Any(s => s.Contains(text)))
+        {
+            EngineHost.Step();
+            System.Threading.Thread.Sleep(20);
+        }
+        if (!Network.received.Skip(from).Any(s => s.Contains(text))) Console.WriteLine("nothing" + (text == "" ? "" : " naming " + text) + " arrived in " + seconds + " s");
+    }
+
     static float F(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
 
     static void Do(string line)
@@ -113,8 +131,7 @@ public static class Program
                 break;
             case "frames": for (int i = int.Parse(arg); i > 0; i--) EngineHost.Step(); break;
             case "seconds": EngineHost.Run(F(arg)); break;
-            case "join": Network.PeerJoins(); EngineHost.Step(); break;
-            case "leave": Network.PeerLeaves(); EngineHost.Step(); break;
+            case "wait": Wait(F(parts[0]), parts.Length > 1 ? arg.Substring(parts[0].Length + 1) : ""); break;
             case "sent": foreach (var s in Network.sent) Console.WriteLine("sent: " + s); break;
             case "gui": break;
             case "show": Show(arg); break;

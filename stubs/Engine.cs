@@ -562,6 +562,7 @@ namespace UnityEngine
         public static GameObject MakePrefab(GameObject go)
         {
             go.isPrefab = true;
+            if (!go.transform.parent) Network.prefabs[go.name] = go;
             foreach (var c in go.components) { var mb = c as MonoBehaviour; if (mb != null) Scene.behaviours.Remove(mb); }
             Scene.objects.Remove(go);
             foreach (Transform child in go.transform.Children()) MakePrefab(child.gameObject);
@@ -586,7 +587,8 @@ namespace UnityEngine
             if (pendingUp) { Input.up[0] = true; Input.held[0] = false; pendingUp = false; }
             // The scene built before the first frame wakes then; later objects wake as they are made
             // or activated.
-            if (!running) { running = true; foreach (var go in Scene.objects.ToArray()) Scene.Wake(go); }
+            if (!running) { running = true; Network.NumberSceneViews(); foreach (var go in Scene.objects.ToArray()) Scene.Wake(go); }
+            Network.Receive();
             Time.deltaTime = dt * Time.timeScale;
             Time.time += Time.deltaTime;
             foreach (var mb in Scene.behaviours.ToArray())
@@ -604,6 +606,7 @@ namespace UnityEngine
             foreach (var mb in Scene.behaviours.ToArray()) if (mb.started && mb.Live) mb.Message("OnGUI", null);
             GUIHost.EndPass();
             Input.EndFrame();
+            Network.SendStates();
             foreach (var d in Scene.destroyQueue.ToArray())
                 if (d.Key <= Time.time) { Scene.destroyQueue.Remove(d); Scene.DestroyNow(d.Value); }
         }
