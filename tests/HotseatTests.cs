@@ -171,6 +171,9 @@ public class HotseatTests
         ClickStyle("MudButton");
         Assert.Equal(0, ((int[])BeaverGUI.h["bombs" + p])[0]);
         Assert.Equal(1, BeaverGUI.h["hivecount" + p]);
+        // Cup 1 takes the hive again (shot 2 of the two uses it).
+        ClickStyle("MudButton");
+        ClickStyle("MudButton");
 
         // A click in the view opens the aim; each shot is locked on the dam.
         Game.ClickAt(512, 300);
@@ -203,6 +206,10 @@ public class HotseatTests
         EngineHost.Run(2.6f, 0.1f);
         Assert.Equal(0, BeaverControl.liveBombs);
         Assert.True(Game.Logged("hotseat liveBomb minus"));
+        // The hive card is spent once fired: its cup is back to mud, the stock stays empty.
+        Assert.True(Game.Logged("BeeHivePre(Clone)"));
+        Assert.Equal(0, ((int[])BeaverGUI.h["bombs" + p])[0]);
+        Assert.Equal(0, BeaverGUI.h["hivecount" + p]);
         Assert.NotNull(Game.Control("Button", "Done"));
         Assert.Empty(EngineHost.errors);
     }
@@ -272,6 +279,7 @@ public class HotseatTests
         Assert.Equal(0, GUIHost.Controls.Count(c => c.style == "CardBG"));
         // Pick the second piece, turn it over the weatherstrip, drop it in the field.
         var icons = GUIHost.Controls.Where(c => c.style == "CardSI").ToList();
+        var names = icons.Select(c => c.text).ToArray();
         Game.ClickAt(icons[1].center.x + 20, icons[1].center.y);
         Assert.Equal(1, WoodCardDeck.PlayerStateTable["sort" + p]);
         var piece = pile[1];
@@ -287,6 +295,11 @@ public class HotseatTests
         Game.ClickAt(512, 300);
         Assert.False(piece.rigidbody.isKinematic);
         Assert.Equal(2, ((GameObject[])WoodCardDeck.PlayerStateTable["woodPile" + p]).Length);
+        // The first piece dropped too, the piece left keeps its own name.
+        icons = GUIHost.Controls.Where(c => c.style == "CardSI").ToList();
+        Game.ClickAt(icons[0].center.x + 20, icons[0].center.y);
+        Game.ClickAt(512, 300);
+        Assert.Equal(new[] { names[2] }, GUIHost.Controls.Where(c => c.style == "CardSI").Select(c => c.text));
         // End Turn: the other family's turn begins with its name prompt.
         Game.Click("Button", "End Turn");
         Assert.Equal(o, BeaversMain.playerTurn);
@@ -300,5 +313,6 @@ public class HotseatTests
         Assert.Equal("the^ELM's", BeaverControl.h["familyName" + o]);
         ClickBeaver(o, 0);
         Assert.Equal("Attack", Job(o, 0));
+        Assert.Empty(EngineHost.errors);
     }
 }

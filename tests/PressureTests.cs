@@ -50,6 +50,13 @@ public class PressureTests
         Game.Frames(60);
         Assert.Equal(0, Count("FlowPre(Clone)"));
         Assert.Equal(0, Count("SplashPre(Clone)"));
+
+        // Plugged again while its sound still fades in.
+        piece.position += new Vector3(0, 0, 10);
+        Game.Frames(5);
+        piece.position -= new Vector3(0, 0, 10);
+        Game.Frames(60);
+        Assert.Equal(0, Count("FlowPre(Clone)"));
         Assert.False(Pressure.youlose);
         Assert.Empty(EngineHost.errors);
     }
@@ -79,12 +86,16 @@ public class PressureTests
         Assert.Equal(BeaversMain._origPoss1[12], Piece(1, 12).position);
         Assert.Equal(0, Count("FlowPre(Clone)"));
         Assert.NotNull(Game.Control("Button", ""));
+        Assert.Empty(EngineHost.errors);
     }
 
     [Fact]
     public void ReplayStartsTheNextRound()
     {
         NameBothFamilies();
+        // The dam breaks while a volley of three is still in the air.
+        BeaversMain.shotCount = 3;
+        BeaversMain.shootTurn = 3;
         BreakDam1();
         Assert.Equal("PlayBtn", GUIHost.Controls.Single(c => c.kind == "Button").style);
         Game.Click("Button", "");
@@ -98,5 +109,20 @@ public class PressureTests
         Assert.Equal(1, BeaversMain.score2);
         Assert.False(Pressure.youlose);
         Assert.Equal(0, Count("FlowPre(Clone)"));
+        // The forest music moves on to the next song.
+        var forest = GameObject.Find("LogCam").audio;
+        Assert.Equal("ForestSong2", forest.clip.name);
+        Assert.True(forest.isPlaying);
+
+        // The new round's attacker fires its volley.
+        var king = Camera.main.WorldToScreenPoint(GameObject.Find("KingBeaver" + BeaversMain.playerTurn + "(Clone)/BeavColli").transform.position);
+        Game.ClickAt(king.x, Screen.height - king.y);
+        Game.Click("Button", "Done");
+        Game.ClickAt(512, 300);
+        var launch = GUIHost.Find("Button", "LaunchBtn");
+        Game.ClickAt(launch.center.x, launch.center.y);
+        Game.Frames(50);
+        Assert.Equal(1, BeaverControl.liveBombs);
+        Assert.Empty(EngineHost.errors);
     }
 }

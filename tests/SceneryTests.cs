@@ -37,6 +37,8 @@ public class SceneryTests
         Assert.Equal(18, Object.FindObjectsOfType(typeof(CloudMachine)).Length);
         Assert.Equal(1f, Turned(yawA, a[0]), 2);
         Assert.Equal(0.5f, Turned(yawB, b[0]), 2);
+        // The river below keeps flowing.
+        Assert.True(GameObject.Find("River").animation.IsPlaying("flow"));
     }
 
     [Fact]

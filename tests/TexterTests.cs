@@ -88,6 +88,7 @@ public class TexterTests
         Vector3 last = ball.transform.position;
         for (int i = 0; i < 150 && ball; i++) { last = ball.transform.position; Game.Frames(1); }
         Assert.False(ball);
+        Assert.True(GameObject.Find("SplatPre(Clone)").audio.isPlaying);
         Assert.True(Vector3.Distance(last, plate.transform.position) < 3, "ball ended at " + last);
         Assert.Equal(0, BeaverControl.liveBombs);
         Assert.True(splat.renderer.enabled);
@@ -115,11 +116,16 @@ public class TexterTests
         Scene().Caption(new Vector3(50, -6.7f, 36.6f), "Smith", new Vector3(0, 0, -3.5f), new Color(1, 0.8f, 0.4f), 0, "still");
         var name = Texter.exclamation[0];
         Assert.Equal(GameObject.Find("LogCam").transform, name.transform.parent);
+        // LogCam films the caption into the caption texture while it is shown.
+        var logCam = GameObject.Find("LogCam").camera;
+        Assert.True(logCam.enabled);
+        Assert.Same(Scene().wstexture, logCam.targetTexture);
         Game.Frames(1);
         Assert.NotNull(Game.Control("Texture", "CaptionTexture"));
         Scene().ClearGUIText();
         Game.Frames(1);
         Assert.False(name);
+        Assert.False(logCam.enabled);
         Assert.False(Texter.guiCaption);
         Assert.Null(Game.Control("Texture", "CaptionTexture"));
         Assert.Empty(EngineHost.errors);
