@@ -500,8 +500,8 @@ public static class BeaverScene
         var bomb = Mark(Thing(name), tag, 0);
         Body(bomb, false);
         bomb.AddComponent<BoxCollider>().size = V(0.5f, 0.5f, 0.5f);
-        // A bomb fired by one side is seen flying on the other.
-        bomb.AddComponent<NetworkView>().observed = bomb.transform;
+        // A bomb fired by one side flies on the other too, and hits the dam there.
+        bomb.AddComponent<NetworkView>().observed = bomb.rigidbody;
         Sound(bomb, "Shout1");
         var spin = bomb.AddComponent<BallSpin>();
         spin.explosionPrefab = splat;

@@ -15,7 +15,8 @@ public static class Program
   type TEXT                  text for the field clicked last
   axis NAME VALUE            a mouse axis for one frame (Mouse X, Mouse Y, Mouse ScrollWheel)
   frames N | seconds S       run frames (0.02 s each)
-  wait S [TEXT]              run frames until something (naming TEXT) arrives from the other copy, at most S seconds
+  wait S [TEXT]              run frames until something (naming TEXT) has come from the other copy after what the last wait found, at most S seconds
+  seed N                     the same random numbers from here on, for a game replayed from input files
   gui | sent | quit          show the screen, show what went to the other peer, stop
   show NAME | show           the live objects of that name and their parts' state; sound and quality settings";
 
@@ -25,7 +26,7 @@ public static class Program
         EngineHost.onLog = line => Console.WriteLine("log: " + line);
         Console.WriteLine(Help);
         string shown = null, line;
-        got = 0;
+        got = waited = 0;
         EngineHost.Step();
         while ((line = Console.ReadLine()) != null)
         {
@@ -80,20 +81,22 @@ public static class Program
         }
     }
 
-    static int got;
+    static int got, waited;
 
-    // Steps frames, about as fast as the clock, until a message (naming text) has arrived from
-    // the other copy since the wait began, or the seconds have passed.
+    // Steps frames, about as fast as the clock, until a message (naming text) has come from the
+    // other copy after the one the last wait found (while other lines ran, or now), or the seconds
+    // have passed; then the next wait looks after the message found.
     static void Wait(float seconds, string text)
     {
-        int from = Network.received.Count;
         var clock = System.Diagnostics.Stopwatch.StartNew();
-        while (clock.Elapsed.TotalSeconds < seconds && !Network.received.Skip(from).Any(s => s.Contains(text)))
+        int found;
+        while ((found = Network.received.FindIndex(waited, s => s.Contains(text))) < 0 && clock.Elapsed.TotalSeconds < seconds)
         {
             EngineHost.Step();
             System.Threading.Thread.Sleep(20);
         }
-        if (!Network.received.Skip(from).Any(s => s.Contains(text))) Console.WriteLine("nothing" + (text == "" ? "" : " naming " + text) + " arrived in " + seconds + " s");
+        if (found < 0) Console.WriteLine("nothing" + (text == "" ? "" : " naming " + text) + " arrived in " + seconds + " s");
+        else waited = found + 1;
     }
 
     static float F(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
@@ -133,6 +136,7 @@ public static class Program
             case "seconds": EngineHost.Run(F(arg)); break;
             case "wait": Wait(F(parts[0]), parts.Length > 1 ? arg.Substring(parts[0].Length + 1) : ""); break;
             case "sent": foreach (var s in Network.sent) Console.WriteLine("sent: " + s); break;
+            case "seed": UnityEngine.Random.seed = int.Parse(arg); break;
             case "gui": break;
             case "show": Show(arg); break;
             default: throw new ArgumentException("unknown command; " + Help);

@@ -442,7 +442,7 @@ namespace UnityEngine
             if (rotation.HasValue) copy.transform.rotation = rotation.Value;
             // References inside the copied tree point at the copies.
             foreach (var pair in map)
-                if (pair.Value is MonoBehaviour) Remap(pair.Value, map);
+                if (pair.Value is MonoBehaviour || pair.Value is NetworkView) Remap(pair.Value, map);
             foreach (var pair in map)
                 if (pair.Value is GameObject) Wake((GameObject)pair.Value);
             return map[original];
@@ -475,7 +475,7 @@ namespace UnityEngine
 
         static void Remap(Object target, Dictionary<Object, Object> map)
         {
-            for (var type = target.GetType(); type != typeof(MonoBehaviour); type = type.BaseType)
+            for (var type = target.GetType(); type != typeof(MonoBehaviour) && type != typeof(Behaviour); type = type.BaseType)
                 foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     var v = f.GetValue(target);

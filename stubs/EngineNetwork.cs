@@ -1,7 +1,8 @@
 // Plain stand-in for the game engine's network (UnityEngine.Network) over TCP on this machine:
 // InitializeServer listens on the port, Connect(ip, port) joins it. RPCs with their arguments,
-// Network.Instantiate, Network.Destroy, the connection events and the position and rotation of a
-// view that observes a transform reach the other copy and run there; each copy takes in what
+// Network.Instantiate, Network.Destroy, the connection events and the state of a view that observes
+// a transform (position, rotation) or a rigidbody (also its velocities) reach the other copy and
+// run there; each copy takes in what
 // arrived at the start of each frame step. Network.sent and Network.received record what went out
 // and came in. No NAT facilitator or master server: connecting by GUID fails as a failed connection.
 using System;
@@ -49,7 +50,7 @@ namespace UnityEngine
         // The player whose copy sends the observed state: the server for the scene's views, the
         // instantiating player for views made by Network.Instantiate.
         internal int owner;
-        internal Vector3 sentPosition;
+        internal Vector3 sentPosition, sentVelocity;
         internal Quaternion sentRotation;
 
         public static NetworkView Find(NetworkViewID id) { NetworkView v; return Network.views.TryGetValue(id.id, out v) && v ? v : null; }
@@ -206,6 +207,12 @@ namespace UnityEngine
                 sent.Add("Destroy " + go.name);
                 if (view) foreach (var p in peers.ToArray()) Send(p, w => { w.Write(Remove); w.Write(view.viewID.id); });
             }
+            Gone(go);
+        }
+        // A destroyed view sends and takes no more state, though its object lasts to the end of the frame.
+        static void Gone(GameObject go)
+        {
+            foreach (var v in go.GetComponentsInChildren<NetworkView>()) views.Remove(v.viewID.id);
             Object.Destroy(go);
         }
         public static void Destroy(NetworkViewID id) { var v = NetworkView.Find(id); if (v) Destroy(v.gameObject); }
@@ -358,28 +365,38 @@ namespace UnityEngine
             {
                 var view = NetworkView.Find(new NetworkViewID { id = r.ReadInt32() });
                 received.Add("Destroy " + (view ? view.gameObject.name : "(gone)") + " from player " + p.index);
-                if (view) Object.Destroy(view.gameObject);
+                if (view) Gone(view.gameObject);
             }
             else if (kind == State)
             {
                 var view = NetworkView.Find(new NetworkViewID { id = r.ReadInt32() });
                 var position = ReadVector3(r);
                 var rotation = ReadQuaternion(r);
-                if (view && view.observed is Transform) { ((Transform)view.observed).position = position; ((Transform)view.observed).rotation = rotation; }
+                Vector3 velocity = ReadVector3(r), spin = ReadVector3(r);
+                if (!view || !view.observed) return;
+                view.observed.transform.position = position;
+                view.observed.transform.rotation = rotation;
+                var body = view.observed as Rigidbody;
+                if (body) { body.velocity = velocity; body.angularVelocity = spin; }
             }
         }
 
-        // End of a frame step: the owner sends each observed transform that moved or turned.
+        // End of a frame step: the owner sends each observed transform or body that moved, turned
+        // or changed speed.
         internal static void SendStates()
         {
             if (peers.Count == 0 || peerType == NetworkPeerType.Connecting) return;
             foreach (var v in views.Values.ToArray())
             {
-                var t = v ? v.observed as Transform : null;
-                if (t == null || v.owner != player.index || (t.position == v.sentPosition && t.rotation == v.sentRotation)) continue;
+                if (!v || !v.observed || v.owner != player.index) continue;
+                var t = v.observed.transform;
+                var body = v.observed as Rigidbody;
+                Vector3 velocity = body ? body.velocity : Vector3.zero, spin = body ? body.angularVelocity : Vector3.zero;
+                if (t.position == v.sentPosition && t.rotation == v.sentRotation && velocity == v.sentVelocity) continue;
                 v.sentPosition = t.position;
                 v.sentRotation = t.rotation;
-                foreach (var p in peers.ToArray()) Send(p, w => { w.Write(State); w.Write(v.viewID.id); Write(w, t.position); Write(w, t.rotation); });
+                v.sentVelocity = velocity;
+                foreach (var p in peers.ToArray()) Send(p, w => { w.Write(State); w.Write(v.viewID.id); Write(w, t.position); Write(w, t.rotation); Write(w, velocity); Write(w, spin); });
             }
         }
     }
