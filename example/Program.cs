@@ -26,7 +26,6 @@ public static class Program
         EngineHost.onLog = line => Console.WriteLine("log: " + line);
         Console.WriteLine(Help);
         string shown = null, line;
-        got = waited = 0;
         EngineHost.Step();
         while ((line = Console.ReadLine()) != null)
         {

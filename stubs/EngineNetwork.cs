@@ -2,9 +2,8 @@
 // InitializeServer listens on the port, Connect(ip, port) joins it. RPCs with their arguments,
 // Network.Instantiate, Network.Destroy, the connection events and the state of a view that observes
 // a transform (position, rotation) or a rigidbody (also its velocities) reach the other copy and
-// run there; each copy takes in what
-// arrived at the start of each frame step. Network.sent and Network.received record what went out
-// and came in. No NAT facilitator or master server: connecting by GUID fails as a failed connection.
+// run there; each copy takes in what arrived at the start of each frame step. Network.sent and
+// Network.received record what went out and came in. No NAT facilitator or master server: connecting by GUID fails as a failed connection.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -303,10 +302,11 @@ namespace UnityEngine
                     closed = p.client.Client.Poll(0, SelectMode.SelectRead) && p.client.Available == 0;
                 }
                 catch (Exception e) when (e is IOException || e is SocketException || e is ObjectDisposedException) { closed = true; }
-                while (p.inbox.Count >= 4 && p.inbox.Count >= 4 + BitConverter.ToInt32(p.inbox.ToArray(), 0) && peers.Contains(p))
+                while (p.inbox.Count >= 4 && peers.Contains(p))
                 {
-                    int length = BitConverter.ToInt32(p.inbox.ToArray(), 0);
-                    var body = p.inbox.Skip(4).Take(length).ToArray();
+                    int length = BitConverter.ToInt32(p.inbox.GetRange(0, 4).ToArray(), 0);
+                    if (p.inbox.Count < 4 + length) break;
+                    var body = p.inbox.GetRange(4, length).ToArray();
                     p.inbox.RemoveRange(0, 4 + length);
                     Handle(p, new BinaryReader(new MemoryStream(body)));
                 }
