@@ -73,7 +73,8 @@ public static class BeaverScene
             Body(beaver, true);
             Anim(beaver, "blink", "coin", "defend", "outcold", "mudIdle", "wipe", "lunge", "blasted", "stun",
                 "StepUp", "ChewLeft_copy", "ChewRight");
-            beaver.AddComponent<NetworkView>();
+            // The server moves the beavers (the client sends it its defenders' places); the client shows them.
+            beaver.AddComponent<NetworkView>().observed = beaver.rigidbody;
             beaver.AddComponent<BeaverColli>().ghostBombs = koAcorn;
             var body = Go("BeaverMesh", Vector3.zero, One, beaver).AddComponent<SkinnedMeshRenderer>();
             body.sharedMesh = beaverMesh;
@@ -516,7 +517,8 @@ public static class BeaverScene
         card.renderer.enabled = false;
         Body(card, true);
         card.AddComponent<BoxCollider>().size = V(1, 1.3f, 1);
-        card.AddComponent<NetworkView>();
+        // Each side drops its own pieces; the other side shows them.
+        card.AddComponent<NetworkView>().observed = card.rigidbody;
         return card;
     }
 

@@ -79,7 +79,6 @@ public partial class BeaverControl : MonoBehaviour {
 									Network.Destroy(HashGameObject("beaverArray"+player, a).transform.root.Find("KOAcornPre(Clone)").gameObject);
 								} else {
 									networkView.RPC("SetHashVarIntArray", RPCMode.All, "outCount"+player, a, 0);
-									networkView.RPC("UnOutBeav", RPCMode.All, player, a);
 								}
 							}
 						}
@@ -215,9 +214,7 @@ public partial class BeaverControl : MonoBehaviour {
 							BeaversMain.DebugLog("outarray length " + list3.length);
 							outBeavers = (GameObject[]) list3.ToBuiltin(typeof(GameObject));
 						} else {
-							// The RPC is given list index b, while the hotseat path removes the
-							// entry locally. The two branches pass different indices for the same
-							// beaver.
+							// Every peer removes the same entry, by its list index b.
 							networkView.RPC("UnOutBeav", RPCMode.All, player, b);
 						}
 					}

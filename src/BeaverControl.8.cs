@@ -324,6 +324,8 @@ public partial class BeaverControl : MonoBehaviour
 						
 						//Beaver STOP
 						if(BeaversMain.playerTurn == 1) BeaverControl.jobStop1 = false; else BeaverControl.jobStop2 = false;					
+						// Over the network both families pick jobs every turn, each on its own side.
+						if(!BeaversMain.hotseat) BeaverControl.jobStop1 = BeaverControl.jobStop2 = false;
 				}
 				
 				//last death pressure!

@@ -80,29 +80,56 @@ public class NetworkTests
         EngineHost.Run(9.5f, 0.25f);
         Assert.True(Sent("ClientBeaverArray(" + GameObject.Find("BabyBeaver2(Clone)").networkView.viewID + ", 2, 2, True) to Others"));
         string name = At(GUIHost.Find("TextField", "textfield")), save = At(GUIHost.Find("Button", "SaveBtn"));
-        client.StandardInput.WriteLine("seconds 10\n" + name + "\nclick\ntype Otter\n" + save + "\nclick\npoint QueenBeaver2(Clone)/BeavColli\nclick\n"
-            + "point 944 707\nclick\nframes 2\nkey Return\ntype x\ntype hi beavers\nkey Return\nwait 60 phaseReady1");
+        client.StandardInput.WriteLine("seconds 10\n" + name + "\nclick\ntype Otter\n" + save + "\nclick\npoint QueenBeaver2(Clone)/BeavColli\nclick\nclick\n"
+            + "point 944 707\nclick\npoint 512 368\nframes 2\nclick\nframes 20\npoint 944 707\nclick\nframes 2\nkey Return\ntype x\ntype hi beavers\nkey Return\nwait 60 phaseReady1");
         client.StandardInput.Flush();
 
         // What the client did arrives here: its name, its jobs, its chat.
         Until(() => Got("SendChat(hi beavers, 2)"));
         Assert.Equal("Otter", BeaverControl.h["surnameString2"]);
-        Assert.True(Got("SetHashVarTag(beaverJob2, 1, Attack)"));
+        Assert.True(Got("SetHashVarTag(beaverJob2, 1, Defend)"));
         Assert.Equal(1, BeaverControl.h["phaseReady2"]);
         Assert.Equal("hi beavers", GameObject.Find("Main Camera/ChatBubblePre(Clone)").transform.Find("BubbleTextPre").GetComponent<TextMesh>().text);
 
-        // The server names its family and gives its king the attack; the client takes both in.
+        // The server names its family and places its queen as a defender; the client takes all in
+        // and shows her where the server has her.
         Game.Click("TextField", "player 1");
         GUIHost.Type("Ash");
         Game.Frames(1);
         Game.Click("Button", "");
-        var king = Camera.main.WorldToScreenPoint(GameObject.Find("KingBeaver1(Clone)/BeavColli").transform.position);
-        Game.ClickAt(king.x, Screen.height - king.y);
+        var queen = GameObject.Find("QueenBeaver1(Clone)");
+        var colli = Camera.main.WorldToScreenPoint(queen.transform.Find("BeavColli").position);
+        Game.ClickAt(colli.x, Screen.height - colli.y);
+        Game.ClickAt(colli.x, Screen.height - colli.y);
+        Game.Click("Button", "Done");
+        Game.ClickAt(512, 368);
+        Game.Frames(20);
         Game.Click("Button", "Done");
         Assert.True(Sent("SetHashVarInt(phaseReady1, 1) to All"));
-        Until(() => printed("got: SetHashVarInt(phaseReady1, 1) from player 0"));
+        client.StandardInput.WriteLine("frames 2\nshow QueenBeaver1(Clone)\nwait 60 phaseReady1, 0\n"
+            + "seconds 4\npoint 484 680\nclick\npoint 512 300\nclick\nseconds 3\npoint 944 707\nclick\nwait 60 UpdateClientVars\nseconds 12\nshow JobTitlePre(Clone)");
+        client.StandardInput.Flush();
+        Until(() => printed("QueenBeaver1(Clone) layer 11 at " + queen.transform.position));
         Assert.True(printed("got: SetNames(1, Ash) from player 0"));
-        Assert.True(printed("got: SetHashVarTag(beaverJob1, 0, Attack) from player 0"));
+        Assert.True(printed("got: SetHashVarTag(beaverJob1, 1, Defend) from player 0"));
+
+        // Neither side attacks, so both go to the wood shop; each drops a piece in its wood shop and ends the turn. In the next
+        // turn both sides set up their jobs again, and the client shows the server's piece where
+        // the server has it.
+        Until(() => Got("SetHashVarInt(phaseReady2, 2)"));
+        EngineHost.Run(4);
+        var piece = ((GameObject[])WoodCardDeck.PlayerStateTable["woodPile1"])[(int)WoodCardDeck.PlayerStateTable["sort1"]];
+        Game.ClickAt(484, 680);
+        Game.ClickAt(512, 300);
+        EngineHost.Run(3);
+        Until(() => printed("> wait 60 UpdateClientVars"));
+        Game.Click("Button", "End Turn");
+        EngineHost.Run(12, 0.25f);
+        Assert.NotNull(GameObject.Find("JobTitlePre(Clone)"));
+        client.StandardInput.WriteLine("show " + piece.name);
+        client.StandardInput.Flush();
+        Until(() => printed(piece.name + " layer 10 at " + piece.transform.position));
+        Assert.True(printed("JobTitlePre(Clone) layer 0"));
 
         // The client leaves: the server resets.
         client.StandardInput.Close();
