@@ -113,9 +113,9 @@ public class NetworkTests
         Assert.True(printed("got: SetNames(1, Ash) from player 0"));
         Assert.True(printed("got: SetHashVarTag(beaverJob1, 1, Defend) from player 0"));
 
-        // Neither side attacks, so both go to the wood shop; each drops a piece in its wood shop and ends the turn. In the next
-        // turn both sides set up their jobs again, and the client shows the server's piece where
-        // the server has it.
+        // Neither side attacks, so both go to the wood shop, drop a piece and end the turn. In the
+        // next turn both sides set up their jobs again, and the client shows the server's piece
+        // where the server has it.
         Until(() => Got("SetHashVarInt(phaseReady2, 2)"));
         EngineHost.Run(4);
         var piece = ((GameObject[])WoodCardDeck.PlayerStateTable["woodPile1"])[(int)WoodCardDeck.PlayerStateTable["sort1"]];
