@@ -45,6 +45,8 @@ public class BeaversMain : MonoBehaviour
 
 	// A hotseat turn steps 0.5 and a network round steps 1 (see Hatcher), so 1 is the first turn.
 	public static float turnCounter = 1;
+	// A network client's turnCounter already stands at its next turn, from the server.
+	private static bool serverAhead;
 
 	public static GameObject currentCannon;
 	// Sized like Shooter's per-shot arrays.
@@ -124,6 +126,9 @@ public class BeaversMain : MonoBehaviour
 	public virtual void UpdateClientVars(int playerTurn, float turnCounter, bool dropBeavers, bool getName, bool gameStarted, bool pressure, float time)
 	{
 		BeaversMain.playerTurn = playerTurn;
+		// The server ended its wood shop first, or starts a round: the client's next turn change
+		// (a replay's reQueue included) takes this count as it is.
+		serverAhead = turnCounter > BeaversMain.turnCounter || !BeaversMain.gameStarted;
 		BeaversMain.turnCounter = turnCounter;
 		BeaversMain.DropBeavers = dropBeavers;
 		BeaverControl.getName = getName;
@@ -220,12 +225,13 @@ public class BeaversMain : MonoBehaviour
 		if (BeaverControl.reQueue && gameStarted && !Pressure.youlose)
 		{
 			BeaverControl.reQueue = false;
-			// A network client takes turnCounter from the server through UpdateClientVars, so
-			// only the server steps it.
+			// Each copy steps turnCounter at its own turn change; a network client keeps the count
+			// that UpdateClientVars brought ahead of its own (serverAhead).
 			if (hotseat)
 				turnCounter += 0.5f;
-			else if (Network.isServer)
+			else if (Network.isServer || !serverAhead)
 				turnCounter += 1;
+			serverAhead = false;
 			currentCannon = TurnCannon();
 			DropBeavers = true;
 		}

@@ -107,29 +107,29 @@ public class NetworkTests
         Game.Click("Button", "Done");
         Assert.True(Sent("SetHashVarInt(phaseReady1, 1) to All"));
         client.StandardInput.WriteLine("frames 2\nshow QueenBeaver1(Clone)\nwait 60 phaseReady1, 0\n"
-            + "seconds 4\npoint 484 680\nclick\npoint 512 300\nclick\nseconds 3\npoint 944 707\nclick\nwait 60 UpdateClientVars\nseconds 12\nshow JobTitlePre(Clone)");
+            + "seconds 4\npoint 484 680\nclick\npoint 512 300\nclick\nseconds 3\npoint 944 707\nclick\nseconds 12\nshow JobTitlePre(Clone)");
         client.StandardInput.Flush();
         Until(() => printed("QueenBeaver1(Clone) layer 11 at " + queen.transform.position));
         Assert.True(printed("got: SetNames(1, Ash) from player 0"));
         Assert.True(printed("got: SetHashVarTag(beaverJob1, 1, Defend) from player 0"));
 
-        // Neither side attacks, so both go to the wood shop, drop a piece and end the turn. In the
-        // next turn both sides set up their jobs again, and the client shows the server's piece
-        // where the server has it.
+        // Neither side attacks, so both go to the wood shop, drop a piece and end the turn, the
+        // client first and past its own coin toss before the server ends. In the next turn both
+        // sides set up their jobs again, and the client shows the server's piece where the server
+        // has it.
         Until(() => Got("SetHashVarInt(phaseReady2, 2)"));
         EngineHost.Run(4);
         var piece = ((GameObject[])WoodCardDeck.PlayerStateTable["woodPile1"])[(int)WoodCardDeck.PlayerStateTable["sort1"]];
         Game.ClickAt(484, 680);
         Game.ClickAt(512, 300);
         EngineHost.Run(3);
-        Until(() => printed("> wait 60 UpdateClientVars"));
+        Until(() => printed("JobTitlePre(Clone) layer 0"));
         Game.Click("Button", "End Turn");
         EngineHost.Run(12, 0.25f);
         Assert.NotNull(GameObject.Find("JobTitlePre(Clone)"));
-        client.StandardInput.WriteLine("show " + piece.name);
+        client.StandardInput.WriteLine("wait 60 UpdateClientVars\nshow " + piece.name);
         client.StandardInput.Flush();
         Until(() => printed(piece.name + " layer 10 at " + piece.transform.position));
-        Assert.True(printed("JobTitlePre(Clone) layer 0"));
 
         // The client leaves: the server resets.
         client.StandardInput.Close();
