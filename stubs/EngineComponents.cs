@@ -52,7 +52,8 @@ namespace UnityEngine
         public Quaternion rotation
         {
             get { return _parent ? _parent.rotation * localRotation : localRotation; }
-            set { localRotation = _parent ? Inverse(_parent.rotation) * value : value; }
+            // As in the engine, a rotation set on a transform is kept normalised.
+            set { value = Quaternion.Normalized(value); localRotation = _parent ? Inverse(_parent.rotation) * value : value; }
         }
         public Vector3 lossyScale
         {

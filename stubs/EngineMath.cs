@@ -159,7 +159,7 @@ namespace UnityEngine
             return f >= 360f ? 0f : f;
         }
 
-        static Quaternion Normalized(Quaternion q)
+        internal static Quaternion Normalized(Quaternion q)
         {
             double n = Math.Sqrt(q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w);
             if (n < 1e-12) return identity;

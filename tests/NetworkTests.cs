@@ -106,12 +106,24 @@ public class NetworkTests
         Game.Frames(20);
         Game.Click("Button", "Done");
         Assert.True(Sent("SetHashVarInt(phaseReady1, 1) to All"));
-        client.StandardInput.WriteLine("frames 2\nshow QueenBeaver1(Clone)\nwait 60 phaseReady1, 0\n"
-            + "seconds 4\npoint 484 680\nclick\npoint 512 300\nclick\nseconds 3\npoint 944 707\nclick\nseconds 12\nshow JobTitlePre(Clone)");
+        client.StandardInput.WriteLine("frames 2\nwait 1 nothing\nshow QueenBeaver1(Clone)\nwait 60 phaseReady1, 0\n"
+            + "seconds 4\npoint 484 680\nclick\npoint 512 300\nclick\nseconds 3\npoint 944 707\nclick\nseconds 12\nshow JobTitlePre(Clone)\nwait 1 nothing\nshow QueenBeaver2(Clone)");
         client.StandardInput.Flush();
         Until(() => printed("QueenBeaver1(Clone) layer 11 at " + queen.transform.position));
         Assert.True(printed("got: SetNames(1, Ash) from player 0"));
         Assert.True(printed("got: SetHashVarTag(beaverJob1, 1, Defend) from player 0"));
+
+        // The server's acorn hits the client's defender, set on the river bed as the client places
+        // her and in sight as in the server's attack: she lunges up at it and the small bomb's hit
+        // keeps only her turn about y. Once she lies still the server sends no more of her state,
+        // so the client's line-up in the next turn holds.
+        var queen2 = GameObject.Find("QueenBeaver2(Clone)");
+        BeaverScene.MainCamera.GetComponent<BeaverControl>().BeavPos2Server(new Vector3(0, -19.4f, 35.5f), 1);
+        BeaverScene.MainCamera.networkView.RPC("BeavVis2Server", RPCMode.All, 2, 1, true);
+        var acorn = (GameObject)Network.Instantiate(BeaverScene.MainCamera.GetComponent<BeaversMain>().bombs[1], queen2.transform.position + new Vector3(0, 2, 0), Quaternion.identity, 2);
+        acorn.rigidbody.velocity = new Vector3(0, -10, 0);
+        EngineHost.Run(2);
+        Assert.True(queen2.rigidbody.freezeRotation);
 
         // Neither side attacks, so both go to the wood shop, drop a piece and end the turn, the
         // client first and past its own coin toss before the server ends. In the next turn both
@@ -124,6 +136,8 @@ public class NetworkTests
         Game.ClickAt(512, 300);
         EngineHost.Run(3);
         Until(() => printed("JobTitlePre(Clone) layer 0"));
+        Until(() => printed("QueenBeaver2(Clone) layer 11 at"));
+        Assert.True(printed("QueenBeaver2(Clone) layer 11 at (20.0, -3.5, 35.3)"), seen.ToString());
         Game.Click("Button", "End Turn");
         EngineHost.Run(12, 0.25f);
         Assert.NotNull(GameObject.Find("JobTitlePre(Clone)"));
