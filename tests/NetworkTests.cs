@@ -115,12 +115,13 @@ public class NetworkTests
 
         // The server's acorn hits the client's defender, set on the river bed as the client places
         // her and in sight as in the server's attack: she lunges up at it and the small bomb's hit
-        // keeps only her turn about y. Once she lies still the server sends no more of her state,
-        // so the client's line-up in the next turn holds.
+        // keeps only her turn about y. The acorn is the server's alone, so only the server's hit
+        // runs. Once she lies still the server sends no more of her state, so the client's line-up
+        // in the next turn holds.
         var queen2 = GameObject.Find("QueenBeaver2(Clone)");
         BeaverScene.MainCamera.GetComponent<BeaverControl>().BeavPos2Server(new Vector3(0, -19.4f, 35.5f), 1);
         BeaverScene.MainCamera.networkView.RPC("BeavVis2Server", RPCMode.All, 2, 1, true);
-        var acorn = (GameObject)Network.Instantiate(BeaverScene.MainCamera.GetComponent<BeaversMain>().bombs[1], queen2.transform.position + new Vector3(0, 2, 0), Quaternion.identity, 2);
+        var acorn = (GameObject)UnityEngine.Object.Instantiate(BeaverScene.MainCamera.GetComponent<BeaversMain>().bombs[1], queen2.transform.position + new Vector3(0, 2, 0), Quaternion.identity);
         acorn.rigidbody.velocity = new Vector3(0, -10, 0);
         EngineHost.Run(2);
         Assert.True(queen2.rigidbody.freezeRotation);
