@@ -189,12 +189,13 @@ public class BallSpin : MonoBehaviour {
             // The explosion is aligned to the first contact's surface normal.
             var rot = Quaternion.FromToRotation(Vector3.up, contact.normal);
             var pos = gameObject.transform.position;
-            // Signature bombs explode and are destroyed locally even in network play.
-            if (BeaversMain.hotseat || signature) {
+            // Signature bombs explode and are destroyed locally even in network play; forceOut
+            // keeps a second contact from exploding again.
+            if ((BeaversMain.hotseat || signature) && !forceOut) {
                 var theExplosion = (GameObject)Object.Instantiate(explosionPrefab, pos, rot);
                 theExplosion.audio.volume *= gameObject.transform.localScale.x;
                 theExplosion.transform.localScale = gameObject.transform.localScale;
-            } else if (BeaverControl.attackRound) {
+            } else if (BeaverControl.attackRound && !forceOut) {
                 var theExplosion = (GameObject)Network.Instantiate(explosionPrefab, pos, rot, 3);
                 theExplosion.audio.volume *= gameObject.transform.localScale.x;
                 theExplosion.transform.localScale = gameObject.transform.localScale;

@@ -106,7 +106,7 @@ public class BeaverAI : MonoBehaviour {
 				// Any lineup not listed falls to row 4. attackAI records which preset target row
 				// AIShoot will use.
 				if (opponentJobs == new Vector3(0, 1, 2)) {
-							if (BeaversMain.turnCounter < 2) {
+							if (leakTotal <= 2) {
 								((GameObject)RuntimeServices.GetSlice(BeaverControl.h[("beaverJob" + player)], string.Empty, new object[] {
 									i})).tag = jobsArrayAI[0][i];
 								attackAI = 0;

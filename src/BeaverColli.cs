@@ -95,7 +95,7 @@ public class BeaverColli : MonoBehaviour {
 	
 	public void Update () {  
 		// A KO is handled once: the flag is cleared at the end, so later frames skip this block
-		// until it is set again; a client forwards it to the others instead of spawning the ghost
+		// until it is set again; a client forwards it to the server instead of spawning the ghost
 		// itself.
 		if(GetComponentInChildren(typeof(DefenceZone)) && (GetComponentInChildren(typeof(DefenceZone)) as DefenceZone).koed && !(BeaversMain.hotseat)){
 			if(Network.isServer){
@@ -105,7 +105,7 @@ public class BeaverColli : MonoBehaviour {
 				networkView.RPC("Parent", RPCMode.All, ghost.networkView.viewID, gameObject.networkView.viewID);
 				networkView.RPC("SetGhostBeav", RPCMode.All, gameObject.networkView.viewID);
 			}
-			else networkView.RPC("SetKoed", RPCMode.Others, true);
+			else networkView.RPC("SetKoed", RPCMode.Server, true);
 			(GetComponentInChildren(typeof(DefenceZone)) as DefenceZone).koed = false;
 		}
 	}

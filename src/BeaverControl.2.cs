@@ -14,11 +14,11 @@ public partial class BeaverControl : MonoBehaviour {
 				// client drops the same objects.
 				if (((GameObject[])h ["beaverArray" + player]) [i].GetComponentInChildren<SkinnedMeshRenderer>().sharedMesh != beaverMesh) networkView.RPC ("UnmudMesh", RPCMode.All, player, i);
 				if (((GameObject[])h ["beaverJob" + player]) [i].tag == beaverJobList[3]) Network.Destroy (((GameObject[])h ["beaverArray" + player]) [i].transform.root.Find ("Swarm").gameObject);
-				if (((GameObject[])h ["beaverJob" + player]) [i].tag == beaverJobList[5]) Network.Destroy (((GameObject[])h ["beaverArray" + player]) [i].transform.root.Find ("KOAcornPre(Clone)").gameObject);
+				if (((GameObject[])h ["beaverJob" + player]) [i].tag == beaverJobList[5] && ((GameObject[])h ["beaverArray" + player]) [i].transform.root.Find ("KOAcornPre(Clone)") != null) Network.Destroy (((GameObject[])h ["beaverArray" + player]) [i].transform.root.Find ("KOAcornPre(Clone)").gameObject);
 			} else {
 				if (((GameObject[])h ["beaverArray" + player]) [i].GetComponentInChildren<SkinnedMeshRenderer>().sharedMesh != beaverMesh) UnmudMesh(player, i);
 				if (((GameObject[])h ["beaverJob" + player]) [i].tag == beaverJobList[3]) Destroy (((GameObject[])h ["beaverArray" + player]) [i].transform.root.Find ("Swarm").gameObject);
-				// Only this local path checks that the acorn still exists before destroying it.
+				// Both paths check that the acorn still exists before destroying it.
 				if (((GameObject[])h ["beaverJob" + player]) [i].tag == beaverJobList[5] && ((GameObject[])h ["beaverArray" + player]) [i].transform.root.Find ("KOAcornPre(Clone)") != null) Destroy (((GameObject[])h ["beaverArray" + player]) [i].transform.root.Find ("KOAcornPre(Clone)").gameObject);
 			}
 			((GameObject[])h ["beaverJob" + player]) [i].GetComponent<MeshFilter>().mesh = jobMeshes[0];

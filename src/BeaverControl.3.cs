@@ -90,10 +90,10 @@ public partial class BeaverControl : MonoBehaviour {
 					// The server also freezes player 2's beavers every time, whichever player is
 					// active.
 					if(Network.isServer) HashGameObject("beaverArray2", a).rigidbody.isKinematic = true; // freeze downstage beavers
-					// The blink animation is replayed, and sent to the other peers, only when Play
-					// returns false. While it is already playing nothing is sent, so peers are not
+					// The blink animation is replayed, and sent to the other peers, only when it is
+					// not playing. While it is already playing nothing is sent, so peers are not
 					// flooded with an RPC every frame.
-					if(!HashGameObject("beaverArray"+player, a).animation.Play("blink")) { // blink and update clients
+					if(!HashGameObject("beaverArray"+player, a).animation.IsPlaying("blink")) { // blink and update clients
 						HashGameObject("beaverArray"+player, a).animation.Play("blink");
 						if(!BeaversMain.hotseat) networkView.RPC("BeavAnimSet", RPCMode.Others, player, a, "blink");
 					}

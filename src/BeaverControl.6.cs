@@ -99,7 +99,7 @@ public partial class BeaverControl : MonoBehaviour {
 					BeaverJobs(1);
 				}
 				else {
-					for (i = 0; RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_LessThan", i, h["shotTotal1"])); i++) {
+					for (i = 0; RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_LessThan", i, h["shotTotal2"])); i++) {
 						BeaversMain.shotBoxArray[i] = true;
 					}
 					BeaverJobs(2);

@@ -203,7 +203,6 @@ public partial class BeaverControl : MonoBehaviour
                         BeaversMain.DropBeavers = false;
                         BeaversMain.woodshop = true;
                         attackRound = false;
-                        // defendTotal1 is cleared here on both the server and the client path.
                         h[(object) "defendTotal1"] = 0;
                         WoodCardDeck.cardTimer = Time.time;
                         ((WoodCardDeck) GameObject.Find("LogCam").GetComponent(typeof(WoodCardDeck))).WoodShop(1);
@@ -352,7 +351,7 @@ public partial class BeaverControl : MonoBehaviour
                     BeaversMain.DropBeavers = false;
                     BeaversMain.woodshop = true;
                     attackRound = false;
-                    h[(object) "defendTotal1"] = 0;
+                    h[(object) "defendTotal2"] = 0;
                     WoodCardDeck.cardTimer = Time.time;
                     ((WoodCardDeck) GameObject.Find("LogCam").GetComponent(typeof(WoodCardDeck))).WoodShop(2);
                     networkView.RPC("SetHashVarInt", RPCMode.All, "phaseReady2", 0);

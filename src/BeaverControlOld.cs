@@ -604,7 +604,7 @@ public class BeaverControlOld : MonoBehaviour
                             else
                             {
                                 networkView.RPC("SetHashVarIntArray", RPCMode.All, "outCount" + player, i, 0);
-                                networkView.RPC("UnOutBeav", RPCMode.All, player, i);
+                                networkView.RPC("UnOutBeav", RPCMode.All, player, System.Array.IndexOf(outBeavers, BeaverArray(player)[i]));
                             }
                         }
                     }

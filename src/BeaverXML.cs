@@ -303,8 +303,7 @@ public class BeaverXML : MonoBehaviour {
 		foreach (XmlNode node in nameNodes) {
 			count++;
 			if (player == 1) {
-				// The array grows one slot per name. With no names found, the array keeps its
-				// earlier contents and size.
+				// The array grows one slot per name; after the loop it is cut to the count found.
 				Array.Resize(ref shotNames1, count);
 				shotNames1[count - 1] = node.InnerText;
 				BeaversMain.DebugLog("player " + player);
@@ -320,6 +319,7 @@ public class BeaverXML : MonoBehaviour {
 				BeaversMain.DebugLog(count);
 			}
 		}
+		if (player == 1) Array.Resize(ref shotNames1, count); else Array.Resize(ref shotNames2, count);
 		// Both lists are republished, so the panel picks up whichever array was rebuilt.
 		shotLists["shotNames1"] = shotNames1;
 		shotLists["shotNames2"] = shotNames2;
@@ -340,6 +340,7 @@ public class BeaverXML : MonoBehaviour {
 			foreach (XmlNode match in matches) {
 				BeaversMain.DebugLog(match.OuterXml);
 			}
+			if (matches.Count == 0) return;
 
 			int i;
 			for (i = 0; i < ShotTotal(); i++) {
@@ -377,6 +378,7 @@ public class BeaverXML : MonoBehaviour {
 		// Picks the first direct _iUser child whose name matches; when names repeat, only the
 		// first one is removed.
 		node = node.SelectSingleNode("_iUser[name=" + XPathLiteral(name) + "]");
+		if (node == null) return;
 		BeaversMain.DebugLog(node.OuterXml);
 		doc.DocumentElement.RemoveChild(node);
 		doc.Save(ShotFilePath(Shooter.shooterTurn));

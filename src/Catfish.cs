@@ -72,6 +72,7 @@ public class Catfish : MonoBehaviour {
                         plugged = true;
                     }
                     else networkView.RPC("AnimSet", RPCMode.All, "plug");  
+                    break;
                 }
                
             }

@@ -30,7 +30,7 @@ public class CinderTouch : MonoBehaviour{
 		cinders.transform.rigidbody.isKinematic = false;
 		cinders.transform.rigidbody.velocity = new Vector3 (0,-10,0);
 		// Adding the velocity to itself doubles it, e.g. (3,4,0) becomes (6,8,0).
-		launchable.transform.rigidbody.velocity = launchable.transform.rigidbody.velocity+launchable.transform.rigidbody.velocity;
+		if(launchable) launchable.transform.rigidbody.velocity = launchable.transform.rigidbody.velocity+launchable.transform.rigidbody.velocity;
 		Debug.Log("Frame Triggered"+transform.rigidbody.collisionDetectionMode);
 	}
 	
@@ -62,8 +62,7 @@ public class CinderTouch : MonoBehaviour{
 		
 		if(collision.gameObject.name == "AnchorPre(Clone)"){
 			foreach (var contact in collision.contacts){
-				// Requires an earlier DagCol3 contact; without one, launchable stays null and the
-				// delayed release below throws.
+				// Without an earlier DagCol3 contact there is no launchable to release below.
 				if(contact.thisCollider.name == "DagCol4"&&oneTime==true){
 					Debug.Log(contact.thisCollider.name);
 					cinders = collision.gameObject;
@@ -85,8 +84,10 @@ public class CinderTouch : MonoBehaviour{
 					// Releases are staggered: the launchable goes at 0.5 s, the anchor at 1 s, and
 					// detection drops to Discrete at 2 s.
 					yield return new WaitForSeconds(0.5f);
-					launchable.transform.parent = null;
-					launchable.transform.rigidbody.isKinematic = false;
+					if(launchable){
+						launchable.transform.parent = null;
+						launchable.transform.rigidbody.isKinematic = false;
+					}
 					oneTime = false;
 					yield return new WaitForSeconds(0.5f);
 					collision.transform.parent = null;

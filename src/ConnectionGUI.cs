@@ -573,6 +573,7 @@ public class ConnectionGUI : MonoBehaviour {
 		GameObject[] chatArray = (GameObject[])h["chatArray" + player];
 		float alpha = 1;
 		chatArray[index] = (GameObject)(UnityEngine.Object.Instantiate(bubblePlane, transform.position, Quaternion.identity));
+		GameObject chatBubble = chatArray[index];
 		GameObject bubbleText = chatArray[index].transform.Find("BubbleTextPre").gameObject;
 		((TextMesh)(bubbleText.GetComponent(typeof(TextMesh)) as TextMesh)).text = chatString;
 		FormatString(chatString, (TextMesh)(bubbleText.GetComponent(typeof(TextMesh)) as TextMesh));
@@ -608,21 +609,21 @@ public class ConnectionGUI : MonoBehaviour {
 			h["chatCount" + player] = index + 1;
 		}
 		// The bubble stays fully visible for 4 seconds. Alpha then drops by deltaTime, so the fade
-		// takes about one second. The loop stops early if the slot was destroyed or replaced by
-		// null.
+		// takes about one second. It fades this message's own bubble, even once a newer message
+		// takes its slot, and stops early if the bubble was destroyed.
 		yield return new WaitForSeconds(4);
-		while ((alpha > 0) && (chatArray[index] != null))
+		while ((alpha > 0) && (chatBubble != null))
 		{
-			Color bubbleColor = chatArray[index].renderer.material.color;
+			Color bubbleColor = chatBubble.renderer.material.color;
 			bubbleColor.a = alpha;
-			chatArray[index].renderer.material.color = bubbleColor;
+			chatBubble.renderer.material.color = bubbleColor;
 			Color textColor = bubbleText.renderer.material.color;
 			textColor.a = alpha;
 			bubbleText.renderer.material.color = textColor;
 			alpha -= Time.deltaTime / 1;
 			yield return null;
 		}
-		UnityEngine.Object.Destroy(chatArray[index]);
+		UnityEngine.Object.Destroy(chatBubble);
 	}
 	
 	virtual public void OnGUI()

@@ -18,13 +18,13 @@ public class Debugger : MonoBehaviour{
 	
 	public virtual void OnGUI () {
 		GUI.BeginGroup (new Rect (0,0,300,400),RuntimeServices.op_Addition("mesh # ",num));
-		// Starts at 1, so the first mesh found is never listed.
-		for (int i = 1; RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_LessThan",i,UnityRuntimeServices.GetProperty(meshes, "Length"))); ++i) {
+		// Row i, from 1 below the group's title, lists mesh i - 1.
+		for (int i = 1; RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_LessThan",i - 1,UnityRuntimeServices.GetProperty(meshes, "Length"))); ++i) {
 			// Past 19 rows, labels move to a second column shifted 380 px up, so row 20 lands at y
 			// 20.
 			if (i>19) cols = 1;
 			else cols = 0;
-			UnityRuntimeServices.Invoke(typeof(GUI), "Label", new object[] {new Rect((5 + cols*100), i*20-(cols*380), 100, 20), UnityRuntimeServices.GetProperty(RuntimeServices.GetSlice(this, "meshes", new object[] {i}), "name")}, typeof(MonoBehaviour));
+			UnityRuntimeServices.Invoke(typeof(GUI), "Label", new object[] {new Rect((5 + cols*100), i*20-(cols*380), 100, 20), UnityRuntimeServices.GetProperty(RuntimeServices.GetSlice(this, "meshes", new object[] {i - 1}), "name")}, typeof(MonoBehaviour));
 		}
 		GUI.EndGroup();
 	}

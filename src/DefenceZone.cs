@@ -73,8 +73,8 @@ public class DefenceZone : MonoBehaviour{
 			interceptPoint = FirstOrderIntercept(shooterPosition, shooterVelocity, projectileSpeed, targetPosition, targetVelocity);			
 			beaver.animation.Play("lunge");
 			// Children on layer 17 are detached from the root so the lunge does not drag them
-			// along.
-			foreach (Transform beav in beaver.transform.root){
+			// along; a copy of the child list is walked, as each detach shifts the live one.
+			foreach (Transform beav in new UnityScript.Lang.Array(beaver.transform.root)){
 				if (beav.gameObject.layer==17){
 				beav.parent = null;
 				}

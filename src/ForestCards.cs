@@ -19,10 +19,9 @@ public class ForestCards : MonoBehaviour{
 	public static int inHand;
 	
 	public static void RandomizeBuiltinArray (object[] arr) {
-		// Range(0,i) excludes i, so no element stays where it started. This is Sattolo's variant,
-		// not a uniform shuffle.
+		// Fisher-Yates: Range(0,i+1) excludes i+1, so each element may also stay where it is.
 		for (int i = arr.Length - 1; i > 0; i += -1) {
-			int r = UnityEngine.Random.Range(0, i);
+			int r = UnityEngine.Random.Range(0, i + 1);
 			object tmp = arr[i];
 			arr[i] = arr[r];
 			arr[r] = tmp;
@@ -42,14 +41,15 @@ public class ForestCards : MonoBehaviour{
 			deckArray[i] = stickArray[UnityEngine.Random.Range(0,5)];
 			i++;
 		}		
-		// Shuffles all 100 slots, so null slots past deckSize mix into the dealt range.
+		// Only the deckSize slots filled above are shuffled.
+		System.Array.Resize(ref deckArray, deckSize);
 		RandomizeBuiltinArray (deckArray);
 	}
 	
 	public virtual void CardPick (int player) {
-			// This check is done once, so a large forage total can push deckcut past deckSize.
+			// deckcut stops at deckSize, however large the forage total.
 			if (deckcut< deckSize){
-				for (int j = 0; RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_LessThan",j,UnityRuntimeServices.GetProperty(typeof(BeaverControlOld), "forrageTotal"))); ++j) {//gets users number of cards
+				for (int j = 0; RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_LessThan",j,UnityRuntimeServices.GetProperty(typeof(BeaverControlOld), "forrageTotal"))) && deckcut < deckSize; ++j) {//gets users number of cards
 				++ForestCards.inHand;
 				++ForestCards.deckcut;
 				}

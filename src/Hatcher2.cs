@@ -37,12 +37,12 @@ public class Hatcher2 : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Runs each frame while connected with an owner set, so it may start NetEggHatch many times
-	/// until the object is gone.
+	/// Runs each frame while connected with an owner set; cracked lets it start NetEggHatch once.
 	/// </summary>
 	public void Update (){
 		
-		if(Network.connections.Length > 0 && eggOwner != 0){
+		if(Network.connections.Length > 0 && eggOwner != 0 && !cracked){
+			cracked = true;
 			StartCoroutine(NetEggHatch());
 		}
 	}

@@ -239,11 +239,11 @@ public class Pressure : MonoBehaviour
                     }
                 }
             }
-            // When the row is blocked again the leak plays its out animation and fades its sound,
-            // and both objects are destroyed after one second so the fade and sprayend can play
-            // first.
+            // When the row is blocked again the leak plays its out animation once and fades its
+            // sound, and both objects are destroyed after one second so the fade and sprayend can
+            // play first.
             if (Physics.Raycast(Pressure.RowPosition(player, pressurecounter, new Vector3(0, -0.5f, -2 * this.dir)), new Vector3(0, 0, this.dir), 4)) {
-                if (RuntimeServices.ToBool(Pressure.Slot(Pressure.h[leakKey], pressurecounter))) {
+                if (RuntimeServices.ToBool(Pressure.Slot(Pressure.h[leakKey], pressurecounter)) && !Pressure.AsGameObject(Pressure.Slot(Pressure.h[leakKey], pressurecounter)).animation.IsPlaying("out")) {
                     Pressure.PlayAnimation(Pressure.Slot(Pressure.h[leakKey], pressurecounter), "Play", "out");
                     this.StartCoroutine_Auto(this.SoundFade(-1, Pressure.AsGameObject(Pressure.Slot(Pressure.h[leakKey], pressurecounter))));
                     Pressure.PlayAnimation(Pressure.Slot(Pressure.h[splashKey], pressurecounter), "PlayQueued", "sprayend", QueueMode.CompleteOthers);

@@ -102,9 +102,10 @@ public partial class Texter : MonoBehaviour {
 	      }
 	      else {
 	
-		      // The integer part of h picks one of six colour sectors. A hue of exactly 360 gives
-		      // i = 6 and falls into the last branch.
+		      // The integer part of h picks one of six colour sectors. A hue of exactly 360 wraps
+		      // to 0, red.
 		      float h = HSV.x * 6.0f;
+		      if ( h == 6 ) h = 0;
 	          float i = Mathf.Floor( h );
 			  float v = HSV.z * ( 1 - HSV.y );
 			  float w = HSV.z * ( 1 - HSV.y * ( h - i ) );
@@ -162,6 +163,8 @@ public partial class Texter : MonoBehaviour {
 			alf += Time.deltaTime;
 			yield return null;
 		}
+	// ClearAll also takes the cannon, which leaves nothing to fire.
+	if(!cannon) yield break;
 	
 	bool outOfRange = false;
 	Vector3 target = location + (new Vector3(0,-2,-1.9f));		
@@ -340,8 +343,7 @@ public partial class Texter : MonoBehaviour {
 	
 	public virtual void ClearAll (){
 
-		// The last slot is never destroyed here.
-		for(int i=0; i<exclamation.Length-1; i++)
+		for(int i=0; i<exclamation.Length; i++)
 			Destroy(exclamation[i]);
 		if(signature != null)
 			Destroy(signature);
@@ -353,7 +355,7 @@ public partial class Texter : MonoBehaviour {
 		
 		logCam.camera.enabled = false;
 		logCam.camera.targetTexture = (RenderTexture)wstexture2;
-		for(int i=0; i<exclamation.Length-1; i++)
+		for(int i=0; i<exclamation.Length; i++)
 			Destroy(exclamation[i]);
 		guiCaption = false;
 		

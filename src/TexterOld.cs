@@ -26,7 +26,8 @@ public partial class TexterOld : MonoBehaviour {
 	public virtual void Caption (Vector3 location, string text, Vector3 offset, Color color, float pause, string move){
 
 		SpawnText(location, text, offset, color);
-		StartCoroutine(DanceText(move, pause));
+		// One DanceText at a time: a running one also takes the captions added after it started.
+		if(exclamation.Length == 1) StartCoroutine(DanceText(move, pause));
 
 	}
 	
@@ -64,8 +65,8 @@ public partial class TexterOld : MonoBehaviour {
 	
 	
 	/// <summary>
-	/// Plays and fades captions one at a time, in order. Each ClearText call removes an entry, so
-	/// the loop goes past some captions.
+	/// Plays and fades captions one at a time, in order. Each ClearText call removes the entry just
+	/// faded, so the next caption takes its index.
 	/// </summary>
 	public virtual IEnumerator DanceText (string move, float pause){
 	
@@ -87,7 +88,7 @@ public partial class TexterOld : MonoBehaviour {
 					alf[i] -= Time.deltaTime/screenFade;
 					yield return null;
 				}
-				ClearText(i);
+				ClearText(i--);
 			}
 			BeaversMain.outOfRange = false;
 				

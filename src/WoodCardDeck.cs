@@ -526,13 +526,16 @@ public class WoodCardDeck : MonoBehaviour
 	public void Shuffle()//first call of randomize
 	{
 		// The fixed cards take the first WoodPrefabs.Length slots. deckArray has 50 slots, so
-		// neither that length nor deckSize may exceed 50.
+		// neither that length nor deckSize may exceed 50; the deck is then cut to deckSize.
 		for(int j=0;j<WoodPrefabs.Length;j++)
 			deckArray[j]=WoodPrefabs[j];//sets the first part of the deck to the cards that come shuffled
+		// The sticks are taken in turn, so a networked client fills the same deck as the server
+		// and the server's swaps order the same cards on both.
 		for(int k=WoodPrefabs.Length;k<deckSize;k++)
-		{//fills the rest of the deck with random sticks
-			deckArray[k]=stickArray[UnityEngine.Random.Range(0,stickArray.Length)];
+		{//fills the rest of the deck with sticks
+			deckArray[k]=stickArray[k%stickArray.Length];
 		}
+		System.Array.Resize(ref deckArray, deckSize);
 		// Only the server or a hotseat game randomizes. A networked client keeps the fill order
 		// until the server's ClientRandomize swaps arrive.
 		if(Network.isServer||BeaversMain.hotseat)
@@ -541,8 +544,7 @@ public class WoodCardDeck : MonoBehaviour
 			if(shuffleSwitch)//!!turn off for testing
 				RandomizeBuiltinArray(deckArray);//
 			
-			// Runs over all 50 slots and reads each name, so every slot must have been filled by
-			// the loops above.
+			// Runs over all deckSize slots and reads each name, all filled by the loops above.
 			for(int l=0;l<deckArray.Length;l++)
 				DebugLog(deckArray[l].name+"  "+l);//verify
 		}
@@ -678,8 +680,8 @@ public class WoodCardDeck : MonoBehaviour
 		for(int i=1; i<6;i++)
 			if(deckcut>8*i)//every 9 cards clear grove
 				((Grover)gameObject.GetComponent(typeof(Grover))).ClearGrove(i);
-		// This caps the banner count at the cards left before the last deck index. Example:
-		// deckSize 50, deckcut 46 and forage 5 gives 51>49, so newCards = 5-(51-49) = 3.
+		// This caps the banner count and the draws below at the cards left before the last deck
+		// index. Example: deckSize 50, deckcut 46 and forage 5 gives 51>49, so newCards = 5-(51-49) = 3.
 		if(deckcut+Convert.ToInt32(BeaverControl.h[("forrageTotal"+player)])>deckSize-1)
 		newCards=Convert.ToInt32(BeaverControl.h[("forrageTotal"+player)])-(deckcut+Convert.ToInt32(BeaverControl.h[("forrageTotal"+player)])-(deckSize-1));//beginging work on the banner for new cards
 		else
@@ -689,7 +691,7 @@ public class WoodCardDeck : MonoBehaviour
 		{
 			if(BeaversMain.hotseat)//no wires, do it locally
 		
-				for(int j=0;j<Convert.ToInt32(BeaverControl.h[("forrageTotal"+player)]);j++)//for all the cards needed to forrage
+				for(int j=0;j<newCards;j++)//for all the cards needed to forrage
 				{
 					woodArray=new UnityScript.Lang.Array(PlayerStateTable[("woodPile"+player)]);//copy of the current pile
 					if(deckArray[deckcut].tag=="LogCam"||deckArray[deckcut].tag=="Combo")//if its combo or log cam "a spinnable path placer"
@@ -741,7 +743,7 @@ public class WoodCardDeck : MonoBehaviour
 					deckcut++;
 				}
 			else//networked
-				for(int k=0;k<Convert.ToInt32(BeaverControl.h[("forrageTotal"+player)]);k++)//same for networked play
+				for(int k=0;k<newCards;k++)//same for networked play
 				{	
 					woodArray=new UnityScript.Lang.Array(PlayerStateTable[("woodPile"+player)]);//copy of the current pile
 					if(deckArray[deckcut].tag=="LogCam"||deckArray[deckcut].tag=="Combo")

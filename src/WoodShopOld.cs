@@ -346,10 +346,9 @@ public class WoodShopOld : MonoBehaviour
     {
         for (var i = arr.Length - 1; i > 0; i--)
         {
-            // The int overload of Random.Range excludes its upper bound, so r runs 0..i-1 and
-            // arr[i] is always swapped with an earlier slot. Every card therefore leaves its
-            // starting position. With 3 cards, only the two rotations of the order can result.
-            var r = UnityEngine.Random.Range(0, i);
+            // The int overload of Random.Range excludes its upper bound, so r runs 0..i and
+            // arr[i] may stay where it is: a uniform Fisher-Yates shuffle.
+            var r = UnityEngine.Random.Range(0, i + 1);
             var tmp = arr[i];
             arr[i] = arr[r];
             arr[r] = tmp;
@@ -363,16 +362,20 @@ public class WoodShopOld : MonoBehaviour
         // WoodPrefabs.Length <= deckSize <= 50, the fixed length of deckArray.
         for (var i = 0; i < WoodPrefabs.Length; i++) deckArray[i] = WoodPrefabs[i];
         for (var i = WoodPrefabs.Length; i < deckSize; i++) deckArray[i] = stickArray[UnityEngine.Random.Range(0, stickArray.Length)];
+        // Only the deckSize cards filled above are shuffled and logged.
+        System.Array.Resize(ref deckArray, deckSize);
         RandomizeBuiltinArray(deckArray);
         for (var i = 0; i < deckArray.Length; i++) Debug.Log(deckArray[i].name + "  " + i);
     }
 
     public void CardPick(int player)
     {
-        // deckcut is static, so both players draw in turn from one shared deck.
+        // deckcut is static, so both players draw in turn from one shared deck; newCards counts
+        // the cards dealt, which stop at deckSize.
+        newCards = 0;
         if (deckcut < deckSize)
             {
-            for (var i = 0; i < BeaverControlOld.forrageTotal; i++)
+            for (var i = 0; i < BeaverControlOld.forrageTotal && deckcut < deckSize; i++)
             {
                 var woodArray = new UnityScript.Lang.Array(PlayerState[("woodPile" + player)]);
                 woodArray.Push((GameObject)Instantiate(deckArray[deckcut], new Vector3(53.8F, -7.3F, 38.9F), Quaternion.identity));
@@ -386,11 +389,11 @@ public class WoodShopOld : MonoBehaviour
                 // instance names matched in OnGUI.
                 if (deckArray[deckcut].name == "BeeHivePre") BeaverGUI.hivecount1++;
                 deckcut++;
+                newCards++;
             }
         } else Debug.Log("Forest Empty");
         // newCards drives the card display in OnGUI. Zeroing forrageTotal means a second CardPick
         // call deals nothing until it is set again.
-        newCards = BeaverControlOld.forrageTotal;
         BeaverControlOld.forrageTotal = 0;
     }
     public void Start()

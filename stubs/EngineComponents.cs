@@ -17,7 +17,9 @@ namespace UnityEngine
         public Vector3 localScale = new Vector3(1, 1, 1);
 
         internal Transform[] Children() { return children.ToArray(); }
-        public IEnumerator GetEnumerator() { return Children().GetEnumerator(); }
+        // As in the engine, a walk reads the live child list by index, so a child detached during
+        // it moves the next one into its place.
+        public IEnumerator GetEnumerator() { for (int i = 0; i < children.Count; i++) yield return children[i]; }
 
         public Transform parent
         {

@@ -70,7 +70,7 @@ public class AITests
         Assert.Equal(0, BeaverAI.attackAI);
         BeaversMain.turnCounter = 2;
         BeaverAI.AIJobs(2, 0, 1, 2);
-        Assert.Equal("Attack,Attack,Gather", Jobs(2));
+        Assert.Equal("Attack,Attack,Defend", Jobs(2));
 
         // Two gatherers and a defender: all attack on the defender while its own dam leaks in two
         // rows at most. A short lineup is padded with gatherers, so one defender alone counts so.
@@ -86,6 +86,8 @@ public class AITests
         Assert.Equal(3, BeaverAI.leakTotal);
         Assert.Equal("Gather,Attack,Gather", Jobs(2));
         Assert.Equal(0, BeaverAI.attackAI);
+        BeaverAI.AIJobs(2, 0, 1, 2);
+        Assert.Equal("Attack,Attack,Gather", Jobs(2));
 
         // Three gatherers: all attack, on one of the first three target rows.
         BeaverAI.AIJobs(2, 3, 0, 0);

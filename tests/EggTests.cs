@@ -111,6 +111,23 @@ public class EggTests
         Assert.True(first.transform.Find("VisionZone").gameObject.active);
     }
 
+    // Over the network the burst stage makes one hawk, however many frames its burst spans: here
+    // short frames, then one long one past the burst's end.
+    [Fact]
+    public void NetworkEggBurstsIntoOneHawk()
+    {
+        Start();
+        BeaversMain.hotseat = false;
+        Network.peerType = NetworkPeerType.Server;
+        Network.connections = new NetworkPlayer[1];
+        var shell = (GameObject)Object.Instantiate(Shell, new Vector3(0, -7, 35), Quaternion.identity);
+        shell.GetComponent<Hatcher2>().eggOwner = 2;
+        for (int i = 0; i < 5; i++) EngineHost.Step(0.02f);
+        EngineHost.Step(1);
+        Assert.Equal(1, Network.sent.Count(s => s.StartsWith("Instantiate " + Shell.GetComponent<Hatcher2>().hatchling.name)));
+        Assert.Equal(1, Network.sent.Count(s => s.StartsWith("Destroy EggShellPre")));
+    }
+
     [Fact]
     public void HawkDivesAtACatfishInTheRiverAndCarriesItOff()
     {

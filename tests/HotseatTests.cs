@@ -152,6 +152,23 @@ public class HotseatTests
         Assert.Empty(EngineHost.errors);
     }
 
+    // A defender lunging at a bomb lets go of every layer-17 child of its root, side by side too.
+    [Fact]
+    public void LungingDefenderLetsGoOfItsLayer17Children()
+    {
+        int p = StartHotseat();
+        var beaver = Beaver(p, 0);
+        var zone = beaver.transform.Find("VisionZone");
+        zone.gameObject.active = true;
+        var perched = new[] { new GameObject("Fly1"), new GameObject("Fly2") };
+        foreach (var fly in perched) { fly.layer = 17; fly.transform.parent = beaver.transform; }
+        var bomb = (GameObject)UnityEngine.Object.Instantiate(BeaverScene.MainCamera.GetComponent<BeaversMain>().bombs[0], zone.position, Quaternion.identity);
+        bomb.rigidbody.useGravity = false;
+        Game.Frames(2);
+        Assert.Equal("lunge", beaver.animation.playing);
+        Assert.All(perched, fly => Assert.Null(fly.transform.parent));
+    }
+
     [Fact]
     public void LaunchedVolleyLeavesTheCannonAtSliderTimesAndLands()
     {
@@ -257,6 +274,22 @@ public class HotseatTests
         Assert.True(first.transform.localScale.x > 1.75f);
         Assert.Equal(1, BeaverControl.liveBombs);
         Assert.True(Game.Logged("bomb size x 3.0625"));
+    }
+
+    // Near the deck's end the shop deals only the cards left before its last index.
+    [Fact]
+    public void ForageNearTheDecksEndDealsOnlyTheCardsLeft()
+    {
+        int p = StartHotseat();
+        NameFamily("Oak");
+        for (int i = 47; i < 50; i++) WoodCardDeck.deckArray[i] = GameObject.Find("LogCam").GetComponent<WoodCardDeck>().stickArray[0];
+        WoodCardDeck.deckcut = 47;
+        PickJobs(p, 0, 0, 0);
+        Game.Frames(1);
+        Assert.Equal(2, ((GameObject[])WoodCardDeck.PlayerStateTable["woodPile" + p]).Length);
+        Assert.Equal(49, WoodCardDeck.deckcut);
+        Assert.Equal(2, GUIHost.Controls.Count(c => c.style == "CardBG"));
+        Assert.Empty(EngineHost.errors);
     }
 
     [Fact]

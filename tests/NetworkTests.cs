@@ -53,6 +53,39 @@ public class NetworkTests
         Assert.Equal(NetworkPeerType.Disconnected, Network.peerType);
     }
 
+    // A joining copy's own part: a knock-out goes to the server alone, a reset passes over an acorn
+    // already gone, and its deck holds the server's cards whatever its own random numbers.
+    [Fact]
+    public void JoiningSideSendsKnockOutToServerResetsWithoutAcornAndFillsTheServersDeck()
+    {
+        Game.Start();
+        Game.Click("Button", "Hotseat");
+        EngineHost.Run(9.5f, 0.25f);
+        Game.Click("Button", "");
+        int p = BeaversMain.playerTurn;
+        var beaver = ((GameObject[])BeaverControl.h["beaverArray" + p])[0];
+        BeaversMain.hotseat = false;
+        Network.peerType = NetworkPeerType.Client;
+        var job = ((GameObject[])BeaverControl.h["beaverJob" + p])[0];
+        job.tag = BeaverControl.beaverJobList[5];
+        BeaverScene.MainCamera.GetComponent<BeaverControl>().ResetJobs(p);
+        Assert.Equal(BeaverControl.beaverJobList[0], job.tag);
+
+        beaver.transform.Find("VisionZone").gameObject.active = true;
+        beaver.GetComponentInChildren<DefenceZone>().koed = true;
+        Game.Frames(1);
+        Assert.Equal(new[] { "SetKoed(True) to Server" }, Network.sent.Where(s => s.StartsWith("SetKoed")));
+
+        var deck = GameObject.Find("LogCam").GetComponent<WoodCardDeck>();
+        UnityEngine.Random.seed = 1;
+        deck.Shuffle();
+        var filled = WoodCardDeck.deckArray.ToArray();
+        UnityEngine.Random.seed = 2;
+        deck.Shuffle();
+        Assert.Equal(filled, WoodCardDeck.deckArray);
+        Assert.Empty(EngineHost.errors);
+    }
+
     [Fact]
     public void TwoCopiesConnectNameChooseJobsChatAndLeave()
     {

@@ -157,6 +157,18 @@ public class SceneryTests
         Game.Frames(1);
         Assert.True(dagger.rigidbody.isKinematic);
         Assert.False(CinderTouch.dropHold);
+
+        // An anchor landing on a launcher with nothing latched is still let go.
+        var bare = (GameObject)Object.Instantiate(Deck.WoodPrefabs[6], at + new Vector3(20, 0, 0), Quaternion.identity);
+        Game.Frames(1);
+        var lone = (GameObject)Object.Instantiate(Deck.WoodPrefabs[7], at + new Vector3(20.3f, 1.11f, 0), Quaternion.identity);
+        lone.transform.localScale = Vector3.one * 0.3f;
+        lone.rigidbody.isKinematic = false;
+        lone.rigidbody.velocity = new Vector3(0, -1, 0);
+        Game.Frames(2);
+        Assert.Equal("DagCol4", lone.transform.parent.name);
+        Game.Frames(55);
+        Assert.Null(lone.transform.parent);
         Assert.Empty(EngineHost.errors);
     }
 
@@ -217,6 +229,7 @@ public class SceneryTests
         forest.Shuffle();
         var dealt = ForestCards.deckArray.Where(c => c != null).ToArray();
         Assert.Equal(forest.deckSize, dealt.Length);
+        Assert.DoesNotContain(null, ForestCards.deckArray.Take(forest.deckSize));
         foreach (var card in forest.uniqueArray.Distinct())
             Assert.Equal(forest.uniqueArray.Count(c => c == card), dealt.Count(c => c == card));
         Assert.Equal(forest.deckSize - forest.uniqueArray.Length, dealt.Count(c => ForestCards.stickArray.Contains(c)));
@@ -224,8 +237,10 @@ public class SceneryTests
         BeaverControlOld.forrageTotal = 30;
         forest.CardPick(1);
         Assert.Equal(30, ForestCards.deckcut);
+        // The second pick stops at the deck's end.
         forest.CardPick(1);
-        Assert.Equal(60, ForestCards.inHand);
+        Assert.Equal(50, ForestCards.deckcut);
+        Assert.Equal(50, ForestCards.inHand);
         forest.CardPick(1);
         Assert.True(Game.Logged("Forest Empty"));
     }

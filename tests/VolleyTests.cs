@@ -91,6 +91,22 @@ public class VolleyTests
         Game.ClickAt(delete.center.x, delete.center.y);
         Assert.Equal(new[] { "AcornAttack" }, Names());
         Assert.Equal(1, Volleys(dir, player).Count);
+
+        // A typed name with no volley loads nothing.
+        targets[0] = new Vector3(1, 2, 3);
+        var field = GUIHost.Find("TextField", "textfield");
+        Game.ClickAt(field.center.x, field.center.y);
+        GUIHost.Type("Nobody");
+        EngineHost.Step();
+        Press("LoadBtn");
+        Assert.Equal(new Vector3(1, 2, 3), targets[0]);
+
+        // Deleting the last volley empties the list; a name no longer in the file deletes nothing.
+        delete = GUIHost.Controls.Single(c => c.style == "DeleteBtn");
+        Game.ClickAt(delete.center.x, delete.center.y);
+        Assert.Empty(Names());
+        Assert.Equal(0, Volleys(dir, player).Count);
+        Camera.main.GetComponent<BeaverXML>().DeleteShot(new XmlDocument(), "AcornAttack");
         Assert.Empty(EngineHost.errors);
     }
 
