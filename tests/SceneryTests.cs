@@ -133,10 +133,16 @@ public class SceneryTests
         Assert.Equal(CollisionDetectionMode.Continuous, piece.rigidbody.collisionDetectionMode);
         Assert.True(dagger.rigidbody.isKinematic);
 
-        var anchor = (GameObject)Object.Instantiate(Deck.WoodPrefabs[7], at + new Vector3(0.3f, 1.11f, 0), Quaternion.identity);
-        anchor.transform.localScale = Vector3.one * 0.3f;
-        anchor.rigidbody.isKinematic = false;
-        anchor.rigidbody.velocity = new Vector3(0, -1, 0);
+        // An anchor falling slowly onto a launcher's arm at the given point.
+        GameObject Anchor(Vector3 on)
+        {
+            var a = (GameObject)Object.Instantiate(Deck.WoodPrefabs[7], on + new Vector3(0.3f, 1.11f, 0), Quaternion.identity);
+            a.transform.localScale = Vector3.one * 0.3f;
+            a.rigidbody.isKinematic = false;
+            a.rigidbody.velocity = new Vector3(0, -1, 0);
+            return a;
+        }
+        var anchor = Anchor(at);
         Game.Frames(2);
         Assert.Equal("DagCol4", anchor.transform.parent.name);
         Assert.True(anchor.rigidbody.isKinematic);
@@ -161,10 +167,7 @@ public class SceneryTests
         // An anchor landing on a launcher with nothing latched is still let go.
         var bare = (GameObject)Object.Instantiate(Deck.WoodPrefabs[6], at + new Vector3(20, 0, 0), Quaternion.identity);
         Game.Frames(1);
-        var lone = (GameObject)Object.Instantiate(Deck.WoodPrefabs[7], at + new Vector3(20.3f, 1.11f, 0), Quaternion.identity);
-        lone.transform.localScale = Vector3.one * 0.3f;
-        lone.rigidbody.isKinematic = false;
-        lone.rigidbody.velocity = new Vector3(0, -1, 0);
+        var lone = Anchor(at + new Vector3(20, 0, 0));
         Game.Frames(2);
         Assert.Equal("DagCol4", lone.transform.parent.name);
         Game.Frames(55);
