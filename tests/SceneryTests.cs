@@ -165,7 +165,7 @@ public class SceneryTests
         Assert.False(CinderTouch.dropHold);
 
         // An anchor landing on a launcher with nothing latched is still let go.
-        var bare = (GameObject)Object.Instantiate(Deck.WoodPrefabs[6], at + new Vector3(20, 0, 0), Quaternion.identity);
+        Object.Instantiate(Deck.WoodPrefabs[6], at + new Vector3(20, 0, 0), Quaternion.identity);
         Game.Frames(1);
         var lone = Anchor(at + new Vector3(20, 0, 0));
         Game.Frames(2);
