@@ -52,7 +52,7 @@ public class TexterTests
         Assert.Empty(EngineHost.errors);
     }
 
-    // Issue 4: Spawn3DText lays the letters out under the caption, capitals one unit apart, small
+    // Spawn3DText lays the letters out under the caption, capitals one unit apart, small
     // letters and marks half a unit, "^" starting the next line one unit lower, tinted by the colour.
     [Fact]
     public void TwoLineCaptionLaysOutItsLetters()
