@@ -2,9 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System;
 using Boo.Lang.Runtime;
-using Boo.Lang.Runtime;
 using UnityScript.Lang;
-using System.Collections;
 
 [Serializable]
 public class Grover : MonoBehaviour{
