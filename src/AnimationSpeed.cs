@@ -10,6 +10,6 @@ public class AnimationSpeed : MonoBehaviour {
     /// Applied once at startup; later changes to speed are ignored.
     /// </summary>
     public virtual void Start() {
-        ((Component)this).animation[statename].speed = speed;
+        animation[statename].speed = speed;
     }
 }

@@ -151,7 +151,7 @@ public class DefenceZone : MonoBehaviour{
                     if (beaver.tag != "Hawk"){
 			if(blasted){
 				beaver.animation.Play("blasted");
-				(((SkinnedMeshRenderer)beaver.GetComponentInChildren(typeof(SkinnedMeshRenderer))) as SkinnedMeshRenderer).sharedMesh = mudMesh; 
+				((SkinnedMeshRenderer)beaver.GetComponentInChildren(typeof(SkinnedMeshRenderer))).sharedMesh = mudMesh; 
 				((SkinnedMeshRenderer)beaver.GetComponentInChildren(typeof(SkinnedMeshRenderer))).material = mudSkin;
 				blasted = false;
 			}
