@@ -44,7 +44,6 @@ public class Hatcher : MonoBehaviour
 
 	public void Update () {
 
-	bool X = true;
 	// Runs once, on the first frame the body is non-kinematic; placed stops it from repeating.
 	if (!gameObject.rigidbody.isKinematic && !placed) {
 		if (BeaversMain.hotseat) {
@@ -103,7 +102,7 @@ public class Hatcher : MonoBehaviour
 	// warmup sequence if egg owner
 
 	if ((BeaversMain.turnCounter == birthTurn) && warm == false && secondEgg == false) {      
-		if ((BeaversMain.event1 == X) || (BeaversMain.event2 == X)) {
+		if (BeaversMain.event1 || BeaversMain.event2) {
 
 			Debug.Log("EGGcrack "+birthTurn);
 			if (BeaversMain.hotseat) {

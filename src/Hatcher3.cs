@@ -141,10 +141,8 @@ public class Hatcher3 : MonoBehaviour
 
 	public void Update () {
 
-	bool h = true;
-
 	    // Posture resets outside the attack round so vision is picked again next round.
-	    if(!BeaverControl.attackRound && posture == h) posture = false;
+	    if(!BeaverControl.attackRound && posture) posture = false;
 
 
 	     if(BeaversMain.hotseat) {
@@ -170,7 +168,7 @@ public class Hatcher3 : MonoBehaviour
 	      
 	      
 	      } else {
-	      	if(BeaverControl.attackRound == h && posture == false){	  
+	      	if(BeaverControl.attackRound && posture == false){	  
 		      if((defendAgainst == 2 && Network.isServer) || (defendAgainst == 1 && !Network.isServer)){	  
 		        networkView.RPC("VisionZone", RPCMode.All, false);
 		        posture = true;
