@@ -96,12 +96,11 @@ public class DefenceZone : MonoBehaviour{
 	}
 	
 	public virtual Vector3 FirstOrderIntercept (Vector3 shooterPosition, Vector3 shooterVelocity, float shotSpeed, Vector3 targetPosition, Vector3 targetVelocity) {
-		// The argument holds the relative velocity, not a position, despite its name.
-		Vector3 targetRelativePosition = targetVelocity - shooterVelocity;
-		float t = FirstOrderInterceptTime(shotSpeed, (targetPosition - shooterPosition), targetRelativePosition);
+		Vector3 targetRelativeVelocity = targetVelocity - shooterVelocity;
+		float t = FirstOrderInterceptTime(shotSpeed, (targetPosition - shooterPosition), targetRelativeVelocity);
 		// Returns where the target will be after time t; t is 0 when nothing can intercept, which
 		// aims at the current position.
-		return targetPosition + t * (targetRelativePosition);
+		return targetPosition + t * (targetRelativeVelocity);
 	}
 
 	public virtual float FirstOrderInterceptTime (float shotSpeed, Vector3 targetRelativePosition, Vector3 targetRelativeVelocity) {
