@@ -18,7 +18,7 @@ public class SoundMachine : MonoBehaviour {
 	/// </summary>
 	public virtual IEnumerator SoundFade (){
 
-		float t = (audio.volume/10);
+		float step = (audio.volume/10);
 		while (audio.volume > 0) {
 			if (!fade){
 				print ("Fade Stopped") ;
@@ -26,7 +26,7 @@ public class SoundMachine : MonoBehaviour {
 				break;
 			}
 			else{
-				audio.volume = audio.volume - t*Time.deltaTime;
+				audio.volume = audio.volume - step*Time.deltaTime;
 				yield return null;
 			}
 		}
