@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System;
 using Boo.Lang.Runtime;
-using System.Collections;
-using Boo.Lang.Runtime;
 using UnityScript.Lang;
 
 [Serializable]
