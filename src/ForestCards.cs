@@ -60,7 +60,7 @@ public class ForestCards : MonoBehaviour{
 	}
 	
     public virtual void Main () {
-        h["hand1"] = (GameObject[]) new GameObject[5];
-        h["hand2"] = (GameObject[]) new GameObject[5];
+        h["hand1"] = new GameObject[5];
+        h["hand2"] = new GameObject[5];
     }
 }
