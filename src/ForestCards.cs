@@ -18,7 +18,7 @@ public class ForestCards : MonoBehaviour{
 	
 	public static void RandomizeBuiltinArray (object[] arr) {
 		// Fisher-Yates: Range(0,i+1) excludes i+1, so each element may also stay where it is.
-		for (int i = arr.Length - 1; i > 0; i += -1) {
+		for (int i = arr.Length - 1; i > 0; i--) {
 			int r = UnityEngine.Random.Range(0, i + 1);
 			object tmp = arr[i];
 			arr[i] = arr[r];
