@@ -13,7 +13,7 @@ public class ForestCards : MonoBehaviour{
 	public GameObject[] uniqueArray;
 	public static GameObject[] stickArray = new GameObject[5];
 	private int scramble = 1;
-	private Hashtable h = new Hashtable();
+	private Hashtable hands = new Hashtable();
 	public static int inHand;
 	
 	public static void RandomizeBuiltinArray (object[] arr) {
@@ -60,7 +60,7 @@ public class ForestCards : MonoBehaviour{
 	}
 	
     public virtual void Main () {
-        h["hand1"] = new GameObject[5];
-        h["hand2"] = new GameObject[5];
+        hands["hand1"] = new GameObject[5];
+        hands["hand2"] = new GameObject[5];
     }
 }
