@@ -622,7 +622,7 @@ public class BeaverControlOld : MonoBehaviour
                 }
                 // Plays the blink animation locally; the call is repeated when Play returns false,
                 // and over the network other peers are told too.
-                if (!(bool)BeaverArray(player)[i].animation.Play("blink"))
+                if (!BeaverArray(player)[i].animation.Play("blink"))
                 {
                     BeaverArray(player)[i].animation.Play("blink");
                     if (!BeaversMain.hotseat) networkView.RPC("BeavAnimSet", RPCMode.Others, player, i, "blink");
@@ -1390,7 +1390,7 @@ public class BeaverControlOld : MonoBehaviour
     /// </summary>
     public virtual void Defend(int player)
     {
-        if ((bool)BeaverArray(player)[0].transform.Find("VisionZone").GetComponent<DefenceZone>().inRange == true)
+        if (BeaverArray(player)[0].transform.Find("VisionZone").GetComponent<DefenceZone>().inRange == true)
         {
             Vector3 bomSpot = Vector3.Lerp(BeaverArray(player)[0].transform.position, BeaverArray(player)[0].transform.Find("VisionZone").GetComponent<DefenceZone>().bombPos,
                 Time.deltaTime * 2);
