@@ -235,15 +235,13 @@ public class BeaverControlOld : MonoBehaviour
     public virtual void BeavPos2Server(Vector3 pos, int index)
     {
         if (!ValidBeaver(2, index)) return;
-        Vector3 bp = pos;
-        BeaverArray(2)[index].transform.position = bp;
+        BeaverArray(2)[index].transform.position = pos;
     }
     [RPC]
     public virtual void BeavRot2Server(Quaternion rot, int index)
     {
         if (!ValidBeaver(2, index)) return;
-        Quaternion br = rot;
-        BeaverArray(2)[index].transform.rotation = br;
+        BeaverArray(2)[index].transform.rotation = rot;
     }
     /// <summary>
     /// Sent once a defender is placed: physics is turned back on, the hit collider is enabled and
@@ -1164,8 +1162,7 @@ public class BeaverControlOld : MonoBehaviour
                 if (BeaversMain.playerTurn == 1) op = 2;
                 for (int i = 0; i < 3; i++)
                 {
-                    bool vis = false;
-                    BeaverArray(BeaversMain.playerTurn)[i].transform.Find("VisionZone").gameObject.active = vis;
+                    BeaverArray(BeaversMain.playerTurn)[i].transform.Find("VisionZone").gameObject.active = false;
 
                     // The other player's defenders get their vision zones turned on, so they react
                     // during this player's attack.
