@@ -1399,12 +1399,9 @@ public class BeaverControlOld : MonoBehaviour
     
     public virtual void Update()
     {
-        bool t = true;
-        bool f = false;
-
         // Starts the spawn coroutine while DropBeavers is set; the coroutine clears the flag on
         // its first step, so only one starts.
-        if (BeaversMain.DropBeavers == t) StartCoroutine(SpawnBeavers(BeaversMain.playerTurn));
+        if (BeaversMain.DropBeavers) StartCoroutine(SpawnBeavers(BeaversMain.playerTurn));
         if (!BeaversMain.hotseat)
         {
 
@@ -1489,7 +1486,7 @@ public class BeaverControlOld : MonoBehaviour
                     Camera.main.transform.position = new Vector3(0, -2, 29);
                     Camera.main.transform.eulerAngles = new Vector3(25, 0, 0);
                     Camera.main.camera.fieldOfView = 45;
-                    BeaversMain.DropBeavers = f;
+                    BeaversMain.DropBeavers = false;
                     BeaversMain.woodshop = true;
                     attackRound = false;
                     defendTotal = 0;
@@ -1565,7 +1562,7 @@ public class BeaverControlOld : MonoBehaviour
                     Camera.main.transform.position = new Vector3(0, -2, 44);
                     Camera.main.transform.eulerAngles = new Vector3(25, 180, 0);
                     Camera.main.camera.fieldOfView = 45;
-                    BeaversMain.DropBeavers = f;
+                    BeaversMain.DropBeavers = false;
                     BeaversMain.woodshop = true;
                     attackRound = false;
                     defendTotal = 0;
