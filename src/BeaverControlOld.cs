@@ -925,8 +925,8 @@ public class BeaverControlOld : MonoBehaviour
     /// </summary>
     public virtual void AttackPositions(int player)
     {
-        int i1 = 0;
-        int z1 = 0;
+        int attackSlot = 0;
+        int gatherSlot = 0;
         for (int i = 0; i < 3; i++)
         {
             BeaverArray(player)[i].rigidbody.isKinematic = true;
@@ -938,14 +938,14 @@ public class BeaverControlOld : MonoBehaviour
             {
                 BeaverArray(player)[i].transform.rotation = Quaternion.Euler(0, -90, 0);
             }
-            // Status-job beavers are placed on the attack slots along with attackers; i1 counts
-            // the slots used, so at most three cases can come up.
+            // Status-job beavers are placed on the attack slots along with attackers; attackSlot
+            // counts the slots used, so at most three cases can come up.
             if ((BeaverJob(player)[i].tag == beaverJobList[1] || BeaverJob(player)[i].tag == beaverJobList[3]
                       || BeaverJob(player)[i].tag == beaverJobList[4] || BeaverJob(player)[i].tag == beaverJobList[5]))
             {
                 if (player == 1)
                 {
-                    switch (i1)
+                    switch (attackSlot)
                     {
                         // The first attack slot is on the cannon itself; its collider is switched
                         // off there.
@@ -967,7 +967,7 @@ public class BeaverControlOld : MonoBehaviour
                 }
                 else
                 {
-                    switch (i1)
+                    switch (attackSlot)
                     {
                         case 0:
                             BeaverArray(player)[i].transform.position = new Vector3(-0.281f, -7.028f, 18.4f);
@@ -986,14 +986,14 @@ public class BeaverControlOld : MonoBehaviour
                             break;
                     }
                 }                
-                i1 += 1; 
+                attackSlot += 1; 
             }
 
             if (BeaverJob(player)[i].tag == beaverJobList[0])
             {
                 if (player == 1)
                 {
-                    switch (z1)
+                    switch (gatherSlot)
                     {
                         case 0:
                             BeaverArray(player)[i].transform.position = new Vector3(-10.033f, -7.015f, 46.73f);
@@ -1008,7 +1008,7 @@ public class BeaverControlOld : MonoBehaviour
                 }
                 else
                 {
-                    switch (z1)
+                    switch (gatherSlot)
                     {
                         case 0:
                             BeaverArray(player)[i].transform.position = new Vector3(-12f, -7.015f, 23.8f);
@@ -1021,7 +1021,7 @@ public class BeaverControlOld : MonoBehaviour
                             break;
                     }
                 }
-                z1 += 1;
+                gatherSlot += 1;
             }
             // A network client sends each beaver's new position and rotation to the server, which
             // moves its own copy to match.
