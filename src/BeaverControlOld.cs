@@ -309,7 +309,7 @@ public class BeaverControlOld : MonoBehaviour
             // This is the time step between arc points, not the apex time: the flight time dist /
             // vz split into linedetail steps. With dist 10, vz ≈ 3.4 and linedetail 4, each step
             // is about 0.74 s.
-            float apex = dist / vz / linedetail;
+            float timeStep = dist / vz / linedetail;
 
             // Writes linedetail + 1 points, which matches the SetVertexCount call in SpawnBeavers;
             // changing one without the other breaks the arrow.
@@ -317,7 +317,7 @@ public class BeaverControlOld : MonoBehaviour
             {
                 heightStorage[i] = -6.990827f + (vy * time - gravity * time * time / 2);
                 targetArrow.SetPosition(i, new Vector3((reticlePos.x - cP.x) / linedetail * i + cP.x, heightStorage[i], (reticlePos.z - cP.z) / linedetail * i + cP.z));
-                time += apex;
+                time += timeStep;
 
             }
         }
