@@ -291,9 +291,6 @@ public class BeaverControlOld : MonoBehaviour
         // The same constant offset is added here and taken off again in each arc point below, so
         // the curve starts at the cannon's height level.
         target_height = 6.990827f + reticlePos.y;
-        
-        Vector3 glob = Reticle.reticle.transform.position;
-        glob.y = cP.y;
 
         // A negative value under the square root means the target is out of range at this speed;
         // Sqrt then gives NaN and the arrow is hidden instead of drawn.
