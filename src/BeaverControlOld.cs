@@ -281,10 +281,10 @@ public class BeaverControlOld : MonoBehaviour
     /// </summary>
     public virtual void AttackShotPath(int player, Vector3 reticlePos)
     {
-        Vector3 cP = BeaversMain.currentCannon.transform.position;
+        Vector3 cannonPos = BeaversMain.currentCannon.transform.position;
         // The distance is measured flat (y = 0 on both points), so only the horizontal range goes
         // into the angle formula; height is handled by target_height.
-        float dist = Vector3.Distance(new Vector3(cP.x, 0, cP.z), new Vector3(reticlePos.x, 0, reticlePos.z));
+        float dist = Vector3.Distance(new Vector3(cannonPos.x, 0, cannonPos.z), new Vector3(reticlePos.x, 0, reticlePos.z));
         float velocity = 15;
         float gravity = 9.8f;
         float target_height = 0;
@@ -313,7 +313,7 @@ public class BeaverControlOld : MonoBehaviour
             for (int i = 0; i <= linedetail; i++)
             {
                 heightStorage[i] = -6.990827f + (vy * time - gravity * time * time / 2);
-                targetArrow.SetPosition(i, new Vector3((reticlePos.x - cP.x) / linedetail * i + cP.x, heightStorage[i], (reticlePos.z - cP.z) / linedetail * i + cP.z));
+                targetArrow.SetPosition(i, new Vector3((reticlePos.x - cannonPos.x) / linedetail * i + cannonPos.x, heightStorage[i], (reticlePos.z - cannonPos.z) / linedetail * i + cannonPos.z));
                 time += timeStep;
 
             }
