@@ -53,8 +53,7 @@ public class WoodShopOld : MonoBehaviour
     /// </summary>
     public void WoodShop(int player)
     {
-        bool y = true;
-        if (BeaversMain.woodshop == y)
+        if (BeaversMain.woodshop)
         {
             camera.enabled = true;
             Debug.Log(PlayerState[("sort" + player)] + " sort");
@@ -174,9 +173,8 @@ public class WoodShopOld : MonoBehaviour
     }
     public void OnGUI()
     {
-        bool ni = true;
         GUI.skin = customSkin;
-        if (BeaversMain.woodshop == ni)
+        if (BeaversMain.woodshop)
         {
             if (newCards > 0)
             {
@@ -403,7 +401,6 @@ public class WoodShopOld : MonoBehaviour
 
     public void Update()
     {
-        bool g = true;
         // Input.mousePosition counts from the bottom-left, while OnGUI counts from the top-left.
         // This rect covers about the same area as the shop panel drawn at y = Screen.height - 265,
         // in bottom-up coordinates.
@@ -417,7 +414,7 @@ public class WoodShopOld : MonoBehaviour
                 ((GameObject[])PlayerState[("woodPile" + BeaversMain.playerTurn)])[(int)PlayerState[("sort" + BeaversMain.playerTurn)]].transform.RotateAround(((GameObject[])PlayerState[("woodPile" + BeaversMain.playerTurn)])[(int)PlayerState[("sort" + BeaversMain.playerTurn)]].transform.position, new Vector3(1, 0, 0), Input.GetAxis("Mouse Y") * 10);
             }
         }
-        else if (!new Rect(66, 0, 280, 275).Contains(Input.mousePosition) && BeaversMain.woodshop == g && !cardView && ((GameObject[])PlayerState[("woodPile" + BeaversMain.playerTurn)]).Length > 0)
+        else if (!new Rect(66, 0, 280, 275).Contains(Input.mousePosition) && BeaversMain.woodshop && !cardView && ((GameObject[])PlayerState[("woodPile" + BeaversMain.playerTurn)]).Length > 0)
         {
             // Also bottom-up: the lowest 150 pixels hold the hand strip and buttons, so a click
             // there must not drop a piece.
