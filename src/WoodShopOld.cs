@@ -96,9 +96,9 @@ public class WoodShopOld : MonoBehaviour
             ((GameObject[])PlayerState[("woodPile" + player)])[(int)PlayerState[("sort" + player)]].transform.position = pos;
             if (((GameObject[])PlayerState[("woodPile" + BeaversMain.playerTurn)])[(int)PlayerState[("sort" + BeaversMain.playerTurn)]].tag == "Combo")
             {
-                foreach (var rigidbody1 in ((GameObject[])PlayerState[("woodPile" + player)])[(int)PlayerState[("sort" + player)]].GetComponentsInChildren<Rigidbody>())
+                foreach (var rigidbody in ((GameObject[])PlayerState[("woodPile" + player)])[(int)PlayerState[("sort" + player)]].GetComponentsInChildren<Rigidbody>())
                 {
-                    rigidbody1.isKinematic = false;
+                    rigidbody.isKinematic = false;
                 }
             }
             else
@@ -108,14 +108,14 @@ public class WoodShopOld : MonoBehaviour
             // woodPile, smallOffset and nameArray are shrunk at the same index so each piece keeps
             // its label and icon in the hand strip. The new arrays replace the PlayerState
             // entries; fields assigned in Main keep the old arrays.
-            var woodArray1 = new UnityScript.Lang.Array(PlayerState[("woodPile" + player)]);
-            woodArray1.RemoveAt((int)PlayerState[("sort" + player)]);
+            var woodArray = new UnityScript.Lang.Array(PlayerState[("woodPile" + player)]);
+            woodArray.RemoveAt((int)PlayerState[("sort" + player)]);
             var smallIconOffset = new UnityScript.Lang.Array(PlayerState[("smallOffset" + player)]);
             smallIconOffset.RemoveAt((int)PlayerState[("sort" + player)]);
             var pieceNames = new UnityScript.Lang.Array(PlayerState[("nameArray" + player)]);
             pieceNames.RemoveAt((int)PlayerState[("sort" + player)]);
             PlayerState[("inHand" + player)] = (int)PlayerState[("inHand" + player)] - 1;
-            PlayerState[("woodPile" + player)] = woodArray1.ToBuiltin(typeof(GameObject));
+            PlayerState[("woodPile" + player)] = woodArray.ToBuiltin(typeof(GameObject));
             PlayerState[("smallOffset" + player)] = smallIconOffset.ToBuiltin(typeof(Vector2));
             PlayerState[("nameArray" + player)] = pieceNames.ToBuiltin(typeof(string));
             if (((GameObject[])PlayerState[("woodPile" + player)]).Length > 0)
