@@ -125,14 +125,14 @@ public partial class TexterOld : MonoBehaviour {
 	/// </summary>
 	public virtual void ClearText (int i){
 		Destroy(exclamation[i]);
-		UnityScript.Lang.Array list1 = new UnityScript.Lang.Array(exclamation);
-		list1.RemoveAt(i);
-		exclamation = (GameObject[])list1.ToBuiltin(typeof(GameObject));
+		UnityScript.Lang.Array remainingTexts = new UnityScript.Lang.Array(exclamation);
+		remainingTexts.RemoveAt(i);
+		exclamation = (GameObject[])remainingTexts.ToBuiltin(typeof(GameObject));
 		
 		print(alf.Length);
-		UnityScript.Lang.Array list = new UnityScript.Lang.Array(alf);
-		list.RemoveAt(i);
-		alf = (float[])list.ToBuiltin(typeof(float));
+		UnityScript.Lang.Array remainingAlphas = new UnityScript.Lang.Array(alf);
+		remainingAlphas.RemoveAt(i);
+		alf = (float[])remainingAlphas.ToBuiltin(typeof(float));
 
 		
 	}
