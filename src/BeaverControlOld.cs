@@ -486,8 +486,8 @@ public class BeaverControlOld : MonoBehaviour
     /// </summary>
     public virtual void JobText(int player)
     {
-        int op = 1;
-        if (player == 1) op = 2;
+        int opponent = 1;
+        if (player == 1) opponent = 2;
         for (int i = 0; i < 3; i++)
         {
             
@@ -496,12 +496,12 @@ public class BeaverControlOld : MonoBehaviour
                 BeaverJob(player)[i] = (GameObject)Instantiate(jobTitles, new Vector3(21, -1.5f, 33.6f + i * 1.75f), Quaternion.Euler(-15, 90, 0));
                 BeaverJob(player)[i].renderer.material.color = jobDefault;
             }
-            if (BeaverJob(op)[i] == null)
+            if (BeaverJob(opponent)[i] == null)
             {
-                BeaverJob(op)[i] = (GameObject)Instantiate(jobTitles, new Vector3(21, -1.5f, 33.6f + i * 1.75f), Quaternion.Euler(-15, 90, 0));
-                BeaverJob(op)[i].renderer.material.color = jobDefault;
+                BeaverJob(opponent)[i] = (GameObject)Instantiate(jobTitles, new Vector3(21, -1.5f, 33.6f + i * 1.75f), Quaternion.Euler(-15, 90, 0));
+                BeaverJob(opponent)[i].renderer.material.color = jobDefault;
             }
-            BeaverJob(op)[i].gameObject.active = false;
+            BeaverJob(opponent)[i].gameObject.active = false;
             if (!BeaversMain.hotseat) BeaverJob(player)[i].gameObject.active = false;
         }
     }
@@ -1155,21 +1155,21 @@ public class BeaverControlOld : MonoBehaviour
                 // are counted in this same frame.
                 if (BeaversMain.hotseat)  BeaverJobs(BeaversMain.playerTurn);
                 else if (Network.isServer) BeaverJobs(1); else BeaverJobs(2);
-                int op = 1;
-                if (BeaversMain.playerTurn == 1) op = 2;
+                int opponent = 1;
+                if (BeaversMain.playerTurn == 1) opponent = 2;
                 for (int i = 0; i < 3; i++)
                 {
                     BeaverArray(BeaversMain.playerTurn)[i].transform.Find("VisionZone").gameObject.active = false;
 
                     // The other player's defenders get their vision zones turned on, so they react
                     // during this player's attack.
-                    if (h["beaverJob" + op] != null && BeaverJob(op)[i].tag == beaverJobList[2])
+                    if (h["beaverJob" + opponent] != null && BeaverJob(opponent)[i].tag == beaverJobList[2])
                     {
-                        if (BeaversMain.hotseat == true) BeaverArray(op)[i].transform.Find("VisionZone").gameObject.active = true;
+                        if (BeaversMain.hotseat == true) BeaverArray(opponent)[i].transform.Find("VisionZone").gameObject.active = true;
                         else
                         {
-                            Debug.Log("Active Vision zone on " + op);
-                            networkView.RPC("BeavVis2Server", RPCMode.All, op, i, true);
+                            Debug.Log("Active Vision zone on " + opponent);
+                            networkView.RPC("BeavVis2Server", RPCMode.All, opponent, i, true);
                         }
                     }
 
