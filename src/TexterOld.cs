@@ -72,7 +72,7 @@ public partial class TexterOld : MonoBehaviour {
 	
 		if(move != null)
 			for(int i=0; i<exclamation.Length; i++){
-				((exclamation[i].GetComponentInChildren(typeof(Animation))) as Animation).animation.Play(move);
+				(exclamation[i].GetComponentInChildren(typeof(Animation)) as Animation).animation.Play(move);
 				yield return new WaitForSeconds(pause);
 				Component[] children = exclamation[i].GetComponentsInChildren(typeof(Renderer));
 				alf[i] = 1; 
