@@ -24,21 +24,21 @@ public class BallSpin : MonoBehaviour {
 
     [RPC]
     public virtual void SetHiveBeav(NetworkViewID viewID) {
-        var beaver = ((Component)NetworkView.Find(viewID)).gameObject;
-        ((Texter)((Component)GameObject.Find("Main Camera").GetComponent(typeof(Texter))))
+        var beaver = NetworkView.Find(viewID).gameObject;
+        ((Texter)GameObject.Find("Main Camera").GetComponent(typeof(Texter)))
             .Caption(beaver.transform.position, "BEES", new Vector3(0, 3, 0), new Color(1f, 0.98f, 0.69f, 1f), 1f, "bounce");
-        ((Component)((Component)this).transform.Find("Swarm")).transform.parent = beaver.transform;
-        ((Component)beaver.transform.Find("Swarm")).transform.position = beaver.transform.position;
-        ((Component)beaver.transform.Find("Swarm")).transform.rotation = beaver.transform.rotation;
-        ((Component)beaver.transform.Find("Swarm")).transform.localScale = new Vector3(0.23f, 0.23f, 0.23f);
+        transform.Find("Swarm").transform.parent = beaver.transform;
+        beaver.transform.Find("Swarm").transform.position = beaver.transform.position;
+        beaver.transform.Find("Swarm").transform.rotation = beaver.transform.rotation;
+        beaver.transform.Find("Swarm").transform.localScale = new Vector3(0.23f, 0.23f, 0.23f);
     }
 
     [RPC]
     public virtual void SetMudBeav(NetworkViewID viewID) {
         DebugLog("Beaver id = " + viewID);
-        var beaver = ((Component)NetworkView.Find(viewID)).gameObject;
-        ((DefenceZone)((Component)beaver.GetComponentInChildren(typeof(DefenceZone)))).blasted = true;
-        ((DefenceZone)((Component)beaver.GetComponentInChildren(typeof(DefenceZone)))).landing = true;
+        var beaver = NetworkView.Find(viewID).gameObject;
+        ((DefenceZone)beaver.GetComponentInChildren(typeof(DefenceZone))).blasted = true;
+        ((DefenceZone)beaver.GetComponentInChildren(typeof(DefenceZone))).landing = true;
         // The static array is copied, grown and rebuilt; the same beaver can be added more than
         // once.
         var tempo = new UnityScript.Lang.Array(BeaverControl.mudBeavers);
@@ -65,8 +65,8 @@ public class BallSpin : MonoBehaviour {
         // Repeats the sender's 1.75 growth on the other peers; sound must be a valid index into
         // shoutOuts.
         gameObject.transform.localScale *= 1.75f;
-        ((Texter)((Component)GameObject.Find("Main Camera").GetComponent(typeof(Texter)))).ClearAll();
-        ((Texter)((Component)GameObject.Find("Main Camera").GetComponent(typeof(Texter))))
+        ((Texter)GameObject.Find("Main Camera").GetComponent(typeof(Texter))).ClearAll();
+        ((Texter)GameObject.Find("Main Camera").GetComponent(typeof(Texter)))
             .Caption(gameObject.transform.position, text, new Vector3(0, 1, 0), new Color(0.62f, 1f, 0.56f, 1f), 1f, "bounce");
         audio.clip = shoutOuts[sound];
         audio.Play();
@@ -75,19 +75,19 @@ public class BallSpin : MonoBehaviour {
     public virtual void OnCollisionEnter(Collision collision) {
         // The beaver branch requires the target's VisionZone to be active.
         var personnel = true;
-        if ((((Object)gameObject).name == "BeeHivePre(Clone)") && (collision.gameObject.tag == "Beaver")) {
+        if ((gameObject.name == "BeeHivePre(Clone)") && (collision.gameObject.tag == "Beaver")) {
             if (BeaversMain.hotseat) {
-                ((Texter)((Component)GameObject.Find("Main Camera").GetComponent(typeof(Texter))))
+                ((Texter)GameObject.Find("Main Camera").GetComponent(typeof(Texter)))
                     .Caption(gameObject.transform.position + new Vector3(0, 3, 0), "BEES", new Vector3(0, 3, 0), new Color(1f, 0.98f, 0.69f, 1f), 1f, "bounce");
-                ((Component)((Component)this).transform.Find("Swarm")).transform.parent = collision.transform;
-                ((Component)collision.transform.Find("Swarm")).transform.position = collision.transform.position;
-                ((Component)collision.transform.Find("Swarm")).transform.rotation = collision.transform.rotation;
-                ((Component)collision.transform.Find("Swarm")).transform.localScale = new Vector3(0.23f, 0.23f, 0.23f);
+                transform.Find("Swarm").transform.parent = collision.transform;
+                collision.transform.Find("Swarm").transform.position = collision.transform.position;
+                collision.transform.Find("Swarm").transform.rotation = collision.transform.rotation;
+                collision.transform.Find("Swarm").transform.localScale = new Vector3(0.23f, 0.23f, 0.23f);
                 var stang = new UnityScript.Lang.Array(BeaverControl.stungBeavers);
                 stang.Push(collision.gameObject);
                 BeaverControl.stungBeavers = (GameObject[])stang.ToBuiltin(typeof(GameObject));
             } else if (BeaverControl.attackRound) {
-                var beezWrap = ((Component)((Component)this).transform.Find("Swarm")).gameObject;
+                var beezWrap = transform.Find("Swarm").gameObject;
                 beezWrap.transform.parent = collision.transform;
                 beezWrap.transform.position = collision.transform.position;
                 beezWrap.transform.rotation = collision.transform.rotation;
@@ -118,26 +118,26 @@ public class BallSpin : MonoBehaviour {
                 // 3.0625, which is mega.
                 if (experiment > 1.75f) {
                     if (!BeaversMain.hotseat) gameObject.networkView.RPC("NetSize", RPCMode.Others, "mega^bomb", 1);
-                    ((Texter)((Component)GameObject.Find("Main Camera").GetComponent(typeof(Texter)))).ClearAll();
-                    ((Texter)((Component)GameObject.Find("Main Camera").GetComponent(typeof(Texter))))
+                    ((Texter)GameObject.Find("Main Camera").GetComponent(typeof(Texter))).ClearAll();
+                    ((Texter)GameObject.Find("Main Camera").GetComponent(typeof(Texter)))
                         .Caption(gameObject.transform.position, "mega^bomb", new Vector3(0, 1, 0), new Color(0.62f, 1f, 0.56f, 1f), 1f, "bounce");
                     audio.clip = shoutOuts[1];
                     audio.Play();
                 } else {
                     if (!BeaversMain.hotseat) gameObject.networkView.RPC("NetSize", RPCMode.Others, "big^bomb", 0);
-                    ((Texter)((Component)GameObject.Find("Main Camera").GetComponent(typeof(Texter))))
+                    ((Texter)GameObject.Find("Main Camera").GetComponent(typeof(Texter)))
                         .Caption(gameObject.transform.position, "big^bomb", new Vector3(0, 1, 0), new Color(0.62f, 1f, 0.56f, 1f), 1f, "bounce");
                     audio.clip = shoutOuts[0];
                     audio.Play();
                 }
             } else if ((birthtime < ((BallSpin)collision.gameObject.GetComponent(typeof(BallSpin))).birthtime) && (target_ < experiment)) {
                 Object.Destroy(collision.gameObject);
-                ((Texter)((Component)GameObject.Find("Main Camera").GetComponent(typeof(Texter))))
+                ((Texter)GameObject.Find("Main Camera").GetComponent(typeof(Texter)))
                     .Caption(gameObject.transform.position, "big^bombtest", new Vector3(0, 1, 0), new Color(0.62f, 1f, 0.56f, 1f), 1f, "bounce");
             }
             // Sticky-on-sticky contact never explodes; the merged bomb keeps flying.
             return;
-        } else if ((collision.gameObject.layer == 11) && (((Component)collision.transform.Find("VisionZone")).gameObject.active == personnel) && ((DefenceZone)((Component)collision.gameObject.GetComponentInChildren(typeof(DefenceZone)))).inRange) {
+        } else if ((collision.gameObject.layer == 11) && (collision.transform.Find("VisionZone").gameObject.active == personnel) && ((DefenceZone)collision.gameObject.GetComponentInChildren(typeof(DefenceZone))).inRange) {
             // Scale-1 or smaller bombs, and any hit on a hawk, lock the target's rotation; beavers
             // are also pushed along their right axis.
             if ((gameObject.transform.localScale.x <= 1) || collision.gameObject.tag == "Hawk") {
@@ -159,7 +159,7 @@ public class BallSpin : MonoBehaviour {
                 // hotseat records the mud here; SetMudBeav does it when received as an RPC.
                 collision.rigidbody.velocity = -gameObject.rigidbody.velocity / 2;
                 if (BeaversMain.hotseat) {
-                    ((DefenceZone)((Component)collision.gameObject.GetComponentInChildren(typeof(DefenceZone)))).blasted = true;
+                    ((DefenceZone)collision.gameObject.GetComponentInChildren(typeof(DefenceZone))).blasted = true;
                     var nicar = new UnityScript.Lang.Array(BeaverControl.mudBeavers);
                     nicar.Push(collision.gameObject);
                     BeaverControl.mudBeavers = (GameObject[])nicar.ToBuiltin(typeof(GameObject));
@@ -167,24 +167,24 @@ public class BallSpin : MonoBehaviour {
             }
             if (speedout > 0.4f) {
                 print("whack!!!!" + Mathf.Abs(gameObject.rigidbody.velocity.magnitude));
-                ((Texter)((Component)GameObject.Find("Main Camera").GetComponent(typeof(Texter))))
+                ((Texter)GameObject.Find("Main Camera").GetComponent(typeof(Texter)))
                     .Caption(gameObject.transform.position, "BONK", new Vector3(0, 3, 0), new Color(1f, 0.921f, 0.568f, 1f), 1f, "bounce");
                 // Must be non-kinematic, or the assigned velocity has no effect.
                 collision.rigidbody.isKinematic = false;
                 // Example: bomb velocity (8, 0, 0) gives the beaver (8, 12, 0) / 4 = (2, 3, 0).
                 collision.rigidbody.velocity = (gameObject.rigidbody.velocity + new Vector3(0, 12, 0)) / 4;
                 if (BeaversMain.hotseat) {
-                    ((DefenceZone)((Component)collision.gameObject.GetComponentInChildren(typeof(DefenceZone)))).koed = true;
+                    ((DefenceZone)collision.gameObject.GetComponentInChildren(typeof(DefenceZone))).koed = true;
                     var nicar = new UnityScript.Lang.Array(BeaverControl.outBeavers);
                     nicar.Push(collision.gameObject);
                     BeaverControl.outBeavers = (GameObject[])nicar.ToBuiltin(typeof(GameObject));
-                } else ((DefenceZone)((Component)collision.gameObject.GetComponentInChildren(typeof(DefenceZone)))).koed = true;
+                } else ((DefenceZone)collision.gameObject.GetComponentInChildren(typeof(DefenceZone))).koed = true;
             }
-            ((DefenceZone)((Component)collision.gameObject.GetComponentInChildren(typeof(DefenceZone)))).landing = true;
+            ((DefenceZone)collision.gameObject.GetComponentInChildren(typeof(DefenceZone))).landing = true;
         }
         // A concussion bomb hitting a tire only plays the tire's sound and survives; contacts on
         // layer 17 never trigger an explosion.
-        if ((((Object)collision.gameObject).name == "TirePre(Clone)") && (gameObject.tag == "Concussion")) collision.gameObject.audio.Play(); else if (collision.gameObject.layer != 17) {
+        if ((collision.gameObject.name == "TirePre(Clone)") && (gameObject.tag == "Concussion")) collision.gameObject.audio.Play(); else if (collision.gameObject.layer != 17) {
             var contact = collision.contacts[0];
             // The explosion is aligned to the first contact's surface normal.
             var rot = Quaternion.FromToRotation(Vector3.up, contact.normal);
@@ -206,20 +206,20 @@ public class BallSpin : MonoBehaviour {
                 if (!forceOut) {
                     forceOut = true;
                     BeaverControl.liveBombs--;
-                    DebugLog("hotseat liveBomb minus " + Time.time + " " + ((Behaviour)((Component)this).networkView).enabled + " " + ((Object)gameObject).name);
+                    DebugLog("hotseat liveBomb minus " + Time.time + " " + networkView.enabled + " " + gameObject.name);
                     Object.Destroy(gameObject);
                 }
             } else if (BeaverControl.attackRound && !forceOut) {
                 forceOut = true;
                 BeaverControl.liveBombs--;
-                DebugLog("network liveBomb minus " + Time.time + " " + ((Behaviour)((Component)this).networkView).enabled + " " + ((Object)gameObject).name);
+                DebugLog("network liveBomb minus " + Time.time + " " + networkView.enabled + " " + gameObject.name);
                 Network.Destroy(gameObject);
             }
             // Destroy is deferred, so the parent is still readable after the bomb's own destroy
             // call.
-            if ((bool)gameObject.transform.parent) {
-                if (BeaversMain.hotseat) Object.Destroy(((Component)gameObject.transform.parent).gameObject);
-                else if (BeaverControl.attackRound) Network.Destroy(((Component)gameObject.transform.parent).gameObject);
+            if (gameObject.transform.parent) {
+                if (BeaversMain.hotseat) Object.Destroy(gameObject.transform.parent.gameObject);
+                else if (BeaverControl.attackRound) Network.Destroy(gameObject.transform.parent.gameObject);
             }
         }
     }
@@ -227,7 +227,7 @@ public class BallSpin : MonoBehaviour {
     public virtual void FixedUpdate() {
         // Distance moved during one physics step, not units per second; the 0.4 threshold below is
         // per step, so with a 0.02 s step it means 20 units per second.
-        speedout = (((Component)this).transform.position - lastPosition).magnitude;
-        lastPosition = ((Component)this).transform.position;
+        speedout = (transform.position - lastPosition).magnitude;
+        lastPosition = transform.position;
     }
 }
