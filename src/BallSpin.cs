@@ -73,8 +73,6 @@ public class BallSpin : MonoBehaviour {
     }
 
     public virtual void OnCollisionEnter(Collision collision) {
-        // The beaver branch requires the target's VisionZone to be active.
-        var personnel = true;
         if ((gameObject.name == "BeeHivePre(Clone)") && (collision.gameObject.tag == "Beaver")) {
             if (BeaversMain.hotseat) {
                 ((Texter)GameObject.Find("Main Camera").GetComponent(typeof(Texter)))
@@ -137,7 +135,7 @@ public class BallSpin : MonoBehaviour {
             }
             // Sticky-on-sticky contact never explodes; the merged bomb keeps flying.
             return;
-        } else if ((collision.gameObject.layer == 11) && (collision.transform.Find("VisionZone").gameObject.active == personnel) && ((DefenceZone)collision.gameObject.GetComponentInChildren(typeof(DefenceZone))).inRange) {
+        } else if ((collision.gameObject.layer == 11) && (collision.transform.Find("VisionZone").gameObject.active) && ((DefenceZone)collision.gameObject.GetComponentInChildren(typeof(DefenceZone))).inRange) {
             // Scale-1 or smaller bombs, and any hit on a hawk, lock the target's rotation; beavers
             // are also pushed along their right axis.
             if ((gameObject.transform.localScale.x <= 1) || collision.gameObject.tag == "Hawk") {
