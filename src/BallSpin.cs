@@ -81,9 +81,9 @@ public class BallSpin : MonoBehaviour {
                 collision.transform.Find("Swarm").transform.position = collision.transform.position;
                 collision.transform.Find("Swarm").transform.rotation = collision.transform.rotation;
                 collision.transform.Find("Swarm").transform.localScale = new Vector3(0.23f, 0.23f, 0.23f);
-                var stang = new UnityScript.Lang.Array(BeaverControl.stungBeavers);
-                stang.Push(collision.gameObject);
-                BeaverControl.stungBeavers = (GameObject[])stang.ToBuiltin(typeof(GameObject));
+                var stungList = new UnityScript.Lang.Array(BeaverControl.stungBeavers);
+                stungList.Push(collision.gameObject);
+                BeaverControl.stungBeavers = (GameObject[])stungList.ToBuiltin(typeof(GameObject));
             } else if (BeaverControl.attackRound) {
                 var beezWrap = transform.Find("Swarm").gameObject;
                 beezWrap.transform.parent = collision.transform;
@@ -98,9 +98,9 @@ public class BallSpin : MonoBehaviour {
             // counts as bigger. Two scale-1 bombs: this one becomes 1.75 against 1 and absorbs the
             // other.
             gameObject.transform.localScale *= 1.75f;
-            var experiment = gameObject.transform.localScale.x;
-            var target_ = collision.gameObject.transform.localScale.x;
-            if (experiment > target_) {
+            var ownSize = gameObject.transform.localScale.x;
+            var otherSize = collision.gameObject.transform.localScale.x;
+            if (ownSize > otherSize) {
                 DebugLog("destroying size");
                 if (BeaversMain.hotseat) {
                     Object.Destroy(collision.gameObject);
@@ -111,10 +111,10 @@ public class BallSpin : MonoBehaviour {
                     Network.Destroy(collision.gameObject);
                     BeaverControl.liveBombs--;
                 }
-                print("bomb size x " + experiment);
+                print("bomb size x " + ownSize);
                 // A first merge gives exactly 1.75, which is big; a second gives 1.75 * 1.75 =
                 // 3.0625, which is mega.
-                if (experiment > 1.75f) {
+                if (ownSize > 1.75f) {
                     if (!BeaversMain.hotseat) gameObject.networkView.RPC("NetSize", RPCMode.Others, "mega^bomb", 1);
                     ((Texter)GameObject.Find("Main Camera").GetComponent(typeof(Texter))).ClearAll();
                     ((Texter)GameObject.Find("Main Camera").GetComponent(typeof(Texter)))
@@ -128,7 +128,7 @@ public class BallSpin : MonoBehaviour {
                     audio.clip = shoutOuts[0];
                     audio.Play();
                 }
-            } else if ((birthtime < ((BallSpin)collision.gameObject.GetComponent(typeof(BallSpin))).birthtime) && (target_ < experiment)) {
+            } else if ((birthtime < ((BallSpin)collision.gameObject.GetComponent(typeof(BallSpin))).birthtime) && (otherSize < ownSize)) {
                 Object.Destroy(collision.gameObject);
                 ((Texter)GameObject.Find("Main Camera").GetComponent(typeof(Texter)))
                     .Caption(gameObject.transform.position, "big^bombtest", new Vector3(0, 1, 0), new Color(0.62f, 1f, 0.56f, 1f), 1f, "bounce");
@@ -142,12 +142,12 @@ public class BallSpin : MonoBehaviour {
                 collision.rigidbody.freezeRotation = true;
                 if (collision.gameObject.tag != "Hawk") {
                     collision.rigidbody.velocity = collision.transform.right * 2;
-                    var nightsquad = collision.transform.rotation;
-                    nightsquad.x = 0;
-                    collision.transform.rotation = nightsquad;
-                    var tempo1 = collision.transform.rotation;
-                    tempo1.z = 0;
-                    collision.transform.rotation = tempo1;
+                    var zeroedX = collision.transform.rotation;
+                    zeroedX.x = 0;
+                    collision.transform.rotation = zeroedX;
+                    var zeroedZ = collision.transform.rotation;
+                    zeroedZ.z = 0;
+                    collision.transform.rotation = zeroedZ;
                 }
             }
             collision.rigidbody.drag = 0.3f;
@@ -158,9 +158,9 @@ public class BallSpin : MonoBehaviour {
                 collision.rigidbody.velocity = -gameObject.rigidbody.velocity / 2;
                 if (BeaversMain.hotseat) {
                     ((DefenceZone)collision.gameObject.GetComponentInChildren(typeof(DefenceZone))).blasted = true;
-                    var nicar = new UnityScript.Lang.Array(BeaverControl.mudBeavers);
-                    nicar.Push(collision.gameObject);
-                    BeaverControl.mudBeavers = (GameObject[])nicar.ToBuiltin(typeof(GameObject));
+                    var mudList = new UnityScript.Lang.Array(BeaverControl.mudBeavers);
+                    mudList.Push(collision.gameObject);
+                    BeaverControl.mudBeavers = (GameObject[])mudList.ToBuiltin(typeof(GameObject));
                 }
             }
             if (speedout > 0.4f) {
@@ -173,9 +173,9 @@ public class BallSpin : MonoBehaviour {
                 collision.rigidbody.velocity = (gameObject.rigidbody.velocity + new Vector3(0, 12, 0)) / 4;
                 if (BeaversMain.hotseat) {
                     ((DefenceZone)collision.gameObject.GetComponentInChildren(typeof(DefenceZone))).koed = true;
-                    var nicar = new UnityScript.Lang.Array(BeaverControl.outBeavers);
-                    nicar.Push(collision.gameObject);
-                    BeaverControl.outBeavers = (GameObject[])nicar.ToBuiltin(typeof(GameObject));
+                    var outList = new UnityScript.Lang.Array(BeaverControl.outBeavers);
+                    outList.Push(collision.gameObject);
+                    BeaverControl.outBeavers = (GameObject[])outList.ToBuiltin(typeof(GameObject));
                 } else ((DefenceZone)collision.gameObject.GetComponentInChildren(typeof(DefenceZone))).koed = true;
             }
             ((DefenceZone)collision.gameObject.GetComponentInChildren(typeof(DefenceZone))).landing = true;
