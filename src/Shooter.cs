@@ -103,12 +103,11 @@ public class Shooter : MonoBehaviour
 	
 	public virtual void LockShot(Vector3 reticlePos, int player)
 	{
-		bool trueBoo = true;
 		// Writes the reticle position into every shot slot whose zone is active; OnGUI keeps at
 		// most one active.
 		for(int i = 0; i < Convert.ToInt32(BeaverControl.h["shotTotal" + player]); i++)
 		{
-			if(zoneActive[i] == trueBoo) 
+			if(zoneActive[i]) 
 			{
 				((Vector3[])h["shotArray" + player])[i] = reticlePos;
 				BeaversMain.DebugLog("shot " + i + " pos " + ((Vector3[])h["shotArray" + player])[i]);
@@ -240,16 +239,15 @@ public class Shooter : MonoBehaviour
 	public virtual void OnGUI()
 	{
 		GUI.skin = customSkin;
-		bool trueBoo = true;
 		int i;
 		if(BeaversMain.shotBoo)
 		{
-			if(outOfRange == trueBoo && warning == false)
+			if(outOfRange && warning == false)
 			{
 				((Texter) GetComponent(typeof(Texter))).Caption(new Vector3(10, -1, 34.35f), "out of range", new Vector3(0,0,0), new Color(.85f, .85f, .85f, 1f), 1, "still");
 				warning = true;
 			}
-			if(outOfRange == false && warning == trueBoo)
+			if(outOfRange == false && warning)
 			{
 				((Texter) GetComponent(typeof(Texter))).ClearAll();
 				warning = false;
