@@ -60,10 +60,7 @@ public class Shooter : MonoBehaviour
 		// square root gets a negative argument and the result is NaN, which is what marks the shot
 		// out of range.
 		float shootAngle = Mathf.Atan2( velocity * velocity + Mathf.Sqrt( velocity * velocity * velocity * velocity - gravity * ( gravity * dist * dist + 2 * height * velocity * velocity)), gravity * dist);
-		string distToPrint = dist.ToString();
-		string angleToPrint = shootAngle.ToString();
-		string outOfRangeToPrint = outOfRange.ToString();
-		text2 = distToPrint + "  " + angleToPrint + "  " + outOfRangeToPrint;
+		text2 = dist.ToString() + "  " + shootAngle.ToString() + "  " + outOfRange.ToString();
 			// NaN leaves the cannon and line as they were and only sets outOfRange, so the last
 			// valid path stays on screen.
 			if (!float.IsNaN(shootAngle))
