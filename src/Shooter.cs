@@ -8,7 +8,7 @@ using Boo.Lang.Runtime;
 public class Shooter : MonoBehaviour
 {
 	public GUISkin customSkin;
-	private string text2 = String.Empty;
+	private string debugText = String.Empty;
 	public Mesh spotter;
 	public Mesh outOfRangeRet;
 	private bool outOfRange;
@@ -60,7 +60,7 @@ public class Shooter : MonoBehaviour
 		// square root gets a negative argument and the result is NaN, which is what marks the shot
 		// out of range.
 		float shootAngle = Mathf.Atan2( velocity * velocity + Mathf.Sqrt( velocity * velocity * velocity * velocity - gravity * ( gravity * dist * dist + 2 * height * velocity * velocity)), gravity * dist);
-		text2 = dist.ToString() + "  " + shootAngle.ToString() + "  " + outOfRange.ToString();
+		debugText = dist.ToString() + "  " + shootAngle.ToString() + "  " + outOfRange.ToString();
 			// NaN leaves the cannon and line as they were and only sets outOfRange, so the last
 			// valid path stays on screen.
 			if (!float.IsNaN(shootAngle))
