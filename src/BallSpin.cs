@@ -41,9 +41,9 @@ public class BallSpin : MonoBehaviour {
         ((DefenceZone)beaver.GetComponentInChildren(typeof(DefenceZone))).landing = true;
         // The static array is copied, grown and rebuilt; the same beaver can be added more than
         // once.
-        var tempo = new UnityScript.Lang.Array(BeaverControl.mudBeavers);
-        tempo.Push(beaver);
-        BeaverControl.mudBeavers = (GameObject[])tempo.ToBuiltin(typeof(GameObject));
+        var mudList = new UnityScript.Lang.Array(BeaverControl.mudBeavers);
+        mudList.Push(beaver);
+        BeaverControl.mudBeavers = (GameObject[])mudList.ToBuiltin(typeof(GameObject));
     }
 
     [RPC]
