@@ -652,12 +652,12 @@ public class WoodCardDeck : MonoBehaviour
 			{
 				offset=0;
 			}
-			GameObject nett = (GameObject)Network.Instantiate(deckArray[deckcut],new Vector3(54.8f+offset,-7.3f, 38.9f),Quaternion.identity,4);
-			networkView.RPC("ClientWoodPush",RPCMode.Others,nett.networkView.viewID);//client response
+			GameObject piece = (GameObject)Network.Instantiate(deckArray[deckcut],new Vector3(54.8f+offset,-7.3f, 38.9f),Quaternion.identity,4);
+			networkView.RPC("ClientWoodPush",RPCMode.Others,piece.networkView.viewID);//client response
 			if(deckArray[deckcut].name=="DaggerPre")//if dagger ( a multi stick) spit out a second cinder block along x a little more
 			{
-				nett = (GameObject)Network.Instantiate(cinderBlocks,new Vector3(56.8f,-7.3f, 38.9f),Quaternion.identity,4);
-				networkView.RPC("ClientWoodPush",RPCMode.Others,nett.networkView.viewID);
+				piece = (GameObject)Network.Instantiate(cinderBlocks,new Vector3(56.8f,-7.3f, 38.9f),Quaternion.identity,4);
+				networkView.RPC("ClientWoodPush",RPCMode.Others,piece.networkView.viewID);
 				multiCard++;//records the cinder block that comes with the dagger
 				cinder = 1;
 			}
