@@ -169,15 +169,15 @@ public class Shooter : MonoBehaviour
 	
 	public virtual float AvoidOthers(float slider, int i)
 	{
-		bool tempBoo = false;
+		bool stepTaken = false;
 		// Returns the old value held in slideTemp when another shot already uses the same slider
 		// step, so two shots never share a step.
 		for (int j = 0; j < Convert.ToInt32(BeaverControl.h["shotTotal" + shooterTurn]); j++)
 		{
 			if ((j != i) & ((float)h["hSlider" + j] == slider))
-				tempBoo = true;
+				stepTaken = true;
 		}
-		return (tempBoo == false) ? slider : slideTemp;
+		return (stepTaken == false) ? slider : slideTemp;
 	}
 	
 	public virtual void Update()
