@@ -123,10 +123,10 @@ public class ConnectionGUI : MonoBehaviour {
 		BeaverControl.defenceRound = false;
 		BeaverControl.jobsDone = true;
 		BeaverControl.getName = false;
-		(((Hashtable)BeaverControl.h)[(object)"surname1"]) = (object)((string)null);
-		(((Hashtable)BeaverControl.h)[(object)"surname2"]) = (object)((string)null);
-		(((Hashtable)BeaverControl.h)[(object)"familyName1"]) = (object)"player 1";
-		(((Hashtable)BeaverControl.h)[(object)"familyName2"]) = (object)"player 2";
+		BeaverControl.h["surname1"] = null;
+		BeaverControl.h["surname2"] = null;
+		BeaverControl.h["familyName1"] = "player 1";
+		BeaverControl.h["familyName2"] = "player 2";
 		BeaversMain.pressure = false;
 		BeaversMain.woodshop = false;
 		BeaversMain.turnCounter = 1;
@@ -137,9 +137,9 @@ public class ConnectionGUI : MonoBehaviour {
 			// cleared.
 			for (int i=1; i < 3; i++)
 			{
-				(((Hashtable)BeaverControl.h)[(object)(RuntimeServices.op_Addition("shotTotal", (object)(i)))]) = 0;
-				(((Hashtable)BeaverControl.h)[(object)(RuntimeServices.op_Addition("forrageTotal", (object)(i)))]) = 0;
-				(((Hashtable)BeaverControl.h)[(object)(RuntimeServices.op_Addition("defendTotal", (object)(i)))]) = 0;
+				BeaverControl.h[RuntimeServices.op_Addition("shotTotal", (object)i)] = 0;
+				BeaverControl.h[RuntimeServices.op_Addition("forrageTotal", (object)i)] = 0;
+				BeaverControl.h[RuntimeServices.op_Addition("defendTotal", (object)i)] = 0;
 			}
 		}
 		BeaversMain.gameStarted = false;
@@ -149,8 +149,8 @@ public class ConnectionGUI : MonoBehaviour {
 		BeaversMain.airforce2 = 0;
 		BeaversMain.event2 = false;
 		BeaversMain.event1 = false;
-		(((Hashtable)BeaverControl.h)[(object)"phaseReady1"]) = 0;
-		(((Hashtable)BeaverControl.h)[(object)"phaseReady2"]) = 0;
+		BeaverControl.h["phaseReady1"] = 0;
+		BeaverControl.h["phaseReady2"] = 0;
 		BeaverControl.playerHold = 0;
 		Pressure.youlose = false;
 		(((Grover)GameObject.Find("LogCam").GetComponent(typeof(Grover))) as Grover).ReForrest();
@@ -186,21 +186,21 @@ public class ConnectionGUI : MonoBehaviour {
 		// slot is not null; its object is deactivated and retagged "Gather".
 		for (int i = 0; (i < 3); i++)
 		{
-			if ((RuntimeServices.ToBool(BeaverControl.h[(object)"beaverJob1"]) && !(RuntimeServices.EqualityOperator(RuntimeServices.GetSlice(BeaverControl.h[(object)"beaverJob1"], string.Empty, new object[] {i}), (object)null))))
+			if ((RuntimeServices.ToBool(BeaverControl.h["beaverJob1"]) && !(RuntimeServices.EqualityOperator(RuntimeServices.GetSlice(BeaverControl.h["beaverJob1"], string.Empty, new object[] {i}), null))))
 			{
 				bool active = false;
-				object slice1 = RuntimeServices.GetSlice(BeaverControl.h[(object)"beaverJob1"], string.Empty, new object[] {i});
+				object slice1 = RuntimeServices.GetSlice(BeaverControl.h["beaverJob1"], string.Empty, new object[] {i});
 				object bound = UnityRuntimeServices.GetProperty(slice1, "gameObject");
 				RuntimeServices.SetProperty(bound, "active", (object)active);
-				RuntimeServices.SetProperty(RuntimeServices.GetSlice(BeaverControl.h[(object)"beaverJob1"], string.Empty, new object[] {i}), "tag", (object)"Gather");
+				RuntimeServices.SetProperty(RuntimeServices.GetSlice(BeaverControl.h["beaverJob1"], string.Empty, new object[] {i}), "tag", "Gather");
 			}
-			if ((RuntimeServices.ToBool(BeaverControl.h[(object)"beaverJob2"]) && !(RuntimeServices.EqualityOperator(RuntimeServices.GetSlice(BeaverControl.h[(object)"beaverJob2"], string.Empty, new object[] {i}), (object)null))))
+			if ((RuntimeServices.ToBool(BeaverControl.h["beaverJob2"]) && !(RuntimeServices.EqualityOperator(RuntimeServices.GetSlice(BeaverControl.h["beaverJob2"], string.Empty, new object[] {i}), null))))
 			{
 				bool active2 = false;
-				object slice2 = RuntimeServices.GetSlice(BeaverControl.h[(object)"beaverJob2"], string.Empty, new object[] {i});
+				object slice2 = RuntimeServices.GetSlice(BeaverControl.h["beaverJob2"], string.Empty, new object[] {i});
 				object bound2 = UnityRuntimeServices.GetProperty(slice2, "gameObject");
 				RuntimeServices.SetProperty(bound2, "active", (object)active2);
-				RuntimeServices.SetProperty(RuntimeServices.GetSlice(BeaverControl.h[(object)"beaverJob2"], string.Empty, new object[] {i}), "tag", (object)"Gather");
+				RuntimeServices.SetProperty(RuntimeServices.GetSlice(BeaverControl.h["beaverJob2"], string.Empty, new object[] {i}), "tag", "Gather");
 			}
 		}
 		// Cleared after the scene sweep above, which may already have destroyed the objects this
@@ -223,7 +223,7 @@ public class ConnectionGUI : MonoBehaviour {
 	{
 		for (int i = 0; (i < 5); i++)
 		{
-			bfPosArray[i] = ((Vector3)(h)[(object)(RuntimeServices.op_Addition("bfPos", (object)(i)))]);
+			bfPosArray[i] = (Vector3)h[RuntimeServices.op_Addition("bfPos", (object)i)];
 		}
 		// Swaps each slot with a random lower one. Range(0, i) excludes i, so j < i, and with five
 		// slots every position ends up moved.
@@ -782,9 +782,9 @@ public class ConnectionGUI : MonoBehaviour {
 			GUI.BeginGroup(new Rect(Screen.width / 2 - 225, Screen.height / 2 - 200, 450, 50));
 			if ((Network.isServer))
 			{
-				if (RuntimeServices.ToBool(BeaverControl.h[(object)"surnameString2"]))
+				if (RuntimeServices.ToBool(BeaverControl.h["surnameString2"]))
 				{
-					GUI.Label(new Rect(0, 0, 450, 40), "Waiting For The " + BeaverControl.h[(object)"surnameString2"] + "'s");
+					GUI.Label(new Rect(0, 0, 450, 40), "Waiting For The " + BeaverControl.h["surnameString2"] + "'s");
 				}
 				else
 				{
@@ -793,9 +793,9 @@ public class ConnectionGUI : MonoBehaviour {
 			}
 			else
 			{
-				if (RuntimeServices.ToBool(BeaverControl.h[(object)"surnameString1"]))
+				if (RuntimeServices.ToBool(BeaverControl.h["surnameString1"]))
 				{
-					GUI.Label(new Rect(0, 0, 450, 40), "Waiting For The " + BeaverControl.h[(object)"surnameString1"] + "'s");
+					GUI.Label(new Rect(0, 0, 450, 40), "Waiting For The " + BeaverControl.h["surnameString1"] + "'s");
 				}
 				else
 				{
@@ -894,7 +894,7 @@ public class ConnectionGUI : MonoBehaviour {
 		}
 		if ((debugList))
 		{
-			GUI.Label(new Rect((Screen.width - 250), 0, 250, 440), "outbeavers=" + BeaverControl.outBeavers.Length + "\nphaseReady1=" + BeaverControl.h[(object)"phaseReady1"] + "\nphaseReady2=" + BeaverControl.h[(object)"phaseReady2"] + "\nmudbeavers=" + BeaverControl.mudBeavers.Length + "\ndefTargetX=" + BeaverAI.defenderTargetX + "\nturnCount=" + BeaversMain.turnCounter + "\nshotTotal1=" + BeaverControl.h[(object)"shotTotal1"] + "\ngameStarted=" + BeaversMain.gameStarted + "\nplayerTurn=" + BeaversMain.playerTurn + "\nAI=" + BeaversMain.beaverAI);
+			GUI.Label(new Rect((Screen.width - 250), 0, 250, 440), "outbeavers=" + BeaverControl.outBeavers.Length + "\nphaseReady1=" + BeaverControl.h["phaseReady1"] + "\nphaseReady2=" + BeaverControl.h["phaseReady2"] + "\nmudbeavers=" + BeaverControl.mudBeavers.Length + "\ndefTargetX=" + BeaverAI.defenderTargetX + "\nturnCount=" + BeaversMain.turnCounter + "\nshotTotal1=" + BeaverControl.h["shotTotal1"] + "\ngameStarted=" + BeaversMain.gameStarted + "\nplayerTurn=" + BeaversMain.playerTurn + "\nAI=" + BeaversMain.beaverAI);
 		}
 	}
 		
@@ -916,15 +916,15 @@ public class ConnectionGUI : MonoBehaviour {
 	/// </summary>
 	virtual public void Main()
 	{
-		(h)[(object)"chatCount1"] = chatCount1;
-		(h)[(object)"chatCount2"] = chatCount2;
-		(h)[(object)"chatArray1"] = chatArray1;
-		(h)[(object)"chatArray2"] = chatArray2;
-		(h)[(object)"bfPos0"] = new Vector3(-11.86F, -4, 22.05F);
-		(h)[(object)"bfPos1"] = new Vector3(-3.05F, -6.95F, 30.02F);
-		(h)[(object)"bfPos2"] = new Vector3(-1.26F, -3.02F, 35.8F);
-		(h)[(object)"bfPos3"] = new Vector3(-2.69F, -0.91F, 39.49F);
-		(h)[(object)"bfPos4"] = new Vector3(-8.96F, -5.14F, 41.94F);
+		h["chatCount1"] = chatCount1;
+		h["chatCount2"] = chatCount2;
+		h["chatArray1"] = chatArray1;
+		h["chatArray2"] = chatArray2;
+		h["bfPos0"] = new Vector3(-11.86F, -4, 22.05F);
+		h["bfPos1"] = new Vector3(-3.05F, -6.95F, 30.02F);
+		h["bfPos2"] = new Vector3(-1.26F, -3.02F, 35.8F);
+		h["bfPos3"] = new Vector3(-2.69F, -0.91F, 39.49F);
+		h["bfPos4"] = new Vector3(-8.96F, -5.14F, 41.94F);
 		for (int i = 0; (i < band.Length); i++)
 		{
 			// Names longer than 11 characters go on their own indented line so the credit fits its
