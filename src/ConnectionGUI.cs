@@ -188,18 +188,12 @@ public class ConnectionGUI : MonoBehaviour {
 		{
 			if ((RuntimeServices.ToBool(BeaverControl.h["beaverJob1"]) && !(RuntimeServices.EqualityOperator(RuntimeServices.GetSlice(BeaverControl.h["beaverJob1"], string.Empty, new object[] {i}), null))))
 			{
-				bool active = false;
-				object slice1 = RuntimeServices.GetSlice(BeaverControl.h["beaverJob1"], string.Empty, new object[] {i});
-				object bound = UnityRuntimeServices.GetProperty(slice1, "gameObject");
-				RuntimeServices.SetProperty(bound, "active", (object)active);
+				RuntimeServices.SetProperty(UnityRuntimeServices.GetProperty(RuntimeServices.GetSlice(BeaverControl.h["beaverJob1"], string.Empty, new object[] {i}), "gameObject"), "active", false);
 				RuntimeServices.SetProperty(RuntimeServices.GetSlice(BeaverControl.h["beaverJob1"], string.Empty, new object[] {i}), "tag", "Gather");
 			}
 			if ((RuntimeServices.ToBool(BeaverControl.h["beaverJob2"]) && !(RuntimeServices.EqualityOperator(RuntimeServices.GetSlice(BeaverControl.h["beaverJob2"], string.Empty, new object[] {i}), null))))
 			{
-				bool active2 = false;
-				object slice2 = RuntimeServices.GetSlice(BeaverControl.h["beaverJob2"], string.Empty, new object[] {i});
-				object bound2 = UnityRuntimeServices.GetProperty(slice2, "gameObject");
-				RuntimeServices.SetProperty(bound2, "active", (object)active2);
+				RuntimeServices.SetProperty(UnityRuntimeServices.GetProperty(RuntimeServices.GetSlice(BeaverControl.h["beaverJob2"], string.Empty, new object[] {i}), "gameObject"), "active", false);
 				RuntimeServices.SetProperty(RuntimeServices.GetSlice(BeaverControl.h["beaverJob2"], string.Empty, new object[] {i}), "tag", "Gather");
 			}
 		}
