@@ -270,7 +270,6 @@ public class ConnectionGUI : MonoBehaviour {
 	/// </summary>
 	virtual public void DoSetWindow(int windowID)
 	{
-		bool tr = true;
 		GUI.BeginGroup(new Rect(0, (float)(Screen.height - 160), (float)(Screen.width), 160));
 		// Tiles the bark texture across the full screen width. Its width must be positive or this
 		// loop never ends.
@@ -464,7 +463,7 @@ public class ConnectionGUI : MonoBehaviour {
 		// user flips a toggle.
 		if ((setShadows != setShadTemp))
 		{
-			if ((setShadows == tr))
+			if (setShadows)
 			{
 				QualitySettings.currentLevel = QualityLevel.Good;
 			}
@@ -476,7 +475,7 @@ public class ConnectionGUI : MonoBehaviour {
 		}
 		if ((setClouds != setCloudTemp))
 		{
-			if ((setClouds == tr))
+			if (setClouds)
 			{
 				((CloudCarousel)(gameObject.GetComponent(typeof(CloudCarousel)) as CloudCarousel)).enabled = true;
 			}
@@ -622,10 +621,9 @@ public class ConnectionGUI : MonoBehaviour {
 	
 	virtual public void OnGUI()
 	{
-		bool tr = true;
 		GUI.skin = customSkin;
 		windowRect = new Rect(0, 0, (float)(Screen.width), (float)(Screen.height));
-		if ((setWindow == tr))
+		if (setWindow)
 		{
 			windowRect = GUI.Window(0, windowRect, new GUI.WindowFunction(DoSetWindow), string.Empty);
 		}
