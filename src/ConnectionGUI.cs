@@ -153,15 +153,15 @@ public class ConnectionGUI : MonoBehaviour {
 		BeaverControl.h["phaseReady2"] = 0;
 		BeaverControl.playerHold = 0;
 		Pressure.youlose = false;
-		(((Grover)GameObject.Find("LogCam").GetComponent(typeof(Grover))) as Grover).ReForrest();
+		(GameObject.Find("LogCam").GetComponent(typeof(Grover)) as Grover).ReForrest();
 		GameObject.Find("LogCam").audio.volume = 0;
-		(((Texter)(gameObject.GetComponent(typeof(Texter)) as Texter))).ClearAll();
-		(((Texter)(gameObject.GetComponent(typeof(Texter)) as Texter))).ClearGUIText();
-		(((BeaverGUI)(gameObject.GetComponent(typeof(BeaverGUI)) as BeaverGUI))).ResetBombTypes(1);
-		(((BeaverGUI)(gameObject.GetComponent(typeof(BeaverGUI)) as BeaverGUI))).ResetBombTypes(2);
+		(gameObject.GetComponent(typeof(Texter)) as Texter).ClearAll();
+		(gameObject.GetComponent(typeof(Texter)) as Texter).ClearGUIText();
+		(gameObject.GetComponent(typeof(BeaverGUI)) as BeaverGUI).ResetBombTypes(1);
+		(gameObject.GetComponent(typeof(BeaverGUI)) as BeaverGUI).ResetBombTypes(2);
 		Camera.main.transform.parent = (Transform)null;
 		UnityEngine.Object.Destroy(GameObject.Find("DanceFloorPre(Clone)"));
-		GameObject[] allObjects = (GameObject[])(UnityEngine.Object.FindObjectsOfType(typeof(GameObject)) as GameObject[]);
+		GameObject[] allObjects = UnityEngine.Object.FindObjectsOfType(typeof(GameObject)) as GameObject[];
 		// Each object is matched against the tag and layer tests on its own. Objects with a
 		// network view go through Network.Destroy so peers remove their copies too.
 		for (int i = 0; (i < allObjects.Length); i++)
@@ -205,8 +205,8 @@ public class ConnectionGUI : MonoBehaviour {
 		Camera.main.camera.fieldOfView = 45;
 		// Five matches the size of bfSwarm and of the five "bfPos" keys.
 		ButterflyHatch(5);
-		(((Texter)(gameObject.GetComponent(typeof(Texter)) as Texter))).StartCoroutine((((Texter)(gameObject.GetComponent(typeof(Texter)) as Texter))).MySignature(new Vector3(-6F, -0.2F, 31.75F), 0));
-		(((Texter)(gameObject.GetComponent(typeof(Texter)) as Texter))).Caption(new Vector3(20.5F, -2.3F, 35.35F), "dam beavers", new Vector3(0, 0, 0), new Color(1, 0.588F, 0.313F, 1), 0, "bounce");
+		(gameObject.GetComponent(typeof(Texter)) as Texter).StartCoroutine((gameObject.GetComponent(typeof(Texter)) as Texter).MySignature(new Vector3(-6F, -0.2F, 31.75F), 0));
+		(gameObject.GetComponent(typeof(Texter)) as Texter).Caption(new Vector3(20.5F, -2.3F, 35.35F), "dam beavers", new Vector3(0, 0, 0), new Color(1, 0.588F, 0.313F, 1), 0, "bounce");
 	}
 	
 	/// <summary>
@@ -248,7 +248,7 @@ public class ConnectionGUI : MonoBehaviour {
 	/// </summary>
 	virtual public void KillFlies()
 	{
-		GameObject[] allObjects = (GameObject[])(UnityEngine.Object.FindObjectsOfType(typeof(GameObject)) as GameObject[]);
+		GameObject[] allObjects = UnityEngine.Object.FindObjectsOfType(typeof(GameObject)) as GameObject[];
 		for (int i = 0; (i < allObjects.Length); i++)
 		{
 			if ((allObjects[i].tag == "NonTarget"))
@@ -319,7 +319,7 @@ public class ConnectionGUI : MonoBehaviour {
 					BeaversMain.hotseat = true;
 					BeaversMain.controlPanel = false;
 					setWindow = false;
-					(((Texter)(gameObject.GetComponent(typeof(Texter)) as Texter))).Caption(new Vector3(14, -10, 35.35F), "choose a family", new Vector3(0, 0, 0), new Color(1, 0.588F, 0.313F, 1), 0, "still");
+					(gameObject.GetComponent(typeof(Texter)) as Texter).Caption(new Vector3(14, -10, 35.35F), "choose a family", new Vector3(0, 0, 0), new Color(1, 0.588F, 0.313F, 1), 0, "still");
 				}
 			}
 			GUI.EndGroup();
@@ -355,7 +355,7 @@ public class ConnectionGUI : MonoBehaviour {
 				Network.InitializeServer(32, listenPort, useNAT);
 				int i = 0;
 				{
-					GameObject[] sceneObjects = (GameObject[])(UnityEngine.Object.FindObjectsOfType(typeof(GameObject)) as GameObject[]);
+					GameObject[] sceneObjects = UnityEngine.Object.FindObjectsOfType(typeof(GameObject)) as GameObject[];
 					for (int count = sceneObjects.Length; (i < count); i++)
 					{
 						sceneObjects[i].SendMessage("OnNetworkLoadedLevel", SendMessageOptions.DontRequireReceiver);
@@ -454,7 +454,7 @@ public class ConnectionGUI : MonoBehaviour {
 		// the wood sound once and applies the volume.
 		if ((masterVolume != masterVolTemp))
 		{
-			(((BeaverGUI)(gameObject.GetComponent(typeof(BeaverGUI)) as BeaverGUI))).WoodSound(1);
+			(gameObject.GetComponent(typeof(BeaverGUI)) as BeaverGUI).WoodSound(1);
 			AudioListener.volume = (0.0625F * masterVolume);
 			masterVolTemp = masterVolume;
 		}
@@ -477,20 +477,20 @@ public class ConnectionGUI : MonoBehaviour {
 		{
 			if (setClouds)
 			{
-				((CloudCarousel)(gameObject.GetComponent(typeof(CloudCarousel)) as CloudCarousel)).enabled = true;
+				(gameObject.GetComponent(typeof(CloudCarousel)) as CloudCarousel).enabled = true;
 			}
 			else
 			{
 				{
 					// Clouds are destroyed before the carousel is disabled, using its cloudCount
 					// to walk both static arrays.
-					for (int i = 0; (i < ((CloudCarousel)(gameObject.GetComponent(typeof(CloudCarousel)) as CloudCarousel)).cloudCount); i++)
+					for (int i = 0; (i < (gameObject.GetComponent(typeof(CloudCarousel)) as CloudCarousel).cloudCount); i++)
 					{
 						UnityEngine.Object.Destroy(CloudCarousel.cloudArrayA[i]);
 						UnityEngine.Object.Destroy(CloudCarousel.cloudArrayB[i]);
 					}
 				}
-				((CloudCarousel)(gameObject.GetComponent(typeof(CloudCarousel)) as CloudCarousel)).enabled = false;
+				(gameObject.GetComponent(typeof(CloudCarousel)) as CloudCarousel).enabled = false;
 			}
 			setCloudTemp = setClouds;
 		}
@@ -568,8 +568,8 @@ public class ConnectionGUI : MonoBehaviour {
 		chatArray[index] = (GameObject)(UnityEngine.Object.Instantiate(bubblePlane, transform.position, Quaternion.identity));
 		GameObject chatBubble = chatArray[index];
 		GameObject bubbleText = chatArray[index].transform.Find("BubbleTextPre").gameObject;
-		((TextMesh)(bubbleText.GetComponent(typeof(TextMesh)) as TextMesh)).text = chatString;
-		FormatString(chatString, (TextMesh)(bubbleText.GetComponent(typeof(TextMesh)) as TextMesh));
+		(bubbleText.GetComponent(typeof(TextMesh)) as TextMesh).text = chatString;
+		FormatString(chatString, bubbleText.GetComponent(typeof(TextMesh)) as TextMesh);
 		chatArray[index].transform.parent = transform;
 		chatArray[index].transform.localPosition = position1[index];
 		// Player 1's bubble is mirrored to the other side. Its x position is made positive, and a
@@ -656,7 +656,7 @@ public class ConnectionGUI : MonoBehaviour {
 					chooseFamily = true;
 					BeaversMain.hotseat = true;
 					BeaversMain.controlPanel = false;
-					(((Texter)(gameObject.GetComponent(typeof(Texter)) as Texter))).Caption(new Vector3(14, -10, 35.35F), "choose a family", new Vector3(0, 0, 0), new Color(1, 0.588F, 0.313F, 1), 0, "still");
+					(gameObject.GetComponent(typeof(Texter)) as Texter).Caption(new Vector3(14, -10, 35.35F), "choose a family", new Vector3(0, 0, 0), new Color(1, 0.588F, 0.313F, 1), 0, "still");
 				}
 				GUI.EndGroup();
 				GUI.BeginGroup(new Rect(Screen.width / 2 - 233, (float)(Screen.height - 145), 445, 200));
@@ -686,7 +686,7 @@ public class ConnectionGUI : MonoBehaviour {
 					Network.InitializeServer(32, listenPort, useNAT);
 					int j = 0;
 					{
-						GameObject[] sceneObjects = (GameObject[])(UnityEngine.Object.FindObjectsOfType(typeof(GameObject)) as GameObject[]);
+						GameObject[] sceneObjects = UnityEngine.Object.FindObjectsOfType(typeof(GameObject)) as GameObject[];
 						for (int count = sceneObjects.Length; (j < count); j++)
 						{
 							sceneObjects[j].SendMessage("OnNetworkLoadedLevel", SendMessageOptions.DontRequireReceiver);
@@ -873,14 +873,14 @@ public class ConnectionGUI : MonoBehaviour {
 				BeaversMain.playersReady = true;
 				BeaversMain.beaverAI = 2;
 				chooseFamily = false;
-				(((Texter)(gameObject.GetComponent(typeof(Texter)) as Texter))).ClearText(1);
+				(gameObject.GetComponent(typeof(Texter)) as Texter).ClearText(1);
 			}
 			if (GUI.Button(new Rect(287, 0, 287, 233), string.Empty, (GUIStyle)"Family2"))
 			{
 				BeaversMain.playersReady = true;
 				BeaversMain.beaverAI = 1;
 				chooseFamily = false;
-				(((Texter)(gameObject.GetComponent(typeof(Texter)) as Texter))).ClearText(1);
+				(gameObject.GetComponent(typeof(Texter)) as Texter).ClearText(1);
 			}
 			GUI.EndGroup();
 		}
