@@ -46,9 +46,8 @@ public class BeaverGUI : MonoBehaviour
 
     public virtual void OnGUI()
     {
-        var attacking = true;
         GUI.skin = customSkin;
-        if (BeaverControl.attackRound == attacking && !BeaversMain.shotBoo)
+        if (BeaverControl.attackRound && !BeaversMain.shotBoo)
         {
             // Resolved once per attack round and cleared when it ends; over the network the server
             // is player 1 and the client player 2.
