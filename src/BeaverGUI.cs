@@ -40,7 +40,7 @@ public class BeaverGUI : MonoBehaviour
         if (type == 0) audioSourceGUI.clip = woodClicks[UnityEngine.Random.Range(0, woodClicks.Length)];
         if (type == 1) audioSourceGUI.clip = woodClicks[0];
         if (type == 2) audioSourceGUI.clip = woodClicks[1];
-        audioSourceGUI.pitch = 1 + UnityEngine.Random.Range(-0.100000001f, 0.109999999f);
+        audioSourceGUI.pitch = 1 + UnityEngine.Random.Range(-0.1f, 0.11f);
         audioSourceGUI.Play();
     }
 
