@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System;
 using Boo.Lang.Runtime;
-using System.Collections;
 
 [Serializable]
 public class CloudMachine : MonoBehaviour {
