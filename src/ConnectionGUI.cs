@@ -68,7 +68,7 @@ public class ConnectionGUI : MonoBehaviour {
 	/// </summary>
 	public static Rect ModalWindow(Rect rect, string title, ICallable windowFunction)
 	{
-		return GUI.Window((int)(GUIUtility.GetControlID(FocusType.Passive)), rect, new GUI.WindowFunction(delegate(int id)
+		return GUI.Window(GUIUtility.GetControlID(FocusType.Passive), rect, new GUI.WindowFunction(delegate(int id)
 		{
 			GUI.depth = 0;
 			int controlID = GUIUtility.GetControlID(FocusType.Native);
@@ -99,7 +99,7 @@ public class ConnectionGUI : MonoBehaviour {
 	/// </summary>
 	public static void setHotControl(int id)
 	{
-		if (new Rect(0, 0, (float)(Screen.width), (float)(Screen.height)).Contains((Vector2)(GUIUtility.GUIToScreenPoint((Vector2)(Event.current.mousePosition)))))
+		if (new Rect(0, 0, (float)(Screen.width), (float)(Screen.height)).Contains(GUIUtility.GUIToScreenPoint(Event.current.mousePosition)))
 		{
 			GUIUtility.hotControl = id;
 		}
@@ -159,7 +159,7 @@ public class ConnectionGUI : MonoBehaviour {
 		(gameObject.GetComponent(typeof(Texter)) as Texter).ClearGUIText();
 		(gameObject.GetComponent(typeof(BeaverGUI)) as BeaverGUI).ResetBombTypes(1);
 		(gameObject.GetComponent(typeof(BeaverGUI)) as BeaverGUI).ResetBombTypes(2);
-		Camera.main.transform.parent = (Transform)null;
+		Camera.main.transform.parent = null;
 		UnityEngine.Object.Destroy(GameObject.Find("DanceFloorPre(Clone)"));
 		GameObject[] allObjects = UnityEngine.Object.FindObjectsOfType(typeof(GameObject)) as GameObject[];
 		// Each object is matched against the tag and layer tests on its own. Objects with a
@@ -844,11 +844,11 @@ public class ConnectionGUI : MonoBehaviour {
 				if (Network.isServer)
 				{
 					// The server always speaks as player 1 and a client as player 2.
-					networkView.RPC("SendChat", RPCMode.All, commandLine, (int)(1));
+					networkView.RPC("SendChat", RPCMode.All, commandLine, 1);
 				}
 				else
 				{
-					networkView.RPC("SendChat", RPCMode.All, commandLine, (int)(2));
+					networkView.RPC("SendChat", RPCMode.All, commandLine, 2);
 				}
 				commandLine = string.Empty;
 				initialText = true;
