@@ -508,7 +508,7 @@ public class ConnectionGUI : MonoBehaviour {
 		result = string.Empty;
 		for (int i = 0; (i < words.Length); i++)
 		{
-			string a = words[i].Trim();
+			string word = words[i].Trim();
 			if ((i == 0))
 			{
 				result = words[0];
@@ -516,7 +516,7 @@ public class ConnectionGUI : MonoBehaviour {
 			}
 			if ((i > 0))
 			{
-				result = (result + (" " + a));
+				result = (result + (" " + word));
 				myTextMesh.text = result;
 			}
 			textSize = myTextMesh.renderer.bounds;
@@ -526,18 +526,18 @@ public class ConnectionGUI : MonoBehaviour {
 			{
 				// Reached when the overflowing text is the first word alone. That word is split
 				// after its twelfth character, only while there are fewer than three lines.
-				if ((((((result).Length) - ((a).Length)) == 0) && (numberOfLines < 3)))
+				if ((((((result).Length) - ((word).Length)) == 0) && (numberOfLines < 3)))
 				{
-					a = (result).Substring(12, ((((result).Length) - 12)));
+					word = (result).Substring(12, ((((result).Length) - 12)));
 					result = (result).Substring(0, 12);
-					result = (result + ("\n" + a));
+					result = (result + ("\n" + word));
 					numberOfLines++;
 					myTextMesh.text = result;
 				}
 				else
 				{
-					result = (result).Substring(0, (((result).Length) - ((a).Length)));
-					result = (result + ("\n" + a));
+					result = (result).Substring(0, (((result).Length) - ((word).Length)));
+					result = (result + ("\n" + word));
 					numberOfLines++;
 					myTextMesh.text = result;
 				}
