@@ -504,7 +504,7 @@ public class ConnectionGUI : MonoBehaviour {
 	virtual public void FormatString(string text, TextMesh myTextMesh)
 	{
 		numberOfLines = 1;
-		words = text.Split(new char[] {(System.Convert.ToChar(" "))});
+		words = text.Split(new char[] {' '});
 		result = string.Empty;
 		for (int i = 0; (i < words.Length); i++)
 		{
