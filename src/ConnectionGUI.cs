@@ -613,7 +613,7 @@ public class ConnectionGUI : MonoBehaviour {
 			Color textColor = bubbleText.renderer.material.color;
 			textColor.a = alpha;
 			bubbleText.renderer.material.color = textColor;
-			alpha -= Time.deltaTime / 1;
+			alpha -= Time.deltaTime;
 			yield return null;
 		}
 		UnityEngine.Object.Destroy(chatBubble);
