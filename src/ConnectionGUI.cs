@@ -526,17 +526,17 @@ public class ConnectionGUI : MonoBehaviour {
 			{
 				// Reached when the overflowing text is the first word alone. That word is split
 				// after its twelfth character, only while there are fewer than three lines.
-				if ((((((result).Length) - ((word).Length)) == 0) && (numberOfLines < 3)))
+				if (((result.Length - word.Length) == 0) && (numberOfLines < 3))
 				{
-					word = (result).Substring(12, ((((result).Length) - 12)));
-					result = (result).Substring(0, 12);
+					word = result.Substring(12, (result.Length - 12));
+					result = result.Substring(0, 12);
 					result = (result + ("\n" + word));
 					numberOfLines++;
 					myTextMesh.text = result;
 				}
 				else
 				{
-					result = (result).Substring(0, (((result).Length) - ((word).Length)));
+					result = result.Substring(0, (result.Length - word.Length));
 					result = (result + ("\n" + word));
 					numberOfLines++;
 					myTextMesh.text = result;
