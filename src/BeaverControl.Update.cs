@@ -28,9 +28,9 @@ public partial class BeaverControl : MonoBehaviour
             // Both ready flags at -1 means both sides finished the round: the turn passes to the
             // other player and every phase flag, the hold and the job stops go back to their start
             // values.
-            if (RuntimeServices.EqualityOperator(h[(object) "phaseReady1"], 0 - 1))
+            if (RuntimeServices.EqualityOperator(h["phaseReady1"], 0 - 1))
             {
-                _1 = RuntimeServices.EqualityOperator(h[(object) "phaseReady2"], 0 - 1);
+                _1 = RuntimeServices.EqualityOperator(h["phaseReady2"], 0 - 1);
             }
             else
             {
@@ -49,8 +49,8 @@ public partial class BeaverControl : MonoBehaviour
                 // playerHold steps 0 to 1 to 2 within a round; it must return to 0 here or the
                 // server and client branches below would skip their one-time steps next round.
                 playerHold = 0;
-                h[(object) "phaseReady1"] = 0;
-                h[(object) "phaseReady2"] = 0;
+                h["phaseReady1"] = 0;
+                h["phaseReady2"] = 0;
                 reQueue = true;
                 jobStop1 = false;
                 jobStop2 = false;
@@ -65,9 +65,9 @@ public partial class BeaverControl : MonoBehaviour
                 }
                 // The opponent has moved on while player 1 is still at -1, so the hold is raised
                 // to 1 without showing anything.
-                if (RuntimeServices.EqualityOperator(h[(object) "phaseReady1"], 0 - 1))
+                if (RuntimeServices.EqualityOperator(h["phaseReady1"], 0 - 1))
                 {
-                    b = RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_GreaterThan", h[(object) "phaseReady2"], 0 - 1));
+                    b = RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_GreaterThan", h["phaseReady2"], 0 - 1));
                 }
                 else
                 {
@@ -83,9 +83,9 @@ public partial class BeaverControl : MonoBehaviour
                 bool _2;
                 // Player 1 is ready (1) and player 2 has not started (0): player 2's three beavers
                 // are shown here, once, by taking playerHold from 0 to 1.
-                if (RuntimeServices.EqualityOperator(h[(object) "phaseReady1"], 1))
+                if (RuntimeServices.EqualityOperator(h["phaseReady1"], 1))
                 {
-                    _2 = RuntimeServices.EqualityOperator(h[(object) "phaseReady2"], 0);
+                    _2 = RuntimeServices.EqualityOperator(h["phaseReady2"], 0);
                 }
                 else
                 {
@@ -110,9 +110,9 @@ public partial class BeaverControl : MonoBehaviour
                 bool _3;
                 // Both sides at 1 starts the attack. playerHold <= 1 lets this run whether or not
                 // the step above ran, and setting it to 2 stops it running again.
-                if (RuntimeServices.EqualityOperator(h[(object) "phaseReady1"], 1))
+                if (RuntimeServices.EqualityOperator(h["phaseReady1"], 1))
                 {
-                    _3 = RuntimeServices.EqualityOperator(h[(object) "phaseReady2"], 1);
+                    _3 = RuntimeServices.EqualityOperator(h["phaseReady2"], 1);
                 }
                 else
                 {
@@ -130,12 +130,12 @@ public partial class BeaverControl : MonoBehaviour
                         for (int e = 0; e < 3; e = e + 1)
                         {
                             networkView.RPC("BeavVis2Server", RPCMode.All, 1, e, false);
-                            if (RuntimeServices.EqualityOperator(UnityRuntimeServices.GetProperty(RuntimeServices.GetSlice(h[(object) "beaverJob2"], string.Empty, new object[]{e}), "tag"), beaverJobList[2]))
+                            if (RuntimeServices.EqualityOperator(UnityRuntimeServices.GetProperty(RuntimeServices.GetSlice(h["beaverJob2"], string.Empty, new object[]{e}), "tag"), beaverJobList[2]))
                             {
                                 networkView.RPC("BeavVis2Server", RPCMode.All, 2, e, true);
                                 networkView.RPC("BeavColli2Server", RPCMode.All, 2, e, true);
                             }
-                            if (!RuntimeServices.EqualityOperator(UnityRuntimeServices.GetProperty(RuntimeServices.GetSlice(h[(object) "beaverJob2"], string.Empty, new object[]{e}), "tag"), beaverJobList[2]))
+                            if (!RuntimeServices.EqualityOperator(UnityRuntimeServices.GetProperty(RuntimeServices.GetSlice(h["beaverJob2"], string.Empty, new object[]{e}), "tag"), beaverJobList[2]))
                             {
                                 networkView.RPC("BeavVis2Server", RPCMode.All, 2, e, false);
                             }
@@ -151,9 +151,9 @@ public partial class BeaverControl : MonoBehaviour
                 // Player 2 reaching 2 while player 1 is still at 1 also starts the attack. The
                 // attackRound check keeps the visibility RPCs from being sent every frame, and
                 // cannonA becomes the current cannon.
-                if (RuntimeServices.EqualityOperator(h[(object) "phaseReady1"], 1))
+                if (RuntimeServices.EqualityOperator(h["phaseReady1"], 1))
                 {
-                    _4 = RuntimeServices.EqualityOperator(h[(object) "phaseReady2"], 2);
+                    _4 = RuntimeServices.EqualityOperator(h["phaseReady2"], 2);
                 }
                 else
                 {
@@ -167,12 +167,12 @@ public partial class BeaverControl : MonoBehaviour
                         for (int e = 0; e < 3; e = e + 1)
                         {
                             networkView.RPC("BeavVis2Server", RPCMode.All, 1, e, false);
-                            if (RuntimeServices.EqualityOperator(UnityRuntimeServices.GetProperty(RuntimeServices.GetSlice(h[(object) "beaverJob2"], string.Empty, new object[]{e}), "tag"), beaverJobList[2]))
+                            if (RuntimeServices.EqualityOperator(UnityRuntimeServices.GetProperty(RuntimeServices.GetSlice(h["beaverJob2"], string.Empty, new object[]{e}), "tag"), beaverJobList[2]))
                             {
                                 networkView.RPC("BeavVis2Server", RPCMode.All, 2, e, true);
                                 networkView.RPC("BeavColli2Server", RPCMode.All, 2, e, true);
                             }
-                            if (!RuntimeServices.EqualityOperator(UnityRuntimeServices.GetProperty(RuntimeServices.GetSlice(h[(object) "beaverJob2"], string.Empty, new object[]{e}), "tag"), beaverJobList[2]))
+                            if (!RuntimeServices.EqualityOperator(UnityRuntimeServices.GetProperty(RuntimeServices.GetSlice(h["beaverJob2"], string.Empty, new object[]{e}), "tag"), beaverJobList[2]))
                             {
                                 networkView.RPC("BeavVis2Server", RPCMode.All, 2, e, false);
                             }
@@ -183,12 +183,12 @@ public partial class BeaverControl : MonoBehaviour
                 // Player 1 has finished the attack (2) and player 2 is at neither 1 nor -1: the
                 // camera goes to player 1's side, the wood shop opens for player 1 and phaseReady1
                 // goes back to 0 on all peers, which stops this block from firing again.
-                if (RuntimeServices.EqualityOperator(h[(object) "phaseReady1"], 2))
+                if (RuntimeServices.EqualityOperator(h["phaseReady1"], 2))
                 {
                     bool _6;
-                    if (!RuntimeServices.EqualityOperator(h[(object) "phaseReady2"], 1))
+                    if (!RuntimeServices.EqualityOperator(h["phaseReady2"], 1))
                     {
-                        _6 = !RuntimeServices.EqualityOperator(h[(object) "phaseReady2"], 0 - 1);
+                        _6 = !RuntimeServices.EqualityOperator(h["phaseReady2"], 0 - 1);
                     }
                     else
                     {
@@ -203,11 +203,11 @@ public partial class BeaverControl : MonoBehaviour
                         BeaversMain.DropBeavers = false;
                         BeaversMain.woodshop = true;
                         attackRound = false;
-                        h[(object) "defendTotal1"] = 0;
+                        h["defendTotal1"] = 0;
                         WoodCardDeck.cardTimer = Time.time;
                         ((WoodCardDeck) GameObject.Find("LogCam").GetComponent(typeof(WoodCardDeck))).WoodShop(1);
                         networkView.RPC("SetHashVarInt", RPCMode.All, "phaseReady1", 0);
-                        BeaversMain.DebugLog(RuntimeServices.InvokeBinaryOperator("op_Addition", "phase 1 = ", h[(object) "phaseReady1"]));
+                        BeaversMain.DebugLog(RuntimeServices.InvokeBinaryOperator("op_Addition", "phase 1 = ", h["phaseReady1"]));
                     }
                 }
             }
@@ -220,9 +220,9 @@ public partial class BeaverControl : MonoBehaviour
                     netPlayer = 2;
                 }
                 bool _7;
-                if (RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_GreaterThan", h[(object) "phaseReady1"], 0 - 1)))
+                if (RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_GreaterThan", h["phaseReady1"], 0 - 1)))
                 {
-                    _7 = RuntimeServices.ToBool(RuntimeServices.EqualityOperator(h[(object) "phaseReady2"], 0 - 1));
+                    _7 = RuntimeServices.ToBool(RuntimeServices.EqualityOperator(h["phaseReady2"], 0 - 1));
                 }
                 else
                 {
@@ -238,9 +238,9 @@ public partial class BeaverControl : MonoBehaviour
                 bool _8;
                 // Mirror of the server step: player 2 ready (1) and player 1 at 0 shows player 1's
                 // beavers, once.
-                if (RuntimeServices.EqualityOperator(h[(object) "phaseReady1"], 0))
+                if (RuntimeServices.EqualityOperator(h["phaseReady1"], 0))
                 {
-                    _8 = RuntimeServices.EqualityOperator(h[(object) "phaseReady2"], 1);
+                    _8 = RuntimeServices.EqualityOperator(h["phaseReady2"], 1);
                 }
                 else
                 {
@@ -263,9 +263,9 @@ public partial class BeaverControl : MonoBehaviour
                     }
                 }
                 bool _9;
-                if (RuntimeServices.EqualityOperator(h[(object) "phaseReady1"], 1))
+                if (RuntimeServices.EqualityOperator(h["phaseReady1"], 1))
                 {
-                    _9 = RuntimeServices.EqualityOperator(h[(object) "phaseReady2"], 1);
+                    _9 = RuntimeServices.EqualityOperator(h["phaseReady2"], 1);
                 }
                 else
                 {
@@ -280,12 +280,12 @@ public partial class BeaverControl : MonoBehaviour
                         for (int e = 0; e < 3; e = e + 1)
                         {
                             networkView.RPC("BeavVis2Server", RPCMode.All, 2, e, false);
-                            if (RuntimeServices.EqualityOperator(UnityRuntimeServices.GetProperty(RuntimeServices.GetSlice(h[(object) "beaverJob1"], string.Empty, new object[]{e}), "tag"), beaverJobList[2]))
+                            if (RuntimeServices.EqualityOperator(UnityRuntimeServices.GetProperty(RuntimeServices.GetSlice(h["beaverJob1"], string.Empty, new object[]{e}), "tag"), beaverJobList[2]))
                             {
                                 networkView.RPC("BeavVis2Server", RPCMode.All, 1, e, true);
                                 networkView.RPC("BeavColli2Server", RPCMode.All, 1, e, true);
                             }
-                            if (!RuntimeServices.EqualityOperator(UnityRuntimeServices.GetProperty(RuntimeServices.GetSlice(h[(object) "beaverJob1"], string.Empty, new object[]{e}), "tag"), beaverJobList[2]))
+                            if (!RuntimeServices.EqualityOperator(UnityRuntimeServices.GetProperty(RuntimeServices.GetSlice(h["beaverJob1"], string.Empty, new object[]{e}), "tag"), beaverJobList[2]))
                             {
                                 networkView.RPC("BeavVis2Server", RPCMode.All, 1, e, false);
                             }
@@ -298,9 +298,9 @@ public partial class BeaverControl : MonoBehaviour
                     }
                 }
                 bool _10;
-                if (RuntimeServices.EqualityOperator(h[(object) "phaseReady1"], 2))
+                if (RuntimeServices.EqualityOperator(h["phaseReady1"], 2))
                 {
-                    _10 = RuntimeServices.EqualityOperator(h[(object) "phaseReady2"], 1);
+                    _10 = RuntimeServices.EqualityOperator(h["phaseReady2"], 1);
                 }
                 else
                 {
@@ -316,15 +316,15 @@ public partial class BeaverControl : MonoBehaviour
                             networkView.RPC("BeavVis2Server", RPCMode.All, 2, e, false);
                             // Logs each player 1 beaver's job tag with the time; the "novis" line
                             // below marks a beaver that is being hidden.
-                            BeaversMain.DebugLog(RuntimeServices.InvokeBinaryOperator("op_Addition", RuntimeServices.InvokeBinaryOperator("op_Addition", RuntimeServices.InvokeBinaryOperator("op_Addition", "!!!!!!!!", UnityRuntimeServices.GetProperty(RuntimeServices.GetSlice(h[(object) "beaverJob1"], string.Empty, new object[]{e}), "tag")), "!!!!"), Time.time));
-                            if (RuntimeServices.EqualityOperator(UnityRuntimeServices.GetProperty(RuntimeServices.GetSlice(h[(object) "beaverJob1"], string.Empty, new object[]{e}), "tag"), beaverJobList[2]))
+                            BeaversMain.DebugLog(RuntimeServices.InvokeBinaryOperator("op_Addition", RuntimeServices.InvokeBinaryOperator("op_Addition", RuntimeServices.InvokeBinaryOperator("op_Addition", "!!!!!!!!", UnityRuntimeServices.GetProperty(RuntimeServices.GetSlice(h["beaverJob1"], string.Empty, new object[]{e}), "tag")), "!!!!"), Time.time));
+                            if (RuntimeServices.EqualityOperator(UnityRuntimeServices.GetProperty(RuntimeServices.GetSlice(h["beaverJob1"], string.Empty, new object[]{e}), "tag"), beaverJobList[2]))
                             {
                                 networkView.RPC("BeavVis2Server", RPCMode.All, 1, e, true);
                                 networkView.RPC("BeavColli2Server", RPCMode.All, 1, e, true);
                             }
                             else
                             {
-                                BeaversMain.DebugLog(RuntimeServices.InvokeBinaryOperator("op_Addition", RuntimeServices.InvokeBinaryOperator("op_Addition", RuntimeServices.InvokeBinaryOperator("op_Addition", "!!!!!!!!", UnityRuntimeServices.GetProperty(RuntimeServices.GetSlice(h[(object) "beaverJob1"], string.Empty, new object[]{e}), "tag")), "!!!!novis"), Time.time));
+                                BeaversMain.DebugLog(RuntimeServices.InvokeBinaryOperator("op_Addition", RuntimeServices.InvokeBinaryOperator("op_Addition", RuntimeServices.InvokeBinaryOperator("op_Addition", "!!!!!!!!", UnityRuntimeServices.GetProperty(RuntimeServices.GetSlice(h["beaverJob1"], string.Empty, new object[]{e}), "tag")), "!!!!novis"), Time.time));
                                 networkView.RPC("BeavVis2Server", RPCMode.All, 1, e, false);
                             }
                         }
@@ -334,15 +334,15 @@ public partial class BeaverControl : MonoBehaviour
                 // phaseReady1 is neither 1 nor -1 and phaseReady2 is 2: player 2's shop opens.
                 // Unlike the server block, this checks player 2's own flag first.
                 bool _12;
-                if (!RuntimeServices.EqualityOperator(h[(object) "phaseReady1"], 1))
+                if (!RuntimeServices.EqualityOperator(h["phaseReady1"], 1))
                 {
-                    _12 = !RuntimeServices.EqualityOperator(h[(object) "phaseReady1"], 0 - 1);
+                    _12 = !RuntimeServices.EqualityOperator(h["phaseReady1"], 0 - 1);
                 }
                 else
                 {
                     _12 = false;
                 }
-                if (RuntimeServices.ToBool(_12 && RuntimeServices.EqualityOperator(h[(object) "phaseReady2"], 2)))
+                if (RuntimeServices.ToBool(_12 && RuntimeServices.EqualityOperator(h["phaseReady2"], 2)))
                 {
                     playerHold = 0;
                     ((Component) Camera.main).transform.position = new Vector3(0, 0 - 2, 44);
@@ -351,11 +351,11 @@ public partial class BeaverControl : MonoBehaviour
                     BeaversMain.DropBeavers = false;
                     BeaversMain.woodshop = true;
                     attackRound = false;
-                    h[(object) "defendTotal2"] = 0;
+                    h["defendTotal2"] = 0;
                     WoodCardDeck.cardTimer = Time.time;
                     ((WoodCardDeck) GameObject.Find("LogCam").GetComponent(typeof(WoodCardDeck))).WoodShop(2);
                     networkView.RPC("SetHashVarInt", RPCMode.All, "phaseReady2", 0);
-                    BeaversMain.DebugLog(RuntimeServices.InvokeBinaryOperator("op_Addition", "phase 2 = ", h[(object) "phaseReady2"]));
+                    BeaversMain.DebugLog(RuntimeServices.InvokeBinaryOperator("op_Addition", "phase 2 = ", h["phaseReady2"]));
                 }
             }
         }
@@ -392,8 +392,8 @@ public partial class BeaverControl : MonoBehaviour
                     {
                         BeaversMain.controlPanel = false;
                         jobsDone = true;
-                        BeaverAI.AIJobs(2, RuntimeServices.UnboxInt32(UnityRuntimeServices.GetProperty(h[(object) "jobCount1"], "x")), RuntimeServices.UnboxInt32(UnityRuntimeServices.GetProperty(h[(object) "jobCount1"], "y")), RuntimeServices.UnboxInt32(UnityRuntimeServices.GetProperty(h[(object) "jobCount1"], "z")));
-                        BeaversMain.DebugLog(global::Boo.Lang.Runtime.RuntimeServices.op_Addition("AIjobs jobsDone ", (object) Time.time));
+                        BeaverAI.AIJobs(2, RuntimeServices.UnboxInt32(UnityRuntimeServices.GetProperty(h["jobCount1"], "x")), RuntimeServices.UnboxInt32(UnityRuntimeServices.GetProperty(h["jobCount1"], "y")), RuntimeServices.UnboxInt32(UnityRuntimeServices.GetProperty(h["jobCount1"], "z")));
+                        BeaversMain.DebugLog(RuntimeServices.op_Addition("AIjobs jobsDone ", Time.time));
                     }
                     else
                     {
@@ -426,8 +426,8 @@ public partial class BeaverControl : MonoBehaviour
                     {
                         BeaversMain.controlPanel = false;
                         jobsDone = true;
-                        BeaverAI.AIJobs(1, RuntimeServices.UnboxInt32(UnityRuntimeServices.GetProperty(h[(object) "jobCount2"], "x")), RuntimeServices.UnboxInt32(UnityRuntimeServices.GetProperty(h[(object) "jobCount2"], "y")), RuntimeServices.UnboxInt32(UnityRuntimeServices.GetProperty(h[(object) "jobCount2"], "z")));
-                        BeaversMain.DebugLog(global::Boo.Lang.Runtime.RuntimeServices.op_Addition("AIjobs jobsDone ", (object) Time.time));
+                        BeaverAI.AIJobs(1, RuntimeServices.UnboxInt32(UnityRuntimeServices.GetProperty(h["jobCount2"], "x")), RuntimeServices.UnboxInt32(UnityRuntimeServices.GetProperty(h["jobCount2"], "y")), RuntimeServices.UnboxInt32(UnityRuntimeServices.GetProperty(h["jobCount2"], "z")));
+                        BeaversMain.DebugLog(RuntimeServices.op_Addition("AIjobs jobsDone ", Time.time));
                     }
                     else
                     {
