@@ -28,9 +28,9 @@ public partial class BeaverControl : MonoBehaviour
             // Both ready flags at -1 means both sides finished the round: the turn passes to the
             // other player and every phase flag, the hold and the job stops go back to their start
             // values.
-            if (RuntimeServices.EqualityOperator(h["phaseReady1"], 0 - 1))
+            if (RuntimeServices.EqualityOperator(h["phaseReady1"], -1))
             {
-                _1 = RuntimeServices.EqualityOperator(h["phaseReady2"], 0 - 1);
+                _1 = RuntimeServices.EqualityOperator(h["phaseReady2"], -1);
             }
             else
             {
@@ -65,9 +65,9 @@ public partial class BeaverControl : MonoBehaviour
                 }
                 // The opponent has moved on while player 1 is still at -1, so the hold is raised
                 // to 1 without showing anything.
-                if (RuntimeServices.EqualityOperator(h["phaseReady1"], 0 - 1))
+                if (RuntimeServices.EqualityOperator(h["phaseReady1"], -1))
                 {
-                    b = RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_GreaterThan", h["phaseReady2"], 0 - 1));
+                    b = RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_GreaterThan", h["phaseReady2"], -1));
                 }
                 else
                 {
@@ -188,7 +188,7 @@ public partial class BeaverControl : MonoBehaviour
                     bool _6;
                     if (!RuntimeServices.EqualityOperator(h["phaseReady2"], 1))
                     {
-                        _6 = !RuntimeServices.EqualityOperator(h["phaseReady2"], 0 - 1);
+                        _6 = !RuntimeServices.EqualityOperator(h["phaseReady2"], -1);
                     }
                     else
                     {
@@ -197,7 +197,7 @@ public partial class BeaverControl : MonoBehaviour
                     if (_6)
                     {
                         playerHold = 0;
-                        ((Component) Camera.main).transform.position = new Vector3(0, 0 - 2, 29);
+                        ((Component) Camera.main).transform.position = new Vector3(0, -2, 29);
                         ((Component) Camera.main).transform.eulerAngles = new Vector3(25, 0, 0);
                         ((Component) Camera.main).camera.fieldOfView = 45;
                         BeaversMain.DropBeavers = false;
@@ -220,9 +220,9 @@ public partial class BeaverControl : MonoBehaviour
                     netPlayer = 2;
                 }
                 bool _7;
-                if (RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_GreaterThan", h["phaseReady1"], 0 - 1)))
+                if (RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_GreaterThan", h["phaseReady1"], -1)))
                 {
-                    _7 = RuntimeServices.ToBool(RuntimeServices.EqualityOperator(h["phaseReady2"], 0 - 1));
+                    _7 = RuntimeServices.ToBool(RuntimeServices.EqualityOperator(h["phaseReady2"], -1));
                 }
                 else
                 {
@@ -336,7 +336,7 @@ public partial class BeaverControl : MonoBehaviour
                 bool _12;
                 if (!RuntimeServices.EqualityOperator(h["phaseReady1"], 1))
                 {
-                    _12 = !RuntimeServices.EqualityOperator(h["phaseReady1"], 0 - 1);
+                    _12 = !RuntimeServices.EqualityOperator(h["phaseReady1"], -1);
                 }
                 else
                 {
@@ -345,7 +345,7 @@ public partial class BeaverControl : MonoBehaviour
                 if (RuntimeServices.ToBool(_12 && RuntimeServices.EqualityOperator(h["phaseReady2"], 2)))
                 {
                     playerHold = 0;
-                    ((Component) Camera.main).transform.position = new Vector3(0, 0 - 2, 44);
+                    ((Component) Camera.main).transform.position = new Vector3(0, -2, 44);
                     ((Component) Camera.main).transform.eulerAngles = new Vector3(25, 180, 0);
                     ((Component) Camera.main).camera.fieldOfView = 45;
                     BeaversMain.DropBeavers = false;
