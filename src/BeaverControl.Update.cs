@@ -197,9 +197,9 @@ public partial class BeaverControl : MonoBehaviour
                     if (_6)
                     {
                         playerHold = 0;
-                        ((Component) Camera.main).transform.position = new Vector3(0, -2, 29);
-                        ((Component) Camera.main).transform.eulerAngles = new Vector3(25, 0, 0);
-                        ((Component) Camera.main).camera.fieldOfView = 45;
+                        Camera.main.transform.position = new Vector3(0, -2, 29);
+                        Camera.main.transform.eulerAngles = new Vector3(25, 0, 0);
+                        Camera.main.camera.fieldOfView = 45;
                         BeaversMain.DropBeavers = false;
                         BeaversMain.woodshop = true;
                         attackRound = false;
@@ -345,9 +345,9 @@ public partial class BeaverControl : MonoBehaviour
                 if (RuntimeServices.ToBool(_12 && RuntimeServices.EqualityOperator(h["phaseReady2"], 2)))
                 {
                     playerHold = 0;
-                    ((Component) Camera.main).transform.position = new Vector3(0, -2, 44);
-                    ((Component) Camera.main).transform.eulerAngles = new Vector3(25, 180, 0);
-                    ((Component) Camera.main).camera.fieldOfView = 45;
+                    Camera.main.transform.position = new Vector3(0, -2, 44);
+                    Camera.main.transform.eulerAngles = new Vector3(25, 180, 0);
+                    Camera.main.camera.fieldOfView = 45;
                     BeaversMain.DropBeavers = false;
                     BeaversMain.woodshop = true;
                     attackRound = false;
