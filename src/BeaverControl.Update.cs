@@ -14,7 +14,6 @@ public partial class BeaverControl : MonoBehaviour
         {
             StartCoroutine(BeginTurn(BeaversMain.playerTurn));
         }
-        bool b;
         if (BeaversMain.hotseat)
         {
             if (netPlayer != BeaversMain.playerTurn)
@@ -24,19 +23,10 @@ public partial class BeaverControl : MonoBehaviour
         }
         else
         {
-            bool _1;
             // Both ready flags at -1 means both sides finished the round: the turn passes to the
             // other player and every phase flag, the hold and the job stops go back to their start
             // values.
-            if (RuntimeServices.EqualityOperator(h["phaseReady1"], -1))
-            {
-                _1 = RuntimeServices.EqualityOperator(h["phaseReady2"], -1);
-            }
-            else
-            {
-                _1 = false;
-            }
-            if (_1)
+            if (RuntimeServices.EqualityOperator(h["phaseReady1"], -1) && RuntimeServices.EqualityOperator(h["phaseReady2"], -1))
             {
                 if (BeaversMain.playerTurn == 1)
                 {
@@ -65,41 +55,16 @@ public partial class BeaverControl : MonoBehaviour
                 }
                 // The opponent has moved on while player 1 is still at -1, so the hold is raised
                 // to 1 without showing anything.
-                if (RuntimeServices.EqualityOperator(h["phaseReady1"], -1))
-                {
-                    b = RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_GreaterThan", h["phaseReady2"], -1));
-                }
-                else
-                {
-                    b = false;
-                }
-                if (b)
+                if (RuntimeServices.EqualityOperator(h["phaseReady1"], -1) && RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_GreaterThan", h["phaseReady2"], -1)))
                 {
                     if (playerHold == 0)
                     {
                         playerHold = 1;
                     }
                 }
-                bool _2;
                 // Player 1 is ready (1) and player 2 has not started (0): player 2's three beavers
                 // are shown here, once, by taking playerHold from 0 to 1.
-                if (RuntimeServices.EqualityOperator(h["phaseReady1"], 1))
-                {
-                    _2 = RuntimeServices.EqualityOperator(h["phaseReady2"], 0);
-                }
-                else
-                {
-                    _2 = false;
-                }
-                if (_2)
-                {
-                    b = RuntimeServices.ToBool(playerHold == 0);
-                }
-                else
-                {
-                    b = false;
-                }
-                if (b)
+                if (RuntimeServices.EqualityOperator(h["phaseReady1"], 1) && RuntimeServices.EqualityOperator(h["phaseReady2"], 0) && RuntimeServices.ToBool(playerHold == 0))
                 {
                     playerHold = 1;
                     for (int e = 0; e < 3; e = e + 1)
@@ -107,18 +72,9 @@ public partial class BeaverControl : MonoBehaviour
                         ShowBeavers(2, e, true);
                     }
                 }
-                bool _3;
                 // Both sides at 1 starts the attack. playerHold <= 1 lets this run whether or not
                 // the step above ran, and setting it to 2 stops it running again.
-                if (RuntimeServices.EqualityOperator(h["phaseReady1"], 1))
-                {
-                    _3 = RuntimeServices.EqualityOperator(h["phaseReady2"], 1);
-                }
-                else
-                {
-                    _3 = false;
-                }
-                if (RuntimeServices.ToBool(_3 && playerHold <= 1))
+                if (RuntimeServices.ToBool(RuntimeServices.EqualityOperator(h["phaseReady1"], 1) && RuntimeServices.EqualityOperator(h["phaseReady2"], 1) && playerHold <= 1))
                 {
                     playerHold = 2;
                     BeaversMain.pressure = true;
@@ -147,19 +103,10 @@ public partial class BeaverControl : MonoBehaviour
                         ShowBeavers(2, e, true);
                     }
                 }
-                bool _4;
                 // Player 2 reaching 2 while player 1 is still at 1 also starts the attack. The
                 // attackRound check keeps the visibility RPCs from being sent every frame, and
                 // cannonA becomes the current cannon.
-                if (RuntimeServices.EqualityOperator(h["phaseReady1"], 1))
-                {
-                    _4 = RuntimeServices.EqualityOperator(h["phaseReady2"], 2);
-                }
-                else
-                {
-                    _4 = false;
-                }
-                if (_4)
+                if (RuntimeServices.EqualityOperator(h["phaseReady1"], 1) && RuntimeServices.EqualityOperator(h["phaseReady2"], 2))
                 {
                     if (!attackRound)
                     {
@@ -185,16 +132,7 @@ public partial class BeaverControl : MonoBehaviour
                 // goes back to 0 on all peers, which stops this block from firing again.
                 if (RuntimeServices.EqualityOperator(h["phaseReady1"], 2))
                 {
-                    bool _6;
-                    if (!RuntimeServices.EqualityOperator(h["phaseReady2"], 1))
-                    {
-                        _6 = !RuntimeServices.EqualityOperator(h["phaseReady2"], -1);
-                    }
-                    else
-                    {
-                        _6 = false;
-                    }
-                    if (_6)
+                    if (!RuntimeServices.EqualityOperator(h["phaseReady2"], 1) && !RuntimeServices.EqualityOperator(h["phaseReady2"], -1))
                     {
                         playerHold = 0;
                         Camera.main.transform.position = new Vector3(0, -2, 29);
@@ -219,42 +157,16 @@ public partial class BeaverControl : MonoBehaviour
                 {
                     netPlayer = 2;
                 }
-                bool _7;
-                if (RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_GreaterThan", h["phaseReady1"], -1)))
-                {
-                    _7 = RuntimeServices.ToBool(RuntimeServices.EqualityOperator(h["phaseReady2"], -1));
-                }
-                else
-                {
-                    _7 = false;
-                }
-                if (_7)
+                if (RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_GreaterThan", h["phaseReady1"], -1)) && RuntimeServices.ToBool(RuntimeServices.EqualityOperator(h["phaseReady2"], -1)))
                 {
                     if (playerHold == 0)
                     {
                         playerHold = 1;
                     }
                 }
-                bool _8;
                 // Mirror of the server step: player 2 ready (1) and player 1 at 0 shows player 1's
                 // beavers, once.
-                if (RuntimeServices.EqualityOperator(h["phaseReady1"], 0))
-                {
-                    _8 = RuntimeServices.EqualityOperator(h["phaseReady2"], 1);
-                }
-                else
-                {
-                    _8 = false;
-                }
-                if (_8)
-                {
-                    b = RuntimeServices.ToBool(playerHold == 0);
-                }
-                else
-                {
-                    b = false;
-                }
-                if (b)
+                if (RuntimeServices.EqualityOperator(h["phaseReady1"], 0) && RuntimeServices.EqualityOperator(h["phaseReady2"], 1) && RuntimeServices.ToBool(playerHold == 0))
                 {
                     playerHold = 1;
                     for (int e = 0; e < 3; e = e + 1)
@@ -262,16 +174,7 @@ public partial class BeaverControl : MonoBehaviour
                         ShowBeavers(1, e, true);
                     }
                 }
-                bool _9;
-                if (RuntimeServices.EqualityOperator(h["phaseReady1"], 1))
-                {
-                    _9 = RuntimeServices.EqualityOperator(h["phaseReady2"], 1);
-                }
-                else
-                {
-                    _9 = false;
-                }
-                if (RuntimeServices.ToBool(_9 && playerHold <= 1))
+                if (RuntimeServices.ToBool(RuntimeServices.EqualityOperator(h["phaseReady1"], 1) && RuntimeServices.EqualityOperator(h["phaseReady2"], 1) && playerHold <= 1))
                 {
                     playerHold = 2;
                     BeaversMain.pressure = true;
@@ -297,16 +200,7 @@ public partial class BeaverControl : MonoBehaviour
                         ShowBeavers(1, e, true);
                     }
                 }
-                bool _10;
-                if (RuntimeServices.EqualityOperator(h["phaseReady1"], 2))
-                {
-                    _10 = RuntimeServices.EqualityOperator(h["phaseReady2"], 1);
-                }
-                else
-                {
-                    _10 = false;
-                }
-                if (_10)
+                if (RuntimeServices.EqualityOperator(h["phaseReady1"], 2) && RuntimeServices.EqualityOperator(h["phaseReady2"], 1))
                 {
                     if (!attackRound)
                     {
@@ -333,16 +227,7 @@ public partial class BeaverControl : MonoBehaviour
                 }
                 // phaseReady1 is neither 1 nor -1 and phaseReady2 is 2: player 2's shop opens.
                 // Unlike the server block, this checks player 2's own flag first.
-                bool _12;
-                if (!RuntimeServices.EqualityOperator(h["phaseReady1"], 1))
-                {
-                    _12 = !RuntimeServices.EqualityOperator(h["phaseReady1"], -1);
-                }
-                else
-                {
-                    _12 = false;
-                }
-                if (RuntimeServices.ToBool(_12 && RuntimeServices.EqualityOperator(h["phaseReady2"], 2)))
+                if (RuntimeServices.ToBool(!RuntimeServices.EqualityOperator(h["phaseReady1"], 1) && !RuntimeServices.EqualityOperator(h["phaseReady1"], -1) && RuntimeServices.EqualityOperator(h["phaseReady2"], 2)))
                 {
                     playerHold = 0;
                     Camera.main.transform.position = new Vector3(0, -2, 44);
@@ -365,28 +250,10 @@ public partial class BeaverControl : MonoBehaviour
         {
             if (BeaversMain.hotseat)
             {
-                bool _13;
                 // Hotseat: player 2 picks jobs when it is their turn. If that player is the
                 // computer, the panel is closed and jobsDone is set before AIJobs is called, so
                 // the AI is asked only once; its counts come from jobCount1's x, y and z.
-                if (BeaversMain.playerTurn == 2)
-                {
-                    _13 = !BeaversMain.event2;
-                }
-                else
-                {
-                    _13 = false;
-                }
-                bool _14;
-                if (_13)
-                {
-                    _14 = BeaversMain.controlPanel;
-                }
-                else
-                {
-                    _14 = false;
-                }
-                if (_14)
+                if (BeaversMain.playerTurn == 2 && !BeaversMain.event2 && BeaversMain.controlPanel)
                 {
                     if (BeaversMain.playerTurn == BeaversMain.beaverAI)
                     {
@@ -400,27 +267,9 @@ public partial class BeaverControl : MonoBehaviour
                         BeaverJobs(2);
                     }
                 }
-                bool _15;
                 // Same check for player 1. Here the AI counts come from jobCount2, the opponent's
                 // totals.
-                if (BeaversMain.playerTurn == 1)
-                {
-                    _15 = !BeaversMain.event1;
-                }
-                else
-                {
-                    _15 = false;
-                }
-                bool _16;
-                if (_15)
-                {
-                    _16 = BeaversMain.controlPanel;
-                }
-                else
-                {
-                    _16 = false;
-                }
-                if (_16)
+                if (BeaversMain.playerTurn == 1 && !BeaversMain.event1 && BeaversMain.controlPanel)
                 {
                     if (BeaversMain.playerTurn == BeaversMain.beaverAI)
                     {
