@@ -64,7 +64,7 @@ public partial class BeaverControl : MonoBehaviour
                 }
                 // Player 1 is ready (1) and player 2 has not started (0): player 2's three beavers
                 // are shown here, once, by taking playerHold from 0 to 1.
-                if (RuntimeServices.EqualityOperator(h["phaseReady1"], 1) && RuntimeServices.EqualityOperator(h["phaseReady2"], 0) && RuntimeServices.ToBool(playerHold == 0))
+                if (RuntimeServices.EqualityOperator(h["phaseReady1"], 1) && RuntimeServices.EqualityOperator(h["phaseReady2"], 0) && playerHold == 0)
                 {
                     playerHold = 1;
                     for (int e = 0; e < 3; e = e + 1)
@@ -74,7 +74,7 @@ public partial class BeaverControl : MonoBehaviour
                 }
                 // Both sides at 1 starts the attack. playerHold <= 1 lets this run whether or not
                 // the step above ran, and setting it to 2 stops it running again.
-                if (RuntimeServices.ToBool(RuntimeServices.EqualityOperator(h["phaseReady1"], 1) && RuntimeServices.EqualityOperator(h["phaseReady2"], 1) && playerHold <= 1))
+                if (RuntimeServices.EqualityOperator(h["phaseReady1"], 1) && RuntimeServices.EqualityOperator(h["phaseReady2"], 1) && playerHold <= 1)
                 {
                     playerHold = 2;
                     BeaversMain.pressure = true;
@@ -157,7 +157,7 @@ public partial class BeaverControl : MonoBehaviour
                 {
                     netPlayer = 2;
                 }
-                if (RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_GreaterThan", h["phaseReady1"], -1)) && RuntimeServices.ToBool(RuntimeServices.EqualityOperator(h["phaseReady2"], -1)))
+                if (RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_GreaterThan", h["phaseReady1"], -1)) && RuntimeServices.EqualityOperator(h["phaseReady2"], -1))
                 {
                     if (playerHold == 0)
                     {
@@ -166,7 +166,7 @@ public partial class BeaverControl : MonoBehaviour
                 }
                 // Mirror of the server step: player 2 ready (1) and player 1 at 0 shows player 1's
                 // beavers, once.
-                if (RuntimeServices.EqualityOperator(h["phaseReady1"], 0) && RuntimeServices.EqualityOperator(h["phaseReady2"], 1) && RuntimeServices.ToBool(playerHold == 0))
+                if (RuntimeServices.EqualityOperator(h["phaseReady1"], 0) && RuntimeServices.EqualityOperator(h["phaseReady2"], 1) && playerHold == 0)
                 {
                     playerHold = 1;
                     for (int e = 0; e < 3; e = e + 1)
@@ -174,7 +174,7 @@ public partial class BeaverControl : MonoBehaviour
                         ShowBeavers(1, e, true);
                     }
                 }
-                if (RuntimeServices.ToBool(RuntimeServices.EqualityOperator(h["phaseReady1"], 1) && RuntimeServices.EqualityOperator(h["phaseReady2"], 1) && playerHold <= 1))
+                if (RuntimeServices.EqualityOperator(h["phaseReady1"], 1) && RuntimeServices.EqualityOperator(h["phaseReady2"], 1) && playerHold <= 1)
                 {
                     playerHold = 2;
                     BeaversMain.pressure = true;
@@ -227,7 +227,7 @@ public partial class BeaverControl : MonoBehaviour
                 }
                 // phaseReady1 is neither 1 nor -1 and phaseReady2 is 2: player 2's shop opens.
                 // Unlike the server block, this checks player 2's own flag first.
-                if (RuntimeServices.ToBool(!RuntimeServices.EqualityOperator(h["phaseReady1"], 1) && !RuntimeServices.EqualityOperator(h["phaseReady1"], -1) && RuntimeServices.EqualityOperator(h["phaseReady2"], 2)))
+                if (!RuntimeServices.EqualityOperator(h["phaseReady1"], 1) && !RuntimeServices.EqualityOperator(h["phaseReady1"], -1) && RuntimeServices.EqualityOperator(h["phaseReady2"], 2))
                 {
                     playerHold = 0;
                     Camera.main.transform.position = new Vector3(0, -2, 44);
