@@ -43,8 +43,7 @@ public partial class BeaverControl : MonoBehaviour
 			// off, so it previews the spot without colliding.
 			if (this.firstRnd)
 			{
-				bool flag = false;
-				((GameObject)((IList)BeaverControl.h["beaverArray" + player])[dp]).transform.Find("BeavColli").gameObject.active = flag;
+				((GameObject)((IList)BeaverControl.h["beaverArray" + player])[dp]).transform.Find("BeavColli").gameObject.active = false;
 				// Two units above the reticle point, so the unit drops onto the ground rather than
 				// spawning inside it.
 				Vector3 vector = Reticle.reticle.transform.position + new Vector3(0f, 2f, 0f);
@@ -73,10 +72,8 @@ public partial class BeaverControl : MonoBehaviour
 					((GameObject)((IList)BeaverControl.h["beaverArray" + player])[dp]).transform.rotation = quaternion;
 					if (BeaversMain.hotseat)
 					{
-						bool isKinematic = false;
-						((GameObject)((IList)BeaverControl.h["beaverArray" + player])[dp]).rigidbody.isKinematic = isKinematic;
-						bool active = true;
-						((GameObject)((IList)BeaverControl.h["beaverArray" + player])[dp]).transform.Find("BeavColli").gameObject.active = active;
+						((GameObject)((IList)BeaverControl.h["beaverArray" + player])[dp]).rigidbody.isKinematic = false;
+						((GameObject)((IList)BeaverControl.h["beaverArray" + player])[dp]).transform.Find("BeavColli").gameObject.active = true;
 					}
 					else
 					{
