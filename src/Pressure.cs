@@ -42,12 +42,12 @@ public class Pressure : MonoBehaviour
     {
         // These must be filled before WaterPressure runs, because it looks the arrays up only
         // through this table.
-        Pressure.h[(object)"_currentLeak1"] = (object)this._currentLeak1;
-        Pressure.h[(object)"_currentLeak2"] = (object)this._currentLeak2;
-        Pressure.h[(object)"_currentSplash1"] = (object)this._currentSplash1;
-        Pressure.h[(object)"_currentSplash2"] = (object)this._currentSplash2;
-        Pressure.h[(object)"_origPoss1"] = (object)BeaversMain._origPoss1;
-        Pressure.h[(object)"_origPoss2"] = (object)BeaversMain._origPoss2;
+        Pressure.h["_currentLeak1"] = this._currentLeak1;
+        Pressure.h["_currentLeak2"] = this._currentLeak2;
+        Pressure.h["_currentSplash1"] = this._currentSplash1;
+        Pressure.h["_currentSplash2"] = this._currentSplash2;
+        Pressure.h["_origPoss1"] = BeaversMain._origPoss1;
+        Pressure.h["_origPoss2"] = BeaversMain._origPoss2;
     }
 
     public static bool youlose;
@@ -75,7 +75,7 @@ public class Pressure : MonoBehaviour
         if (inOut == -1) {
             while (((UnityEngine.Object)leak && leak.audio.volume > 0)) {
                 leak.audio.volume = (leak.audio.volume - (t * Time.deltaTime));
-                yield return (object)null;
+                yield return null;
             }
         }
         else
@@ -86,7 +86,7 @@ public class Pressure : MonoBehaviour
             leak.audio.Play();
             while (((UnityEngine.Object)leak && leak.audio.volume < volume)) {
                 leak.audio.volume = (leak.audio.volume + (t * Time.deltaTime));
-                yield return (object)null;
+                yield return null;
             }
         }
     }
@@ -158,9 +158,9 @@ public class Pressure : MonoBehaviour
         WoodCardDeck.deckcut = 0;
         int playerIndex = 1;
         for (; (playerIndex < 3); playerIndex++) {
-            BeaverControl.h[(object)("shotTotal" + playerIndex)] = (object)0;
-            BeaverControl.h[(object)("forrageTotal" + playerIndex)] = (object)0;
-            BeaverControl.h[(object)("defendTotal" + playerIndex)] = (object)0;
+            BeaverControl.h["shotTotal" + playerIndex] = 0;
+            BeaverControl.h["forrageTotal" + playerIndex] = 0;
+            BeaverControl.h["defendTotal" + playerIndex] = 0;
         }
         // The argument is the player whose dam broke, so the other player scores and celebrates.
         if ((player == 1)) {
@@ -265,7 +265,7 @@ public class Pressure : MonoBehaviour
             && RuntimeServices.ToBool(Pressure.Slot(Pressure.h[leakKey], 3))
             && RuntimeServices.ToBool(Pressure.Slot(Pressure.h[leakKey], 4))
             && (BeaversMain.hotseat || Network.isServer)) {
-            BeaversMain.DebugLog((object)("YOU LOSE " + player + "  " + Pressure.Slot(Pressure.h[leakKey], 0)));
+            BeaversMain.DebugLog("YOU LOSE " + player + "  " + Pressure.Slot(Pressure.h[leakKey], 0));
             int radius = 20;
             int explosionForce = 2000;
             // The blast centre sits 2 below and 10 behind the first leak along the push direction;
@@ -338,9 +338,9 @@ public class Pressure : MonoBehaviour
                   .ResetDam(2);
                 int playerIndex = 1;
                 for (; (playerIndex < 3); playerIndex++) {
-                    BeaverControl.h[(object)("shotTotal" + playerIndex)] = (object)0;
-                    BeaverControl.h[(object)("forrageTotal" + playerIndex)] = (object)0;
-                    BeaverControl.h[(object)("defendTotal" + playerIndex)] = (object)0;
+                    BeaverControl.h["shotTotal" + playerIndex] = 0;
+                    BeaverControl.h["forrageTotal" + playerIndex] = 0;
+                    BeaverControl.h["defendTotal" + playerIndex] = 0;
                 }
                 if ((player == 1)) {
                     BeaversMain.score2++;
