@@ -73,7 +73,7 @@ public class Pressure : MonoBehaviour
         float volume = leak.audio.volume;
         float t = (volume / 0.5f);
         if (inOut == -1) {
-            while (((UnityEngine.Object)leak && leak.audio.volume > 0)) {
+            while (leak && leak.audio.volume > 0) {
                 leak.audio.volume = (leak.audio.volume - (t * Time.deltaTime));
                 yield return null;
             }
@@ -84,7 +84,7 @@ public class Pressure : MonoBehaviour
             // coroutine began.
             leak.audio.volume = ((float)0);
             leak.audio.Play();
-            while (((UnityEngine.Object)leak && leak.audio.volume < volume)) {
+            while (leak && leak.audio.volume < volume) {
                 leak.audio.volume = (leak.audio.volume + (t * Time.deltaTime));
                 yield return null;
             }
@@ -101,9 +101,9 @@ public class Pressure : MonoBehaviour
         GameObject[] objects = (GameObject[])UnityEngine.Object.FindObjectsOfType(typeof(GameObject));
         int index = 0;
         for (; (index < objects.Length); index++) {
-            if (((objects[index].layer == 10) && !((UnityEngine.Object)objects[index].gameObject.camera) && ((objects[index].tag == "Combo") || (objects[index].tag == "LogCam"))) || (((UnityEngine.Object)objects[index]).name == "HawkPre(Clone)")) {
+            if (((objects[index].layer == 10) && !objects[index].gameObject.camera && ((objects[index].tag == "Combo") || (objects[index].tag == "LogCam"))) || (objects[index].name == "HawkPre(Clone)")) {
                 if (BeaversMain.hotseat) {
-                    UnityEngine.Object.Destroy((UnityEngine.Object)(objects[index]));
+                    UnityEngine.Object.Destroy(objects[index]);
                 }
                 else
                 {
