@@ -82,7 +82,7 @@ public class Pressure : MonoBehaviour
         {
             // Fade-in starts from silence and climbs back to the volume the clip had when the
             // coroutine began.
-            leak.audio.volume = ((float)0);
+            leak.audio.volume = 0;
             leak.audio.Play();
             while (leak && leak.audio.volume < volume) {
                 leak.audio.volume = (leak.audio.volume + (t * Time.deltaTime));
@@ -282,7 +282,7 @@ public class Pressure : MonoBehaviour
                 }
                 if (colliders[colliderIndex].rigidbody) {
                     colliders[colliderIndex].rigidbody.drag = 0.5f;
-                    colliders[colliderIndex].rigidbody.mass = ((float)1);
+                    colliders[colliderIndex].rigidbody.mass = 1;
                     colliders[colliderIndex].rigidbody.AddExplosionForce(explosionForce, center, radius, 3);
                 }
             }
@@ -315,7 +315,7 @@ public class Pressure : MonoBehaviour
             if (((Camera.main.transform.position.x == 14.8f) && (player == 1)) || ((Camera.main.transform.position.x == 8.768896f) && (player == 2))) {
                 Camera.main.transform.position = new Vector3(17, 16, 35.32f);
                 Camera.main.transform.eulerAngles = new Vector3(60, -90, 0);
-                Camera.main.camera.fieldOfView = (float)45;
+                Camera.main.camera.fieldOfView = 45;
             }
             // The loss plays in half-speed slow motion, checked every 4 seconds until the game is
             // no longer started; the time scale is then restored before the new round.
@@ -323,7 +323,7 @@ public class Pressure : MonoBehaviour
             while (BeaversMain.gameStarted) {
                 yield return new WaitForSeconds(4);
             }
-            Time.timeScale = ((float)1);
+            Time.timeScale = 1;
             // Hotseat does the reset locally in the same order NetCelebrate uses for network play.
             if (BeaversMain.hotseat) {
                 BeaversMain.turnCounter = 1;
