@@ -365,8 +365,7 @@ public class Pressure : MonoBehaviour
     public virtual void Update()
     {
         // Both dams are checked every frame while pressure is on, each call in its own coroutine.
-        var pressureOn = true;
-        if ((BeaversMain.pressure == pressureOn)) {
+        if (BeaversMain.pressure) {
             this.StartCoroutine_Auto(this.WaterPressure(1));
             this.StartCoroutine_Auto(this.WaterPressure(2));
         }
