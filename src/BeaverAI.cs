@@ -69,10 +69,10 @@ public class BeaverAI : MonoBehaviour {
 		int jobFirst = 0;
 		// Counts this player's open leaks across the five dam slots. The row-0 choice of lineup
 		// depends on this count.
-		for (int i = 0; i < 5; (i)++) {
+		for (int i = 0; i < 5; i++) {
 			if (RuntimeServices.ToBool(RuntimeServices.GetSlice(Pressure.h[("_currentLeak" + player)], string.Empty, new object[] {
 				i}))) {
-				(leakTotal)++;
+				leakTotal++;
 			}
 		}
 		// jobFirst is the other player's number, used below to show the rival's defender vision
@@ -96,7 +96,7 @@ public class BeaverAI : MonoBehaviour {
 			fTotal += 3 - (fTotal + sTotal + dTotal);
 		}
 		opponentJobs = new Vector3(fTotal, sTotal, dTotal);
-		for (int i = 0; i < 3; (i)++) {
+		for (int i = 0; i < 3; i++) {
 			// Beavers tagged Mud, Out or Bees keep that tag and get no job this turn.
 			if (((GameObject)RuntimeServices.GetSlice(BeaverControl.h[("beaverJob" + player)], string.Empty, new object[] {
 				i})).tag != "Mud" && ((GameObject)RuntimeServices.GetSlice(BeaverControl.h[("beaverJob" + player)], string.Empty, new object[] {
@@ -148,7 +148,7 @@ public class BeaverAI : MonoBehaviour {
 		// Arms Update: shooting waits until this flag is set and all three beavers are kinematic
 		// again.
 		dropAI = true;
-		for (int i = 0; i < 3; (i)++) {
+		for (int i = 0; i < 3; i++) {
 			if (((GameObject)RuntimeServices.GetSlice(BeaverControl.h[("beaverJob" + player)], string.Empty, new object[] {
 				i})).tag == ("Defend")) {
 				// Defenders take the three log positions in order. A fourth defender would keep
@@ -176,7 +176,7 @@ public class BeaverAI : MonoBehaviour {
 						}
 						break;
 				}
-				(logBrace)++;
+				logBrace++;
 				((Animation)((GameObject)RuntimeServices.GetSlice(BeaverControl.h[("beaverArray" + player)], string.Empty, new object[] {
 					i})).GetComponent("Animation")).Play("defend");
 				Vector3 logBeaver = logPanel + new Vector3(0, 2, 0);
@@ -204,12 +204,12 @@ public class BeaverAI : MonoBehaviour {
 		}
 	}
 	public virtual void AIShoot (int  player, int  attack) {
-		for (int i = 1; i < 4; (i)++) {
+		for (int i = 1; i < 4; i++) {
 			BeaversMain.h[("shot" + i)] = false;
 		}
 		Shooter.clickTime = Time.time;
 		Shooter.roundedRestSeconds = 0;
-		for (int i = 0; i < 3; (i)++) {
+		for (int i = 0; i < 3; i++) {
 			RuntimeServices.SetSlice(Shooter.h[("shotArray" + player)], string.Empty, new object[] {
 				i,
 				((Vector3[][])h[("targetsAI_" + player)])[attack][i]});
@@ -250,7 +250,7 @@ public class BeaverAI : MonoBehaviour {
 			// Mathf.Abs(player - 3) maps player 1 to 2 and player 2 to 1. The inner loop writes
 			// shotArray slots j from 0 to 4, not only the slot i being fired.
 			if (attack == 1 && opponentJobs.z == 0) {
-				for (int j = 0; j < 5; (j)++) {
+				for (int j = 0; j < 5; j++) {
 					if (!RuntimeServices.ToBool(RuntimeServices.GetSlice(Pressure.h[("_currentLeak" + Mathf.Abs(player - 3))], string.Empty, new object[] {
 						j}))) {
 						RuntimeServices.SetSlice(Shooter.h[("shotArray" + player)], string.Empty, new object[] {
@@ -298,7 +298,7 @@ public class BeaverAI : MonoBehaviour {
 		2})) || RuntimeServices.ToBool(RuntimeServices.GetSlice(Pressure.h[("_currentLeak" + player)], string.Empty, new object[] {
 		3})) || RuntimeServices.ToBool(RuntimeServices.GetSlice(Pressure.h[("_currentLeak" + player)], string.Empty, new object[] {
 		4}))) && BeaversMain.gameStarted) {
-			for (int i = 0; i < 5; (i)++) {
+			for (int i = 0; i < 5; i++) {
 				if (RuntimeServices.ToBool(RuntimeServices.GetSlice(Pressure.h[("_currentLeak" + player)], string.Empty, new object[] {
 					i})) && Convert.ToInt32(UnityRuntimeServices.GetProperty(RuntimeServices.GetSlice(script, "PlayerStateTable", new object[] {
 					("woodPile" + player)}), ("length"))) > 0) {
