@@ -66,7 +66,7 @@ public class BeaverAI : MonoBehaviour {
 	public static void AIJobs (int  player, int  fTotal, int  sTotal, int  dTotal) {
 		playerAI = player;
 		leakTotal = 0;
-		int jobFirst = 0;
+		int opponent = 0;
 		// Counts this player's open leaks across the five dam slots. The row-0 choice of lineup
 		// depends on this count.
 		for (int i = 0; i < 5; i++) {
@@ -75,17 +75,17 @@ public class BeaverAI : MonoBehaviour {
 				leakTotal++;
 			}
 		}
-		// jobFirst is the other player's number, used below to show the rival's defender vision
+		// opponent is the other player's number, used below to show the rival's defender vision
 		// zones.
 		if (player == 1) {
 			BeaverControl.jobStop1 = false;
-			jobFirst = 2;
+			opponent = 2;
 			Camera.main.transform.position = new Vector3( 8.768896f, 4, 10);
 			Camera.main.transform.eulerAngles = new Vector3( 25, -18, 0);
 			Camera.main.camera.fieldOfView = 45;
 		} else {
 			BeaverControl.jobStop2 = false;
-			jobFirst = 1;
+			opponent = 1;
 			Camera.main.transform.position = new Vector3( 14.8f, 3.9f, 56);
 			Camera.main.transform.eulerAngles = new Vector3( 28, -150, 0);
 			Camera.main.camera.fieldOfView = 45;
@@ -195,10 +195,10 @@ public class BeaverAI : MonoBehaviour {
 			bool visionActive = false;
 			((GameObject)RuntimeServices.GetSlice(BeaverControl.h[("beaverArray" + BeaversMain.playerTurn)], string.Empty, new object[] {
 				i})).transform.Find("VisionZone").gameObject.active = visionActive;
-			if (((GameObject)RuntimeServices.GetSlice(BeaverControl.h[("beaverJob" + jobFirst)], string.Empty, new object[] {
+			if (((GameObject)RuntimeServices.GetSlice(BeaverControl.h[("beaverJob" + opponent)], string.Empty, new object[] {
 				i})).tag == ("Defend")) {
 				bool visionActive2 = true;
-				((GameObject)RuntimeServices.GetSlice(BeaverControl.h[("beaverArray" + jobFirst)], string.Empty, new object[] {
+				((GameObject)RuntimeServices.GetSlice(BeaverControl.h[("beaverArray" + opponent)], string.Empty, new object[] {
 					i})).transform.Find("VisionZone").gameObject.active = visionActive2;
 			}
 		}
