@@ -179,27 +179,22 @@ public class BeaverAI : MonoBehaviour {
 				logBrace++;
 				((Animation)((GameObject)RuntimeServices.GetSlice(BeaverControl.h[("beaverArray" + player)], string.Empty, new object[] {
 					i})).GetComponent("Animation")).Play("defend");
-				Vector3 logBeaver = logPanel + new Vector3(0, 2, 0);
 				((GameObject)RuntimeServices.GetSlice(BeaverControl.h[("beaverArray" + player)], string.Empty, new object[] {
-					i})).transform.position = logBeaver;
+					i})).transform.position = logPanel + new Vector3(0, 2, 0);
 				// Faces the defender 90 degrees for player 1 and -90 for player 2.
-				Quaternion place2Me = Quaternion.Euler(0, 90 - (player - 1) * 180, 0);
 				((GameObject)RuntimeServices.GetSlice(BeaverControl.h[("beaverArray" + player)], string.Empty, new object[] {
-					i})).transform.rotation = place2Me;
+					i})).transform.rotation = Quaternion.Euler(0, 90 - (player - 1) * 180, 0);
 				((GameObject)RuntimeServices.GetSlice(BeaverControl.h[("beaverArray" + player)], string.Empty, new object[] {
 					i})).rigidbody.isKinematic = false;
-				bool newColliActive = true;
 				((GameObject)RuntimeServices.GetSlice(BeaverControl.h[("beaverArray" + player)], string.Empty, new object[] {
-					i})).transform.Find("BeavColli").gameObject.active = newColliActive;
+					i})).transform.Find("BeavColli").gameObject.active = true;
 			}
-			bool visionActive = false;
 			((GameObject)RuntimeServices.GetSlice(BeaverControl.h[("beaverArray" + BeaversMain.playerTurn)], string.Empty, new object[] {
-				i})).transform.Find("VisionZone").gameObject.active = visionActive;
+				i})).transform.Find("VisionZone").gameObject.active = false;
 			if (((GameObject)RuntimeServices.GetSlice(BeaverControl.h[("beaverJob" + opponent)], string.Empty, new object[] {
 				i})).tag == ("Defend")) {
-				bool visionActive2 = true;
 				((GameObject)RuntimeServices.GetSlice(BeaverControl.h[("beaverArray" + opponent)], string.Empty, new object[] {
-					i})).transform.Find("VisionZone").gameObject.active = visionActive2;
+					i})).transform.Find("VisionZone").gameObject.active = true;
 			}
 		}
 	}
