@@ -7,7 +7,7 @@ using UnityScript.Lang;
 
 [System.Serializable]
 public class BeaverAI : MonoBehaviour {
-	Hashtable h = new Hashtable();
+	Hashtable aiTables = new Hashtable();
 	public static Vector3 opponentJobs = new Vector3(0, 0, 0);
 	public static string[][] jobsArrayAI = new string[][] {
 	new string[] { "Attack", "Attack", "Defend" },
@@ -207,7 +207,7 @@ public class BeaverAI : MonoBehaviour {
 		for (int i = 0; i < 3; i++) {
 			RuntimeServices.SetSlice(Shooter.h[("shotArray" + player)], string.Empty, new object[] {
 				i,
-				((Vector3[][])h[("targetsAI_" + player)])[attack][i]});
+				((Vector3[][])aiTables[("targetsAI_" + player)])[attack][i]});
 			// Pattern 3 keeps each preset y and z but replaces x with the current defenderTargetX.
 			if (attack == 3) {
 				RuntimeServices.SetSlice(Shooter.h[("shotArray" + player)], string.Empty, new object[] {
@@ -259,10 +259,10 @@ public class BeaverAI : MonoBehaviour {
 			}
 			// Fuse slider, bomb type and shot path are set per shot from the same attack row, so
 			// all three tables keep four rows of three entries each.
-			Shooter.h[("hSlider" + i)] = (float)((int[][])h[("timesAI_" + player)])[attack][i];
+			Shooter.h[("hSlider" + i)] = (float)((int[][])aiTables[("timesAI_" + player)])[attack][i];
 			RuntimeServices.SetSlice(BeaverGUI.h[("bombs" + player)], string.Empty, new object[] {
 				i,
-				((int[][])h[("typesAI_" + player)])[attack][i]});
+				((int[][])aiTables[("typesAI_" + player)])[attack][i]});
 			((Shooter)Camera.main.GetComponent(typeof(Shooter))).ShotPath(player, (Vector3)RuntimeServices.GetSlice(Shooter.h[("shotArray" + player)], string.Empty, new object[] {
 				i}));
 		}
@@ -363,13 +363,13 @@ public class BeaverAI : MonoBehaviour {
 		}
 	}
 	public virtual void Main () {
-		// Fills h so AIShoot can pick a player's table by name ("targetsAI_" + player). AIShoot
+		// Fills aiTables so AIShoot can pick a player's table by name ("targetsAI_" + player). AIShoot
 		// casts these entries, so it needs them filled before it runs.
-		h["targetsAI_1"] = targetsAI_1;
-		h["timesAI_1"] = timesAI_1;
-		h["typesAI_1"] = typesAI_1;
-		h["targetsAI_2"] = targetsAI_2;
-		h["timesAI_2"] = timesAI_2;
-		h["typesAI_2"] = typesAI_2;
+		aiTables["targetsAI_1"] = targetsAI_1;
+		aiTables["timesAI_1"] = timesAI_1;
+		aiTables["typesAI_1"] = typesAI_1;
+		aiTables["targetsAI_2"] = targetsAI_2;
+		aiTables["timesAI_2"] = timesAI_2;
+		aiTables["typesAI_2"] = typesAI_2;
 	}
 }
