@@ -124,11 +124,10 @@ public class EndGameEvent : MonoBehaviour {
 		BevArray[0].animation["StepUp"].speed = speed;
 		BevArray[1].animation.Play("ChewLeft_copy");
 		BevArray[1].animation["ChewLeft_copy"].speed = speed;
-		float x;
 		var y = BevArray[2].transform.localScale;
 		// Flipping z mirrors beaver 2 so its ChewRight dance faces beaver 1; the replay button
 		// flips it back, so the two flips must stay paired.
-		y.z = (x = (BevArray[2].transform.localScale.z)*-1);
+		y.z = BevArray[2].transform.localScale.z*-1;
 		BevArray[2].transform.localScale = y;
 		BevArray[2].animation.Play("ChewRight");
 		BevArray[2].animation["ChewRight"].speed = speed;
@@ -223,7 +222,6 @@ public class EndGameEvent : MonoBehaviour {
 				int i;
 				for (i = 0; i < 3; i++)
 				{
-					float x;
 					if (BeaversMain.hotseat)
 					{	
 						if (winner == 1)
@@ -236,7 +234,7 @@ public class EndGameEvent : MonoBehaviour {
 							if (i == 2)
 							{
 								var y = BeaverControl.beaverArray1[i].transform.localScale;
-								y.z = (x = (BeaverControl.beaverArray1[i].transform.localScale.z)*-1);
+								y.z = BeaverControl.beaverArray1[i].transform.localScale.z*-1;
 								BeaverControl.beaverArray1[i].transform.localScale = y;
 							}
 						}
@@ -248,7 +246,7 @@ public class EndGameEvent : MonoBehaviour {
 							if (i == 2)
 							{
 								var y = BeaverControl.beaverArray2[i].transform.localScale;
-								y.z = (x = (BeaverControl.beaverArray2[i].transform.localScale.z)*-1);
+								y.z = BeaverControl.beaverArray2[i].transform.localScale.z*-1;
 								BeaverControl.beaverArray2[i].transform.localScale = y;
 							}
 						}
@@ -260,7 +258,7 @@ public class EndGameEvent : MonoBehaviour {
 							if (i == 2)
 							{
 								var y = BeaverControl.beaverArray1[i].transform.localScale;
-								y.z = (x = (BeaverControl.beaverArray1[i].transform.localScale.z)*-1);
+								y.z = BeaverControl.beaverArray1[i].transform.localScale.z*-1;
 								BeaverControl.beaverArray1[i].transform.localScale = y;
 							}
 						}
@@ -271,7 +269,7 @@ public class EndGameEvent : MonoBehaviour {
 							if (i == 2)
 							{
 								var y = BeaverControl.beaverArray2[i].transform.localScale;
-								y.z = (x = (BeaverControl.beaverArray2[i].transform.localScale.z)*-1);
+								y.z = BeaverControl.beaverArray2[i].transform.localScale.z*-1;
 								BeaverControl.beaverArray2[i].transform.localScale = y;
 							}
 						}
