@@ -124,11 +124,11 @@ public class EndGameEvent : MonoBehaviour {
 		BevArray[0].animation["StepUp"].speed = speed;
 		BevArray[1].animation.Play("ChewLeft_copy");
 		BevArray[1].animation["ChewLeft_copy"].speed = speed;
-		var y = BevArray[2].transform.localScale;
+		var scale = BevArray[2].transform.localScale;
 		// Flipping z mirrors beaver 2 so its ChewRight dance faces beaver 1; the replay button
 		// flips it back, so the two flips must stay paired.
-		y.z = BevArray[2].transform.localScale.z*-1;
-		BevArray[2].transform.localScale = y;
+		scale.z = BevArray[2].transform.localScale.z*-1;
+		BevArray[2].transform.localScale = scale;
 		BevArray[2].animation.Play("ChewRight");
 		BevArray[2].animation["ChewRight"].speed = speed;
 		BeaversMain.controlPanel = true;
@@ -233,9 +233,9 @@ public class EndGameEvent : MonoBehaviour {
 							// Undoes the mirror applied to beaver 2 in Celebrate.
 							if (i == 2)
 							{
-								var y = BeaverControl.beaverArray1[i].transform.localScale;
-								y.z = BeaverControl.beaverArray1[i].transform.localScale.z*-1;
-								BeaverControl.beaverArray1[i].transform.localScale = y;
+								var scale = BeaverControl.beaverArray1[i].transform.localScale;
+								scale.z = BeaverControl.beaverArray1[i].transform.localScale.z*-1;
+								BeaverControl.beaverArray1[i].transform.localScale = scale;
 							}
 						}
 						
@@ -245,9 +245,9 @@ public class EndGameEvent : MonoBehaviour {
 							
 							if (i == 2)
 							{
-								var y = BeaverControl.beaverArray2[i].transform.localScale;
-								y.z = BeaverControl.beaverArray2[i].transform.localScale.z*-1;
-								BeaverControl.beaverArray2[i].transform.localScale = y;
+								var scale = BeaverControl.beaverArray2[i].transform.localScale;
+								scale.z = BeaverControl.beaverArray2[i].transform.localScale.z*-1;
+								BeaverControl.beaverArray2[i].transform.localScale = scale;
 							}
 						}
 					}
@@ -257,9 +257,9 @@ public class EndGameEvent : MonoBehaviour {
 							
 							if (i == 2)
 							{
-								var y = BeaverControl.beaverArray1[i].transform.localScale;
-								y.z = BeaverControl.beaverArray1[i].transform.localScale.z*-1;
-								BeaverControl.beaverArray1[i].transform.localScale = y;
+								var scale = BeaverControl.beaverArray1[i].transform.localScale;
+								scale.z = BeaverControl.beaverArray1[i].transform.localScale.z*-1;
+								BeaverControl.beaverArray1[i].transform.localScale = scale;
 							}
 						}
 					else if (winner == 2)
@@ -268,9 +268,9 @@ public class EndGameEvent : MonoBehaviour {
 							
 							if (i == 2)
 							{
-								var y = BeaverControl.beaverArray2[i].transform.localScale;
-								y.z = BeaverControl.beaverArray2[i].transform.localScale.z*-1;
-								BeaverControl.beaverArray2[i].transform.localScale = y;
+								var scale = BeaverControl.beaverArray2[i].transform.localScale;
+								scale.z = BeaverControl.beaverArray2[i].transform.localScale.z*-1;
+								BeaverControl.beaverArray2[i].transform.localScale = scale;
 							}
 						}
 				}
