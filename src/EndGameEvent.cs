@@ -51,8 +51,7 @@ public class EndGameEvent : MonoBehaviour {
 		(gameObject.GetComponent(typeof(BeaverControl)) as BeaverControl).UnstingUnmud(player);
 		(GameObject.Find("LogCam").GetComponent(typeof(SoundForest)) as SoundForest).StartCoroutine((GameObject.Find("LogCam").GetComponent(typeof(SoundForest)) as SoundForest).SoundFade(-1));
 		
-		var location = new Vector3();
-		location = stageLocation;
+		var location = stageLocation;
 		winner = player;
 		// Player 2's stage is shifted 83.5 units along z from stageLocation; any other value uses
 		// stageLocation unchanged.
