@@ -23,7 +23,7 @@ public class EndGameEvent : MonoBehaviour {
 	static public bool victory;
 	public GUISkin customSkin;
 	private int winner;
-	private System.Collections.Hashtable h = new System.Collections.Hashtable();
+	private System.Collections.Hashtable nameWidths = new System.Collections.Hashtable();
 	
 	[RPC]
 	public void SetPhase (int player, int phase)
@@ -135,8 +135,8 @@ public class EndGameEvent : MonoBehaviour {
 		score2 = "   " + BeaversMain.score2;
 		Texter.guiCaption = true;
 		// Default half-width of 4 is used to offset a name when no surname is stored.
-		h["nameWidth1"] = 4;
-		h["nameWidth2"] = 4;
+		nameWidths["nameWidth1"] = 4;
+		nameWidths["nameWidth2"] = 4;
 		
 		for (var i = 1; i < 3; i++)
 		{
@@ -145,18 +145,18 @@ public class EndGameEvent : MonoBehaviour {
 			{
 				// Half the surname length plus one, e.g. a 6-letter surname gives (6+2)/2 = 4; the
 				// caption's z is pulled back by this to roughly center it.
-				h["nameWidth"+i] = (surname.Length+2)/2;
-				(gameObject.GetComponent(typeof(Texter)) as Texter).Caption((new Vector3(40, -7.5f, (35.1f+((i-1)*11))-(int)h["nameWidth"+i])), (string)BeaverControl.h["familyName"+i], new Vector3(0,0,-(int)h["nameWidth"+i]),  nameColor, 0, "still");
+				nameWidths["nameWidth"+i] = (surname.Length+2)/2;
+				(gameObject.GetComponent(typeof(Texter)) as Texter).Caption((new Vector3(40, -7.5f, (35.1f+((i-1)*11))-(int)nameWidths["nameWidth"+i])), (string)BeaverControl.h["familyName"+i], new Vector3(0,0,-(int)nameWidths["nameWidth"+i]),  nameColor, 0, "still");
 			}
 			else
 			{
-				(gameObject.GetComponent(typeof(Texter)) as Texter).Caption((new Vector3(40, -7.5f, (35.1f+((i-1)*11))-(int)h["nameWidth"+i])), ("the^" + ((string)BeaverControl.h["familyName"+i]).ToUpper() + "'s"), new Vector3(0,0,-(int)h["nameWidth"+i]),  nameColor, 0, "still");				
+				(gameObject.GetComponent(typeof(Texter)) as Texter).Caption((new Vector3(40, -7.5f, (35.1f+((i-1)*11))-(int)nameWidths["nameWidth"+i])), ("the^" + ((string)BeaverControl.h["familyName"+i]).ToUpper() + "'s"), new Vector3(0,0,-(int)nameWidths["nameWidth"+i]),  nameColor, 0, "still");				
 			}
 		}
 		
 					
-		(gameObject.GetComponent(typeof(Texter)) as Texter).Caption(new Vector3(43, -10.5f, 36), score1, new Vector3(0,0,-(int)h["nameWidth1"]), scoreColor, 0, "still");
-		(gameObject.GetComponent(typeof(Texter)) as Texter).Caption(new Vector3(43, -10.5f, 47), score2, new Vector3(0,0,-(int)h["nameWidth2"]), scoreColor, 0, "still");
+		(gameObject.GetComponent(typeof(Texter)) as Texter).Caption(new Vector3(43, -10.5f, 36), score1, new Vector3(0,0,-(int)nameWidths["nameWidth1"]), scoreColor, 0, "still");
+		(gameObject.GetComponent(typeof(Texter)) as Texter).Caption(new Vector3(43, -10.5f, 47), score2, new Vector3(0,0,-(int)nameWidths["nameWidth2"]), scoreColor, 0, "still");
 		
 		// The loop body breaks after one wait, so this acts as a single 12-second pause taken only
 		// while a game is running.
