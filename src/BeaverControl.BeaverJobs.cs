@@ -10,7 +10,6 @@ public partial class BeaverControl : MonoBehaviour {
 	/// </summary>
 	public virtual void BeaverJobs (int player) {
 		
-		var rn = true;
 	
 		
 		// turn off beaver collider until required
@@ -267,9 +266,8 @@ public partial class BeaverControl : MonoBehaviour {
 		       }
 		    }
 		} else {
-			// rn is always true, so this reads "if the cursor was over a beaver last frame".
 			// Colours are restored once when the cursor leaves, and beavRollover is cleared.
-			if(beavRollover == rn) {
+			if(beavRollover) {
 				for(var a=0; a<3; a++) {
 					
 					if ( WoodCardDeck.deckcut > 48 && HashGameObject("beaverJob"+player, a).tag == beaverJobList[0]) {
@@ -287,7 +285,7 @@ public partial class BeaverControl : MonoBehaviour {
 		// freeze beavers and show report
 		
 		 
-		if (jobsDone == rn) {
+		if (jobsDone) {
 			for(var a=0; a<3; a++) {
 				// The totals are added on top of the stored values and are not reset here. They
 				// build up for as long as jobsDone stays true and this method keeps running.
@@ -319,9 +317,9 @@ public partial class BeaverControl : MonoBehaviour {
 				networkView.RPC("SetHashVarV3", RPCMode.All, "jobCount"+player, h["jobCount"+player]);
 				
 				// unfreeze all beavers next turn
-				if(BeaversMain.turnCounter < 3) for (var a=0; a<3; a++) networkView.RPC("ShowBeavers", RPCMode.Others, player, a, rn);
+				if(BeaversMain.turnCounter < 3) for (var a=0; a<3; a++) networkView.RPC("ShowBeavers", RPCMode.Others, player, a, true);
 			}
-			firstRnd = rn;
+			firstRnd = true;
 		} // end jobs done
 		
 				
