@@ -226,7 +226,6 @@ public partial class BeaverControl : MonoBehaviour
                     }
                 }
                 // phaseReady1 is neither 1 nor -1 and phaseReady2 is 2: player 2's shop opens.
-                // Unlike the server block, this checks player 2's own flag first.
                 if (!RuntimeServices.EqualityOperator(h["phaseReady1"], 1) && !RuntimeServices.EqualityOperator(h["phaseReady1"], -1) && RuntimeServices.EqualityOperator(h["phaseReady2"], 2))
                 {
                     playerHold = 0;
@@ -288,47 +287,11 @@ public partial class BeaverControl : MonoBehaviour
             {
                 // Network: the client always picks for player 2 and the server for player 1, and
                 // only after gameStarted is set; playerTurn is not checked on this path.
-                bool _17;
-                if (!Network.isServer)
-                {
-                    _17 = !BeaversMain.event2;
-                }
-                else
-                {
-                    _17 = false;
-                }
-                bool _18;
-                if (_17)
-                {
-                    _18 = BeaversMain.controlPanel;
-                }
-                else
-                {
-                    _18 = false;
-                }
-                if (RuntimeServices.ToBool(_18 && BeaversMain.gameStarted))
+                if (!Network.isServer && !BeaversMain.event2 && BeaversMain.controlPanel && BeaversMain.gameStarted)
                 {
                     BeaverJobs(2);
                 }
-                bool _19;
-                if (Network.isServer)
-                {
-                    _19 = !BeaversMain.event1;
-                }
-                else
-                {
-                    _19 = false;
-                }
-                bool _20;
-                if (_19)
-                {
-                    _20 = BeaversMain.controlPanel;
-                }
-                else
-                {
-                    _20 = false;
-                }
-                if (_20)
+                if (Network.isServer && !BeaversMain.event1 && BeaversMain.controlPanel)
                 {
                     if (BeaversMain.gameStarted)
                     {
