@@ -181,9 +181,9 @@ public class Pressure : MonoBehaviour
     public virtual IEnumerator WaterPressure(int player)
     {
         // The direction flips per call so that player 1 and player 2 probe their dams from
-        // opposite sides; calling player 1 then player 2 each frame gives player 1 a dir of 1 and
-        // player 2 a dir of -1 after the first frame, since player 2 always sets it to 1 only
-        // through the else branch when player 1 left it at -1.
+        // opposite sides; calling player 1 then player 2 each frame gives player 1 a dir of -1 and
+        // player 2 a dir of 1 after the first frame, since player 2 always sets it to 1 and
+        // player 1 then finds it at 1.
         if ((player == 1) && (this.dir == 1))
             this.dir = -1;
         else
