@@ -241,19 +241,19 @@ public partial class Texter : MonoBehaviour {
 
 
 		SpawnText(location, text, offset, color);
-		int num = 0;
+		int slot = 0;
 		if(text == "choose a family")
-			num = 1;
+			slot = 1;
 		
-		StartCoroutine(DanceText(move, pause, exclamation[num]));
+		StartCoroutine(DanceText(move, pause, exclamation[slot]));
 	}
 	
 	
 	public virtual void SpawnText (Vector3 pos, string text, Vector3 offset, Color color){
 	
-		int num = 0;
+		int slot = 0;
 		if(text == "choose a family")
-			num = 1;
+			slot = 1;
 		
 		// Moves every caption down one slot and drops the last one without destroying it. The new
 		// caption then overwrites slot 0 or 1.
@@ -267,30 +267,30 @@ public partial class Texter : MonoBehaviour {
 			offset = new Vector3(0,0,0);
 		}
 
-		exclamation[num] = (GameObject)Instantiate(texter, pos + offset, Quaternion.Euler(0,0,0));
+		exclamation[slot] = (GameObject)Instantiate(texter, pos + offset, Quaternion.Euler(0,0,0));
 		
 		// This caption's spotlight only lights layer 18.
 		if(text == "choose a family")
-			((exclamation[num].transform.Find("TextMeshBounce/Spotlight")).GetComponent(typeof(Light)) as Light).cullingMask = 1 << 18;
+			((exclamation[slot].transform.Find("TextMeshBounce/Spotlight")).GetComponent(typeof(Light)) as Light).cullingMask = 1 << 18;
 		
 	
 		
-		Spawn3DText(pos, text, new Vector3(0,0,0), exclamation[num], color);
+		Spawn3DText(pos, text, new Vector3(0,0,0), exclamation[slot], color);
 		
-		foreach(TextMesh text3D in exclamation[num].GetComponentsInChildren(typeof(TextMesh)))
+		foreach(TextMesh text3D in exclamation[slot].GetComponentsInChildren(typeof(TextMesh)))
 			text3D.text = text;
 			
 		
 		if(guiCaption)
 		{
-			exclamation[num].transform.parent = logCam.transform;
+			exclamation[slot].transform.parent = logCam.transform;
 			logCam.camera.targetTexture = (RenderTexture)wstexture;
 			logCam.camera.enabled = true;
-			exclamation[num].transform.LookAt(logCam.transform.position + origin);	
+			exclamation[slot].transform.LookAt(logCam.transform.position + origin);	
 		}
 		else{			
-			exclamation[num].transform.parent = transform;
-			exclamation[num].transform.LookAt(transform);	
+			exclamation[slot].transform.parent = transform;
+			exclamation[slot].transform.LookAt(transform);	
 		}
 		
 		if(BeaversMain.playerTurn == 1)
