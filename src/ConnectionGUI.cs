@@ -99,7 +99,7 @@ public class ConnectionGUI : MonoBehaviour {
 	/// </summary>
 	public static void setHotControl(int id)
 	{
-		if (new Rect(0, 0, (float)(Screen.width), (float)(Screen.height)).Contains(GUIUtility.GUIToScreenPoint(Event.current.mousePosition)))
+		if (new Rect(0, 0, Screen.width, Screen.height).Contains(GUIUtility.GUIToScreenPoint(Event.current.mousePosition)))
 		{
 			GUIUtility.hotControl = id;
 		}
@@ -270,7 +270,7 @@ public class ConnectionGUI : MonoBehaviour {
 	/// </summary>
 	virtual public void DoSetWindow(int windowID)
 	{
-		GUI.BeginGroup(new Rect(0, (float)(Screen.height - 160), (float)(Screen.width), 160));
+		GUI.BeginGroup(new Rect(0, Screen.height - 160, Screen.width, 160));
 		// Tiles the bark texture across the full screen width. Its width must be positive or this
 		// loop never ends.
 		for (int i = 0; (i < Screen.width); i+=bark.width)
@@ -280,7 +280,7 @@ public class ConnectionGUI : MonoBehaviour {
 		GUI.EndGroup();
 		if ((Network.peerType == NetworkPeerType.Disconnected))
 		{
-			GUI.BeginGroup(new Rect(5, (float)(Screen.height - 145), 200, 200));
+			GUI.BeginGroup(new Rect(5, Screen.height - 145, 200, 200));
 			GUI.Label(new Rect(40, 25, 150, 35), "Local Game", (GUIStyle)"WaitLabel2");
 			GUI.Label(new Rect(40, 25, 150, 35), "Local Game", (GUIStyle)"WaitLabel");
 			if ((BeaversMain.hotseat))
@@ -323,7 +323,7 @@ public class ConnectionGUI : MonoBehaviour {
 				}
 			}
 			GUI.EndGroup();
-			GUI.BeginGroup(new Rect(165, (float)(Screen.height - 145), 445, 200));
+			GUI.BeginGroup(new Rect(165, Screen.height - 145, 445, 200));
 			GUI.Label(new Rect(45, 25, 406, 35), "Network Game", (GUIStyle)"WaitLabel2");
 			GUI.Label(new Rect(45, 25, 406, 35), "Network Game", (GUIStyle)"WaitLabel");
 			useNAT = GUI.Toggle(new Rect(220, 20, 45, 35), useNAT, "NAT punchthrough");
@@ -379,7 +379,7 @@ public class ConnectionGUI : MonoBehaviour {
 		}
 		else
 		{
-			GUI.BeginGroup(new Rect(10, (float)(Screen.height - 145), 620, 200));
+			GUI.BeginGroup(new Rect(10, Screen.height - 145, 620, 200));
 			if ((Network.connections.Length == 0))
 			{
 				// timeStep holds three deadlines, now+1, now+2 and now+3 seconds. The label shows
@@ -438,13 +438,13 @@ public class ConnectionGUI : MonoBehaviour {
 			}
 			GUI.EndGroup();
 		}
-		GUI.BeginGroup(new Rect(618, (float)(Screen.height - 145), 150, 200));
+		GUI.BeginGroup(new Rect(618, Screen.height - 145, 150, 200));
 		GUI.Label(new Rect(32, 25, 100, 35), "Quality", (GUIStyle)"WaitLabel2");
 		GUI.Label(new Rect(32, 25, 100, 35), "Quality", (GUIStyle)"WaitLabel");
 		setShadows = GUI.Toggle(new Rect(0, 58, 45, 45), setShadows, "Shadows");
 		setClouds = GUI.Toggle(new Rect(0, 98, 45, 45), setClouds, "Clouds");
 		GUI.EndGroup();
-		GUI.BeginGroup(new Rect(750, (float)(Screen.height - 145), 200, 160));
+		GUI.BeginGroup(new Rect(750, Screen.height - 145, 200, 160));
 		GUI.Label(new Rect(60, 25, 150, 35), "Volume", (GUIStyle)"WaitLabel2");
 		GUI.Label(new Rect(60, 25, 150, 35), "Volume", (GUIStyle)"WaitLabel");
 		// The slider runs from 0 to 16 in whole steps. 0.0625 × step maps it onto 0 to 1, so 16
@@ -622,7 +622,7 @@ public class ConnectionGUI : MonoBehaviour {
 	virtual public void OnGUI()
 	{
 		GUI.skin = customSkin;
-		windowRect = new Rect(0, 0, (float)(Screen.width), (float)(Screen.height));
+		windowRect = new Rect(0, 0, Screen.width, Screen.height);
 		if (setWindow)
 		{
 			windowRect = GUI.Window(0, windowRect, new GUI.WindowFunction(DoSetWindow), string.Empty);
@@ -633,7 +633,7 @@ public class ConnectionGUI : MonoBehaviour {
 		{
 			if ((Network.peerType == NetworkPeerType.Disconnected))
 			{
-				GUI.BeginGroup(new Rect(10, (float)(Screen.height - 145), 235, 200));
+				GUI.BeginGroup(new Rect(10, Screen.height - 145, 235, 200));
 				GUI.Label(new Rect(65, 25, 150, 35), "Local Game", (GUIStyle)"WaitLabel2");
 				GUI.Label(new Rect(65, 25, 150, 35), "Local Game", (GUIStyle)"WaitLabel");
 				if (GUI.Button(new Rect(115, 60, 120, 78), "Hotseat", (GUIStyle)"Hotseat"))
@@ -659,7 +659,7 @@ public class ConnectionGUI : MonoBehaviour {
 					(gameObject.GetComponent(typeof(Texter)) as Texter).Caption(new Vector3(14, -10, 35.35F), "choose a family", new Vector3(0, 0, 0), new Color(1, 0.588F, 0.313F, 1), 0, "still");
 				}
 				GUI.EndGroup();
-				GUI.BeginGroup(new Rect(Screen.width / 2 - 233, (float)(Screen.height - 145), 445, 200));
+				GUI.BeginGroup(new Rect(Screen.width / 2 - 233, Screen.height - 145, 445, 200));
 				GUI.Label(new Rect(20, 25, 406, 35), "Network Game", (GUIStyle)"WaitLabel2");
 				GUI.Label(new Rect(20, 25, 406, 35), "Network Game", (GUIStyle)"WaitLabel");
 				useNAT = GUI.Toggle(new Rect(200, 20, 45, 35), useNAT, "NAT punchthrough");
@@ -709,7 +709,7 @@ public class ConnectionGUI : MonoBehaviour {
 				GUI.EndGroup();
 				if (musicInfo)
 				{
-					GUI.BeginGroup(new Rect(Screen.width - 300, (float)(Screen.height - 145), 300, 200));
+					GUI.BeginGroup(new Rect(Screen.width - 300, Screen.height - 145, 300, 200));
 					GUI.Label(new Rect(10, 57, 90, 90), notes);
 					GUI.Label(new Rect(80, 60, 245, 45), band[bandIndex], musicStyles[0]);
 					GUI.EndGroup();
@@ -717,7 +717,7 @@ public class ConnectionGUI : MonoBehaviour {
 			}
 			else
 			{
-				GUI.BeginGroup(new Rect(Screen.width / 2 - 233, (float)(Screen.height - 145), 666, 200));
+				GUI.BeginGroup(new Rect(Screen.width / 2 - 233, Screen.height - 145, 666, 200));
 				if ((Network.connections.Length == 0))
 				{
 					if ((timeStep[0] == 0))
